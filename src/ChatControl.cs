@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class ChatControl : MonoBehaviour
+{
+    void Start()
+    {
+        
+    }
+
+    void Update()
+    {
+        
+    }
+}

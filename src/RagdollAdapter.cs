@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class RagdollAdapter : MonoBehaviour
+{
+    public Transform[] _RagdollBones;
+    public Rigidbody[] _Joints;
+}

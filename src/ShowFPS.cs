@@ -1,0 +1,23 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class ShowFPS : MonoBehaviour
+{
+    private float deltaTime;
+    public Text textFps;
+
+    void Start()
+    {
+        textFps.text = "";
+    }
+
+    void Update()
+    {
+        deltaTime += (Time.unscaledDeltaTime - Time.deltaTime) * 0.1f;
+    }
+
+    void CalcularFPS()
+    {
+        textFps.text = (1.0f / Time.deltaTime).ToString("00") + "FPS";
+    }
+}

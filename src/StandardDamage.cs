@@ -1,0 +1,46 @@
+using UnityEngine;
+using Photon.Pun;
+
+public class StandardDamage : MonoBehaviour
+{
+    Rigidbody rb;
+    public GameObject DestroyBulletParticle;
+    public bool destroyOnCollision;
+    public int Damage;
+    public string OwnerName;
+    public LayerMask attackLayerMask;
+    public int groundLayerMask;
+
+    private void Start()
+    {
+        rb = GetComponent<Rigidbody>();
+        if (rb)
+            rb.collisionDetectionMode = CollisionDetectionMode.Continuous;
+    }
+
+    private void OnCollisionEnter(Collision collision)
+    {
+        if (collision.gameObject.GetComponent<BulletTarget>())
+        {
+            if (collision.gameObject.GetComponent<BulletTarget>().CanReceiveDamage("Boss", -1)){
+                if (PhotonNetwork.IsMasterClient)
+                {
+                    Damage _Damage = new Damage(Damage, OwnerName, false);
+                    collision.gameObject.GetComponent<BulletTarget>().ReceiveDamage(25, "Boss");
+                }
+            }
+        }
+
+
+        if (destroyOnCollision)
+        {
+            if (DestroyBulletParticle)
+            {
+                Instantiate(DestroyBulletParticle, transform.position, Quaternion.identity);
+            }
+
+            Destroy(gameObject);
+            
+        }
+    }
+}
