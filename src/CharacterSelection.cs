@@ -1,3 +1,4 @@
+using Assets.Scripts.UI.Demo.Connection;
 using UnityEngine;
 using UnityEngine.UI;
 using Photon.Pun;
@@ -51,7 +52,7 @@ public class CharacterSelection : MonoBehaviour
             characters[i].SetActive(false);
         }
 
-        FindObjectOfType<ConnectAddr>().VerifyWalletAssets();
+        FindObjectOfType<Connection>().VerifyWalletAssets();
 
     }
 
@@ -63,7 +64,7 @@ public class CharacterSelection : MonoBehaviour
 
     public void SelectCharacter(int characterIndex)
     {
-        if (string.IsNullOrEmpty(FindObjectOfType<ConnectAddr>().myAddr))
+        if (string.IsNullOrEmpty(FindObjectOfType<Connection>().myAddr))
         {
             Debug.LogError("La dirección de la billetera no está configurada. Llamada desde character");
             return;
@@ -116,7 +117,7 @@ public class CharacterSelection : MonoBehaviour
 
     private bool IsCharacterInWallet(int characterAssetID)
     {
-        return FindObjectOfType<ConnectAddr>().validatedIDs.Contains(characterAssetID);
+        return FindObjectOfType<Connection>().validatedIDs.Contains(characterAssetID);
     }
 
     public void ConfirmSelection()

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Assets.Scripts.UI.Demo.Connection;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -40,8 +41,8 @@ public class GachaManager : MonoBehaviour
         // get the balance for a coins
         openButton.enabled = false;
 
-        string _CoinAssetId = ConnectAddr.instance.GetCoinAssetId();
-        ulong _CurrentCoinBalance = await ConnectAddr.instance.GetCoinBalance();
+        ulong _CoinAssetId = Connection.instance.GetCoinAssetId();
+        ulong _CurrentCoinBalance = await Connection.instance.GetCoinBalance();
 
         UpdateCoinsText(_CurrentCoinBalance);
 

@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using Assets.Scripts.UI.Demo.Connection;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
@@ -32,8 +33,8 @@ public class GachaSystem : MonoBehaviour
 
         //check that the user has sufficient points to make a 10pull gacha
         openButton10.enabled = false;
-        string _CoinAssetId = ConnectAddr.instance.GetCoinAssetId();
-        ulong _CurrentCoinBalance = await ConnectAddr.instance.GetCoinBalance();
+        ulong _CoinAssetId = Connection.instance.GetCoinAssetId();
+        ulong _CurrentCoinBalance = await Connection.instance.GetCoinBalance();
 
         UpdateCoinsText(_CurrentCoinBalance);
 

@@ -63,7 +63,7 @@ public class InGameStatsManager : MonoBehaviour
         if (CheckPlayer(PlayerName))
         {
             _MatchStadistics[PlayerName]._DeathCount++;
-            if (_MatchManager._CurrentPlayer._PlayerName() == PlayerName && FindObjectOfType<MatchSettings>().GetMatchType() == MatchType.GmmrUnrank)
+            if (_MatchManager._CurrentPlayer._PlayerName() == PlayerName && FindObjectOfType<MatchSettings>().GetMatchType() == MatchTypes.GmmrUnrank)
             {
                 StartCoroutine(gat.RevokeGMMR(3, PlayerPrefs.GetString("MyAddress")));
                 StartCoroutine(glogs.LogActionRoutine(PlayerPrefs.GetString("MyAddress"), "You died by a player and lost GMMR"));
@@ -77,7 +77,7 @@ public class InGameStatsManager : MonoBehaviour
         if (CheckPlayer(PlayerName))
         {
             _MatchStadistics[PlayerName]._KillsCount++;
-            if (_MatchManager._CurrentPlayer._PlayerName() == PlayerName && FindObjectOfType<MatchSettings>().GetMatchType() == MatchType.GmmrUnrank)
+            if (_MatchManager._CurrentPlayer._PlayerName() == PlayerName && FindObjectOfType<MatchSettings>().GetMatchType() == MatchTypes.GmmrUnrank)
             {
                 StartCoroutine(CallTransaction());
             }

@@ -1,3 +1,4 @@
+using Assets.Scripts.UI.Demo.Connection;
 using UnityEngine;
 using UnityEngine.UI;
 using Photon.Pun;
@@ -201,7 +202,7 @@ public class InugiSelection : MonoBehaviour
 
     public void SelectCharacter(int characterIndex)
     {
-        if (string.IsNullOrEmpty(FindObjectOfType<ConnectAddr>().myAddr))
+        if (string.IsNullOrEmpty(FindObjectOfType<Connection>().myAddr))
         {
             return;
         }
@@ -247,7 +248,7 @@ public class InugiSelection : MonoBehaviour
 
         if (characterIndex >= 0 && characterIndex < characterAssetIDs.Length)
         {
-            FindObjectOfType<ConnectAddr>().VerifyWalletAssets();
+            FindObjectOfType<Connection>().VerifyWalletAssets();
             return characterAssetIDs[characterIndex];
         }
         else
@@ -267,7 +268,7 @@ public class InugiSelection : MonoBehaviour
 
         if (characterIndex >= 0 && characterIndex < characterAssetIDs.Length)
         {
-            FindObjectOfType<ConnectAddr>().VerifyWalletAssets();
+            FindObjectOfType<Connection>().VerifyWalletAssets();
             return characterAssetIDs[characterIndex];
         }
         else
@@ -303,6 +304,6 @@ public class InugiSelection : MonoBehaviour
     // Condicion de inugi desbloqueado.
     public bool IsInugiInWallet(int inugiAssetID)
     {
-        return FindObjectOfType<ConnectAddr>().validatedIDs.Contains(inugiAssetID);
+        return FindObjectOfType<Connection>().validatedIDs.Contains(inugiAssetID);
     }
 }

@@ -318,7 +318,7 @@ public class MatchManager : MonoBehaviour
                 StartCoroutine(FindObjectOfType<FinishMatchInterface>().ShowResults(false));
                 _MatchContinues = MatchState.MatchFinish;
             }
-            FindObjectOfType<SoundManager>().PlaySound(_ScoreSound, _CurrentPlayer.transform.GetChild(0).position);
+            FindObjectOfType<SoundManager>().PlaySound(_ScoreSound, _CurrentPlayer.transform.GetChild(0).position, false);
             _ManagerUIGamePlay.SetScore(_MyTeamPoints, _EnemyTeamPoints);
         }
     }

@@ -120,7 +120,7 @@ public class PetMenu : MonoBehaviour
         FindObjectOfType<MatchSettings>().SetPlayerPetSkin(0);
     }
 
-    public void LoadDataPet(string pet, int skin)
+    public void LoadDataPet(string pet, int skinCode)
     {
         int _CurrentIndex = 0;
         for (int i = 0; i < _PlayerDataPet.Length; i++)
@@ -132,7 +132,7 @@ public class PetMenu : MonoBehaviour
 
             }
         }
-        _CurrentSkin = skin;
+        _CurrentSkin = skinCode;
 
         for (int i = 0; i < fatherPets.childCount; i++)
         {

@@ -34,7 +34,7 @@ public class PhotonPlayerController : MonoBehaviourPun
         }
         transform.name = _IsABot == false ?_PlayerName() : "Bot" + _View.GetInstanceID();
         _PlayerNameText.text = _PlayerName();
-        if (FindObjectOfType<MatchSettings>().GetMatchType() == MatchTypes.Deathmatch)
+        if (FindObjectOfType<MatchSettings>().GetMatchType() == MatchTypes.DeathMatch)
             _PlayerNameText.color = Color.red;
         else
             _PlayerNameText.color = ((GetTeam() % 2) + 1 == 1) ? Color.red : Color.green;

@@ -30,7 +30,7 @@ public class SpawnPlayers : MonoBehaviourPunCallbacks
                 PhotonNetwork.InstantiateRoomObject("Cavecrasher", _EnemySpawnPoints[i].position, Quaternion.identity);
             }
         }
-        if (FindObjectOfType<MatchSettings>().GetMatchType() == MatchTypes.Deathmatch || FindObjectOfType<MatchSettings>().GetMatchType() == MatchTypes.BossFight)
+        if (FindObjectOfType<MatchSettings>().GetMatchType() == MatchTypes.DeathMatch || FindObjectOfType<MatchSettings>().GetMatchType() == MatchTypes.BossFight)
         {
             _CurrentPlayer = PhotonNetwork.Instantiate(currentPlayer, _NeutralPoints[Mathf.RoundToInt(Random.value * (_NeutralPoints.Length - 1))].position, Quaternion.identity);
         }
@@ -40,7 +40,7 @@ public class SpawnPlayers : MonoBehaviourPunCallbacks
             _CurrentPlayer = PhotonNetwork.Instantiate(currentPlayer, _TeamTwoPoints[Mathf.RoundToInt(Random.value * (_TeamTwoPoints.Length - 1))].position, Quaternion.identity);
         FindObjectOfType<MatchManager>()._CurrentPlayer = _CurrentPlayer.GetComponent<PhotonPlayerController>();
 
-        if (PhotonNetwork.IsMasterClient && FindObjectOfType<MatchSettings>().GetMatchType() == MatchTypes.Deathmatch)
+        if (PhotonNetwork.IsMasterClient && FindObjectOfType<MatchSettings>().GetMatchType() == MatchTypes.DeathMatch)
         {
             for (int i = 0; i < 5 - PhotonNetwork.CountOfPlayers; i++)
             {
@@ -52,7 +52,7 @@ public class SpawnPlayers : MonoBehaviourPunCallbacks
 
     public void ReallocatePlayer()
     {
-        if (FindObjectOfType<MatchSettings>().GetMatchType() == MatchTypes.Deathmatch)
+        if (FindObjectOfType<MatchSettings>().GetMatchType() == MatchTypes.DeathMatch)
         {
             _CurrentPlayer.GetComponent<PhotonPlayerController>().ResetPositionAction(_TeamOnePoints[Mathf.RoundToInt(Random.value * (_TeamOnePoints.Length - 1))].position + Vector3.up * 3);
         }

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Algorand.Unity;
 using Algorand.Unity.Indexer;
-using Assets.Scripts.UI.Demo.Menu;
 using Cysharp.Threading.Tasks;
 using Scripts.GAT;
 using UnityEngine;
