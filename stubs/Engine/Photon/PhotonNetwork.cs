@@ -19,11 +19,7 @@ namespace Photon.Pun
             set => LocalPlayer.NickName = value;
         }
 
-        public static bool IsConnected => PhotonServer.connected;
-
         public static bool IsConnectedAndReady => PhotonServer.connected && !PhotonServer.connecting;
-
-        public static bool InLobby => PhotonServer.inLobby;
 
         public static bool InRoom => PhotonServer.currentRoom != null;
 

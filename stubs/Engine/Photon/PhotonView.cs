@@ -38,7 +38,6 @@ namespace Photon.Pun
         public Player Owner => ownerActorNr == 0 ? null : PhotonServer.FindPlayer(ownerActorNr);
 
         /// <summary>The owner, or the master client for a room or scene object.</summary>
-        public Player Controller => Owner ?? PhotonServer.MasterClient();
 
         /// <summary>True for the owner, for the master client on a room object, and always without a connection.</summary>
         public bool IsMine

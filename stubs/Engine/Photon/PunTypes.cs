@@ -40,8 +40,6 @@ namespace Photon.Pun
 
         public bool IsWriting { get; }
 
-        public bool IsReading => !IsWriting;
-
         public void SendNext(object obj)
         {
             if (!IsWriting)
@@ -78,7 +76,5 @@ namespace Photon.Pun
             this.timestamp = timestamp;
             photonView = view;
         }
-
-        public double SentServerTime => (uint)timestamp / 1000.0;
     }
 }

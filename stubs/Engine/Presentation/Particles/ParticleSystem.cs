@@ -101,15 +101,6 @@ namespace UnityEngine
 
         public bool isStopped => !playing;
 
-        public int particleCount
-        {
-            get
-            {
-                RemoveDead();
-                return particleDeaths.Count;
-            }
-        }
-
         public void Play() => Play(true);
 
         public void Play(bool withChildren)

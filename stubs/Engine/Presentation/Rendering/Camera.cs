@@ -8,18 +8,6 @@ namespace UnityEngine
         private float nearClip = 0.3f;
         private float aspectRatio = 16f / 9f;
 
-        public float fieldOfView
-        {
-            get => verticalFieldOfView;
-            set => verticalFieldOfView = value;
-        }
-
-        public float nearClipPlane
-        {
-            get => nearClip;
-            set => nearClip = value;
-        }
-
         public float aspect
         {
             get => aspectRatio;

@@ -182,7 +182,7 @@ namespace UnityEngine
                 if (!endOfFrame && c.yieldFrame >= Time.frameCount) continue;
                 bool wait = c.waitingOn switch
                 {
-                    WaitForSeconds _ => Time.time < c.resumeAt,
+                    WaitForSeconds _ => Time.time + 1e-5f < c.resumeAt,
                     YieldInstruction y => y.KeepWaiting,
                     _ => false
                 };
@@ -229,7 +229,7 @@ namespace UnityEngine
                     timers.Remove(t);
                     continue;
                 }
-                if (Time.time < t.at || !timers.Contains(t)) continue;
+                if (Time.time + 1e-5f < t.at || !timers.Contains(t)) continue;
                 if (t.rate > 0f) t.at += t.rate;
                 else timers.Remove(t);
                 Messages.Call(t.owner, t.method);

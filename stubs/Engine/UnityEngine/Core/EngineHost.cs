@@ -134,6 +134,25 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>Delivers OnCollisionEnter/Stay/Exit to the scripts of <paramref name="self"/>'s object, as <paramref name="other"/> touches it.</summary>
+        public static void Collide(string message, Collider self, Collider other) => Send(self.gameObject, message, Collision.Between(self, other));
+
+        /// <summary>Delivers OnTriggerEnter/Stay/Exit to the scripts of <paramref name="self"/>'s object, as <paramref name="other"/> enters it.</summary>
+        public static void Trigger(string message, Collider self, Collider other) => Send(self.gameObject, message, other);
+
+        public static void SetKey(KeyCode key, bool down) => Input.SetKey(key, down);
+        public static void SetButton(string buttonName, bool down) => Input.SetButton(buttonName, down);
+        public static void SetAxis(string axisName, float value) => Input.SetAxis(axisName, value);
+
+        /// <summary>An Input System callback as the action would pass it to its handler.</summary>
+        public static InputSystem.InputAction.CallbackContext InputContext(object value, InputSystem.InputActionPhase phase)
+        {
+            return InputSystem.InputAction.CallbackContext.Create(value, phase);
+        }
+
+        public static void SetLayerName(int layer, string name) => LayerMask.SetLayerName(layer, name);
+        public static void SetRandomSeed(int seed) => Random.SetSeed(seed);
+
         internal static void Post(Action action) => posted.Enqueue((Time.frameCount, action));
 
         internal static void AddLog(string line)

@@ -107,8 +107,6 @@ namespace UnityEngine
 
         public static T FindAnyObjectByType<T>() where T : Object => FindObjectOfType<T>();
 
-        public static T FindFirstObjectByType<T>() where T : Object => FindObjectOfType<T>();
-
         public static T[] FindObjectsOfType<T>() where T : Object => LiveObjects(false).OfType<T>().ToArray();
 
         public static T[] FindObjectsOfType<T>(bool includeInactive) where T : Object => LiveObjects(includeInactive).OfType<T>().ToArray();

@@ -22,7 +22,7 @@ namespace UnityEngine
             {
                 foreach (FieldInfo f in t.GetFields(Fields))
                 {
-                    if (f.IsInitOnly || f.IsNotSerialized || !(f.IsPublic || f.IsDefined(typeof(SerializeField), true))) continue;
+                    if (f.IsInitOnly || (f.Attributes & FieldAttributes.NotSerialized) != 0 || !(f.IsPublic || f.IsDefined(typeof(SerializeField), true))) continue;
                     if (IsSerializable(f.FieldType)) yield return f;
                 }
             }
@@ -34,7 +34,7 @@ namespace UnityEngine
             if (t.IsArray) return t.GetArrayRank() == 1 && IsSerializable(t.GetElementType());
             if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return IsSerializable(t.GetGenericArguments()[0]);
             if (typeof(Delegate).IsAssignableFrom(t) || t.Namespace?.StartsWith("System") == true) return false;
-            return t.Assembly == engine || t.IsSerializable || t.IsDefined(typeof(SerializableAttribute), false);
+            return t.Assembly == engine || (t.Attributes & TypeAttributes.Serializable) != 0;
         }
 
         internal static void ApplyDefaults(object target, int depth = 0)
@@ -77,7 +77,7 @@ namespace UnityEngine
                 if (t == typeof(Object) || t == typeof(Component) || t == typeof(Behaviour) || t == typeof(MonoBehaviour) || t == typeof(GameObject)) continue;
                 foreach (FieldInfo f in t.GetFields(Fields))
                 {
-                    if (f.IsNotSerialized) continue;
+                    if ((f.Attributes & FieldAttributes.NotSerialized) != 0) continue;
                     if (!engineType && (f.IsInitOnly || !(f.IsPublic || f.IsDefined(typeof(SerializeField), true)) || !IsSerializable(f.FieldType))) continue;
                     f.SetValue(to, Copy(f.GetValue(from), map, engineType));
                 }
@@ -121,7 +121,7 @@ namespace UnityEngine
             if (t.IsValueType) clone = System.Runtime.CompilerServices.RuntimeHelpers.GetObjectValue(value);
             foreach (FieldInfo f in AllFields(t))
             {
-                if (!f.IsNotSerialized) f.SetValue(clone, Copy(f.GetValue(value), map, engineOwned || t.Assembly == engine));
+                if ((f.Attributes & FieldAttributes.NotSerialized) == 0) f.SetValue(clone, Copy(f.GetValue(value), map, engineOwned || t.Assembly == engine));
             }
             return clone;
         }
