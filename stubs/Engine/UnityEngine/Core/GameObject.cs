@@ -66,12 +66,13 @@ namespace UnityEngine
             }
             if (type == typeof(RectTransform))
             {
+                Transform plain = transform;
                 RectTransform rect = new RectTransform();
-                rect.CopyFrom(transform);
+                rect.CopyFrom(plain);
                 rect.gameObject = this;
                 components[0] = rect;
                 foreach (Transform child in rect.children) child.parentTransform = rect;
-                if (rect.parentTransform != null) rect.parentTransform.children[rect.parentTransform.children.IndexOf(transform)] = rect;
+                if (rect.parentTransform != null) rect.parentTransform.children[rect.parentTransform.children.IndexOf(plain)] = rect;
                 return rect;
             }
             Component c = (Component)Activator.CreateInstance(type, true);
