@@ -34,7 +34,7 @@ namespace UnityEngine
             if (t.IsArray) return t.GetArrayRank() == 1 && IsSerializable(t.GetElementType());
             if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return IsSerializable(t.GetGenericArguments()[0]);
             if (typeof(Delegate).IsAssignableFrom(t) || t.Namespace?.StartsWith("System") == true) return false;
-            return t.Assembly == engine || (t.Attributes & TypeAttributes.Serializable) != 0;
+            return t.IsValueType && t.Assembly == engine || (t.Attributes & TypeAttributes.Serializable) != 0;
         }
 
         internal static void ApplyDefaults(object target, int depth = 0)
