@@ -173,7 +173,7 @@ namespace UnityEngine
             }
             foreach (MonoBehaviour mb in LiveComponents().OfType<MonoBehaviour>().Where(m => !m.started))
             {
-                if (mb.started || !Live(mb)) continue;
+                if (!Live(mb)) continue;
                 mb.started = true;
                 Messages.Call(mb, "Start");
             }
@@ -238,7 +238,7 @@ namespace UnityEngine
                 Messages.Call(c, "Awake");
             }
             if (c.destroyed) return;
-            bool enable = active && c.IsEnabledForLifecycle && c.owner.activeInHierarchy;
+            bool enable = active && c.IsEnabledForLifecycle;
             if (enable && !c.enableCalled)
             {
                 c.enableCalled = true;
