@@ -1,8 +1,14 @@
-// Stand-in for the network underneath the web clients (UnityWebRequest, RestClient, IndexerClient): the one
-// place where a request is "sent". For now no request reaches any host: every request ends, on a later frame,
-// as a connection error, as it would with no network.
+// Stand-in for the network underneath the web clients (UnityWebRequest, RestClient, IndexerClient): the one place
+// where a request is sent. Every origin the game's code names is replaced by the stand-in services' origin in the
+// SERVICES_URL environment variable (a loopback address such as http://127.0.0.1:5080), keeping path and query, and
+// the request is made over real HTTP off the main loop. When SERVICES_URL is unset or not a loopback address, no
+// request leaves the machine: each ends as a connection error, as with no network. Either way the answer reaches the
+// caller on the main loop on a later frame; answers to requests sent before an engine reset are dropped.
 using System;
 using System.Collections.Generic;
+using System.Net.Http;
+using System.Net.Http.Headers;
+using System.Threading.Tasks;
 
 namespace UnityEngine.Networking
 {
@@ -27,15 +33,79 @@ namespace UnityEngine.Networking
     /// <summary>Sends requests for every web client stand-in and calls back on the main loop on a later frame.</summary>
     internal static class WebTransport
     {
+        internal const string Setting = "SERVICES_URL";
+
+        private static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
+        private static int generation;
+
+        static WebTransport()
+        {
+            EngineHost.Resetting += () => generation++;
+        }
+
         /// <summary>
         /// Sends one request. <paramref name="done"/> runs on the main loop on a later frame, never inside this call.
-        /// Until the stand-in services are wired in, every request answers as a connection error.
         /// </summary>
         internal static void Send(string method, string url, IDictionary<string, string> headers, byte[] body,
             Action<WebReply> done)
         {
-            WebReply reply = WebReply.ConnectionError();
-            EngineHost.Post(() => done(reply));
+            int sent = generation;
+            if (!Uri.TryCreate(Environment.GetEnvironmentVariable(Setting), UriKind.Absolute, out Uri origin) ||
+                !origin.IsLoopback)
+            {
+                Answer(sent, done, WebReply.ConnectionError());
+                return;
+            }
+            HttpRequestMessage request = new HttpRequestMessage(new HttpMethod(method),
+                origin.GetLeftPart(UriPartial.Authority) + new Uri(url).PathAndQuery);
+            if (body != null)
+            {
+                request.Content = new ByteArrayContent(body);
+            }
+            foreach (KeyValuePair<string, string> header in headers)
+            {
+                if (!header.Key.Equals("Content-Type", StringComparison.OrdinalIgnoreCase))
+                {
+                    request.Headers.TryAddWithoutValidation(header.Key, header.Value);
+                }
+                else if (request.Content != null)
+                {
+                    request.Content.Headers.ContentType = MediaTypeHeaderValue.Parse(header.Value);
+                }
+            }
+            Task.Run(async () =>
+            {
+                WebReply reply;
+                try
+                {
+                    using (HttpResponseMessage response = await client.SendAsync(request))
+                    {
+                        reply = new WebReply
+                        {
+                            connected = true,
+                            statusCode = (long)response.StatusCode,
+                            statusText = response.ReasonPhrase,
+                            body = await response.Content.ReadAsByteArrayAsync()
+                        };
+                    }
+                }
+                catch (Exception e) when (e is HttpRequestException || e is TaskCanceledException)
+                {
+                    reply = WebReply.ConnectionError();
+                }
+                Answer(sent, done, reply);
+            });
+        }
+
+        private static void Answer(int sent, Action<WebReply> done, WebReply reply)
+        {
+            EngineHost.Post(() =>
+            {
+                if (sent == generation)
+                {
+                    done(reply);
+                }
+            });
         }
     }
 }
