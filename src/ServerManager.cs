@@ -133,7 +133,7 @@ public class ServerManager : MonoBehaviour
 
         WWWForm post = new WWWForm();
         post.AddField("address", _myAdressString);
-        post.AddField("nickname", PlayerPrefs.GetString("Address"));
+        post.AddField("nickname", PlayerPrefs.GetString("MyAddress"));
         UnityWebRequest www = UnityWebRequest.Post("http://203.0.113.10/src/createplayer.php", post);
         yield return www.SendWebRequest();
 
@@ -157,9 +157,9 @@ public class ServerManager : MonoBehaviour
 
                     CurrentUser = new LoginResultData();
                     CurrentUser.currentData = new LoginResultCurrentData();
-                    CurrentUser.address = PlayerPrefs.GetString("Address");
+                    CurrentUser.address = PlayerPrefs.GetString("MyAddress");
                     CurrentUser._id = _TempData._id;
-                    CurrentUser.nickname = PlayerPrefs.GetString("Address").Trim();
+                    CurrentUser.nickname = PlayerPrefs.GetString("MyAddress").Trim();
                     SetCurrentUser();
                     ShowMainMenu();
                 }
@@ -231,6 +231,16 @@ public class ServerManager : MonoBehaviour
 
     private void ShowMainMenu()
     {
+        LoadingSection.SetActive(false);
+        for (int i = 0; i < LoginSection.Length; i++)
+        {
+            LoginSection[i].SetActive(false);
+        }
+        for (int i = 0; i < RegisterSection.Length; i++)
+        {
+            RegisterSection[i].SetActive(false);
+        }
+        _PhotonConnectToServer.StartConnect();
     }
 
     private void ShowRegisterMenu()
