@@ -130,7 +130,7 @@ public class PhotonCreateOrJoinRoom : MonoBehaviourPunCallbacks
 
             PhotonNetwork.AutomaticallySyncScene = true;
             isVersusMatch = isVersus;
-            FindObjectOfType<MatchSettings>()._MatchType = isVersus ? MatchTypes.Versus : MatchTypes.Ganadora;
+            FindObjectOfType<MatchSettings>()._MatchType = isVersus ? MatchTypes.Versus : MatchTypes.BossFight;
             ExitGames.Client.Photon.Hashtable Room = new ExitGames.Client.Photon.Hashtable();
             Room.Add(GAME_MODE_PROP_KEY, FindObjectOfType<MatchSettings>()._MatchType.ToString());
             PhotonNetwork.JoinRandomRoom(Room);
@@ -139,7 +139,7 @@ public class PhotonCreateOrJoinRoom : MonoBehaviourPunCallbacks
     public void CreateRoom()
     {
         RoomOptions roomOptions = new RoomOptions();
-        FindObjectOfType<MatchSettings>()._MatchType = isVersusMatch ? MatchTypes.Versus : MatchTypes.Ganadora;
+        FindObjectOfType<MatchSettings>()._MatchType = isVersusMatch ? MatchTypes.Versus : MatchTypes.BossFight;
         ExitGames.Client.Photon.Hashtable Room = new ExitGames.Client.Photon.Hashtable();
         Room.Add(GAME_MODE_PROP_KEY, FindObjectOfType<MatchSettings>()._MatchType.ToString());
         roomOptions.CustomRoomPropertiesForLobby = new string[] { GAME_MODE_PROP_KEY };

@@ -19,7 +19,7 @@ namespace Photon.Pun
             set => LocalPlayer.NickName = value;
         }
 
-        public static bool IsConnectedAndReady => PhotonServer.connected && !PhotonServer.connecting;
+        public static bool IsConnectedAndReady => PhotonServer.connected && !PhotonServer.busy;
 
         public static bool InRoom => PhotonServer.currentRoom != null;
 
@@ -54,7 +54,7 @@ namespace Photon.Pun
 
         public static bool ConnectUsingSettings()
         {
-            if (PhotonServer.connecting || PhotonServer.connected)
+            if (PhotonServer.busy || PhotonServer.connected)
             {
                 Debug.LogWarning("ConnectUsingSettings() failed: the client can only connect while disconnected.");
                 return false;
@@ -65,40 +65,36 @@ namespace Photon.Pun
 
         public static void Disconnect()
         {
-            if (!PhotonServer.connecting && !PhotonServer.connected) return;
+            if (!PhotonServer.busy && !PhotonServer.connected) return;
             PhotonServer.Disconnect();
         }
 
         public static bool JoinLobby()
         {
-            if (!PhotonServer.ReadyForMatchmaking("JoinLobby")) return false;
-            // Joining the lobby comes with the lobby issue.
-            return false;
+            if (!PhotonServer.Ready("JoinLobby", true)) return false;
+            PhotonServer.JoinLobby();
+            return true;
         }
 
         public static bool JoinRandomRoom(Hashtable expectedCustomRoomProperties, int expectedMaxPlayers = 0)
         {
-            if (!PhotonServer.ReadyForMatchmaking("JoinRandomRoom")) return false;
-            // Matchmaking comes with the lobby issue.
-            return false;
+            if (!PhotonServer.Ready("JoinRandomRoom", true)) return false;
+            PhotonServer.JoinRandomRoom(expectedCustomRoomProperties, expectedMaxPlayers);
+            return true;
         }
 
         public static bool CreateRoom(string roomName, RoomOptions roomOptions = null, TypedLobby typedLobby = null, string[] expectedUsers = null)
         {
-            if (!PhotonServer.ReadyForMatchmaking("CreateRoom")) return false;
-            // Creating rooms comes with the lobby issue.
-            return false;
+            if (!PhotonServer.Ready("CreateRoom", true)) return false;
+            PhotonServer.CreateRoom(roomName, roomOptions);
+            return true;
         }
 
         public static bool LeaveRoom(bool becomeInactive = true)
         {
-            if (!InRoom)
-            {
-                Debug.LogWarning("LeaveRoom() called while not in a room.");
-                return false;
-            }
-            // Leaving comes with the lobby issue.
-            return false;
+            if (!InRoom || !PhotonServer.Ready("LeaveRoom", false)) return false;
+            PhotonServer.LeaveRoom();
+            return true;
         }
 
         public static GameObject Instantiate(string prefabName, Vector3 position, Quaternion rotation, byte group = 0, object[] data = null)

@@ -37,8 +37,6 @@ namespace Photon.Pun
         /// <summary>The player who instantiated this object; null for a room or scene object.</summary>
         public Player Owner => ownerActorNr == 0 ? null : PhotonServer.FindPlayer(ownerActorNr);
 
-        /// <summary>The owner, or the master client for a room or scene object.</summary>
-
         /// <summary>True for the owner, for the master client on a room object, and always without a connection.</summary>
         public bool IsMine
         {

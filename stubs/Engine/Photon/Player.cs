@@ -1,5 +1,4 @@
-// Stand-in for Photon.Realtime.Player (a client in a room): name, actor number, custom properties.
-using ExitGames.Client.Photon;
+// Stand-in for Photon.Realtime.Player (a client in a room): name and actor number.
 using Photon.Pun;
 
 namespace Photon.Realtime
@@ -19,8 +18,6 @@ namespace Photon.Realtime
 
         public string NickName { get; set; }
 
-        public Hashtable CustomProperties { get; internal set; } = new Hashtable();
-
         public bool IsMasterClient
         {
             get
@@ -29,14 +26,6 @@ namespace Photon.Realtime
                 if (room != null) return room.MasterClientId == ActorNumber;
                 return IsLocal && PhotonNetwork.IsMasterClient;
             }
-        }
-
-        // The change is kept at once; telling the room's other clients comes with the room flow.
-        public bool SetCustomProperties(Hashtable propertiesToSet)
-        {
-            if (propertiesToSet == null) return false;
-            CustomProperties.Merge(propertiesToSet);
-            return true;
         }
     }
 }

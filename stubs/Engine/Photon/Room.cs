@@ -36,7 +36,6 @@ namespace Photon.Realtime
             isOpen = options.IsOpen;
             isVisible = options.IsVisible;
             EmptyRoomTtl = options.EmptyRoomTtl;
-            PlayerTtl = options.PlayerTtl;
             PropertiesListedInLobby = options.CustomRoomPropertiesForLobby ?? new string[0];
             customProperties.Merge(options.CustomRoomProperties);
         }
@@ -67,16 +66,11 @@ namespace Photon.Realtime
 
         public int EmptyRoomTtl { get; set; }
 
-        public int PlayerTtl { get; set; }
-
         internal string[] PropertiesListedInLobby { get; }
 
-        public bool SetCustomProperties(Hashtable propertiesToSet)
-        {
-            if (propertiesToSet == null) return false;
-            customProperties.Merge(propertiesToSet);
-            return true;
-        }
+        // The server's bookkeeping: the last actor number given out, and when the last player left.
+        internal int lastActorNumber;
+        internal float emptySince;
     }
 
     public class RoomOptions
@@ -84,7 +78,6 @@ namespace Photon.Realtime
         public bool IsVisible { get; set; } = true;
         public bool IsOpen { get; set; } = true;
         public int MaxPlayers;
-        public int PlayerTtl;
         public int EmptyRoomTtl;
         public Hashtable CustomRoomProperties;
         public string[] CustomRoomPropertiesForLobby = new string[0];
@@ -100,7 +93,7 @@ namespace Photon.Realtime
     public enum DisconnectCause
     {
         None,
-        ExceptionOnConnect,
+        CustomAuthenticationFailed,
         DisconnectByClientLogic
     }
 }

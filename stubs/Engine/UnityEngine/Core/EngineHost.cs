@@ -20,6 +20,7 @@ namespace UnityEngine
         private static readonly MainLoopContext context = new MainLoopContext();
         private static readonly List<string> log = new List<string>();
         private static int suspended;
+        private static bool quitSent;
         internal static bool buildingPrefab;
         private static (string name, LoadSceneMode mode)? pendingScene;
 
@@ -46,6 +47,7 @@ namespace UnityEngine
             Invoker.Clear();
             log.Clear();
             suspended = 0;
+            quitSent = false;
             pendingScene = null;
             RequestedScene = null;
             Time.Reset();
@@ -185,6 +187,11 @@ namespace UnityEngine
             Coroutines.Step(false);
             Dispatch("LateUpdate");
             Coroutines.Step(true);
+            if (Application.quitRequested && !quitSent)
+            {
+                quitSent = true;
+                Dispatch("OnApplicationQuit");
+            }
             ProcessDestroy();
             if (pendingScene is var (name, mode))
             {
