@@ -92,7 +92,12 @@ namespace Photon.Pun
 
         public static bool LeaveRoom(bool becomeInactive = true)
         {
-            if (!InRoom || !PhotonServer.Ready("LeaveRoom", false)) return false;
+            if (!InRoom)
+            {
+                Debug.LogWarning("LeaveRoom() called while not in a room.");
+                return false;
+            }
+            if (!PhotonServer.Ready("LeaveRoom", false)) return false;
             PhotonServer.LeaveRoom();
             return true;
         }

@@ -33,10 +33,17 @@ namespace UnityEngine
         /// <summary>Every message logged through Debug since the last reset, as "Log: text", "Warning: text" or "Error: text".</summary>
         public static IReadOnlyList<string> Log => log;
 
+        /// <summary>The URLs the game opened through Application.OpenURL since the last reset.</summary>
+        public static IReadOnlyList<string> OpenedUrls => Application.openedUrls;
+
         /// <summary>Drops every object, scene builder, prefab, timer and pending callback, and starts time at zero.</summary>
         public static void Reset()
         {
-            foreach (GameObject go in sceneObjects.ToArray()) go.destroyed = true;
+            foreach (GameObject go in sceneObjects.ToArray())
+            {
+                go.destroyed = true;
+                foreach (Component c in go.components) c.destroyed = true;
+            }
             sceneObjects.Clear();
             scriptableObjects.Clear();
             sceneBuilders.Clear();
