@@ -20,6 +20,7 @@ namespace UnityEngine
         private static readonly MainLoopContext context = new MainLoopContext();
         private static readonly List<string> log = new List<string>();
         private static int suspended;
+        private static bool quitSent;
         internal static bool buildingPrefab;
         private static (string name, LoadSceneMode mode)? pendingScene;
 
@@ -31,6 +32,9 @@ namespace UnityEngine
 
         /// <summary>Every message logged through Debug since the last reset, as "Log: text", "Warning: text" or "Error: text".</summary>
         public static IReadOnlyList<string> Log => log;
+
+        /// <summary>The URLs the game opened through Application.OpenURL since the last reset.</summary>
+        public static IReadOnlyList<string> OpenedUrls => Application.openedUrls;
 
         /// <summary>Drops every object, scene builder, prefab, timer and pending callback, and starts time at zero.</summary>
         public static void Reset()
@@ -50,6 +54,7 @@ namespace UnityEngine
             Invoker.Clear();
             log.Clear();
             suspended = 0;
+            quitSent = false;
             pendingScene = null;
             RequestedScene = null;
             Time.Reset();
@@ -189,6 +194,11 @@ namespace UnityEngine
             Coroutines.Step(false);
             Dispatch("LateUpdate");
             Coroutines.Step(true);
+            if (Application.quitRequested && !quitSent)
+            {
+                quitSent = true;
+                Dispatch("OnApplicationQuit");
+            }
             ProcessDestroy();
             if (pendingScene is var (name, mode))
             {
