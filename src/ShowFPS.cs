@@ -14,6 +14,7 @@ public class ShowFPS : MonoBehaviour
     void Update()
     {
         deltaTime += (Time.unscaledDeltaTime - Time.deltaTime) * 0.1f;
+        CalcularFPS();
     }
 
     void CalcularFPS()
