@@ -35,7 +35,11 @@ namespace UnityEngine
         /// <summary>Drops every object, scene builder, prefab, timer and pending callback, and starts time at zero.</summary>
         public static void Reset()
         {
-            foreach (GameObject go in sceneObjects.ToArray()) go.destroyed = true;
+            foreach (GameObject go in sceneObjects.ToArray())
+            {
+                go.destroyed = true;
+                foreach (Component c in go.components) c.destroyed = true;
+            }
             sceneObjects.Clear();
             scriptableObjects.Clear();
             sceneBuilders.Clear();
