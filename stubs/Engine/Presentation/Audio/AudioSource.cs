@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.AudioSource (engine audio): keeps state only, plays no sound. Play() makes isPlaying
-// true until Pause() or the end of a non-looping clip that has a length; PlayOneShot records each clip it was given.
+// true until Pause() or the end of a non-looping clip that has a length; PlayOneShot records each clip it was given, with its volume scale.
 using System;
 using System.Collections.Generic;
 
@@ -13,7 +13,7 @@ namespace UnityEngine
         private bool sourceLoop;
         [NonSerialized] private bool playing;
         [NonSerialized] private float playTime;
-        [NonSerialized] private List<AudioClip> oneShots = new List<AudioClip>();
+        [NonSerialized] private List<(AudioClip clip, float volumeScale)> oneShots = new List<(AudioClip, float)>();
 
         public AudioClip clip
         {
@@ -41,8 +41,8 @@ namespace UnityEngine
 
         public bool isPlaying => playing;
 
-        // The clips given to PlayOneShot, oldest first, for the host and tests to read.
-        internal IReadOnlyList<AudioClip> OneShots => oneShots ??= new List<AudioClip>();
+        // The clips given to PlayOneShot with their volume scales, oldest first, for the host and tests to read.
+        internal IReadOnlyList<(AudioClip clip, float volumeScale)> OneShots => oneShots ??= new List<(AudioClip, float)>();
 
         public void Play()
         {
@@ -67,7 +67,7 @@ namespace UnityEngine
             {
                 return;
             }
-            (oneShots ??= new List<AudioClip>()).Add(clip);
+            (oneShots ??= new List<(AudioClip, float)>()).Add((clip, volumeScale));
         }
 
         internal override void EngineUpdate()

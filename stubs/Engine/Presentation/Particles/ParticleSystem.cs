@@ -144,6 +144,16 @@ namespace UnityEngine
             }
         }
 
+        // The particles given by Emit that still live, for the host and tests to read.
+        internal int EmittedAlive
+        {
+            get
+            {
+                RemoveDead();
+                return Deaths.Count;
+            }
+        }
+
         private List<float> Deaths => particleDeaths ??= new List<float>();
 
         private IEnumerable<ParticleSystem> Systems(bool withChildren)
