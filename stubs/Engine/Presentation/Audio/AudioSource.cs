@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.AudioSource (engine audio): keeps state only, plays no sound. Play() makes isPlaying
-// true until Pause() or the end of a non-looping clip that has a length; PlayOneShot records each clip it was given, with its volume scale.
+// true until Pause() or the end of a non-looping clip that has a length; PlayOneShot records each clip it was given
+// with its volume scale.
 using System;
 using System.Collections.Generic;
 
