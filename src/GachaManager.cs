@@ -109,24 +109,28 @@ public class GachaManager : MonoBehaviour
     {
         if (drop.Rank == "Common")
         {
+            currentParticlePrefab = commonParticlePrefab;
             lootBoxBlue.SetActive(true);
             lootBoxPurple.SetActive(false);
             lootBoxRed.SetActive(false);
         }
         else if (drop.Rank == "Uncommon")
         {
+            currentParticlePrefab = uncommonParticlePrefab;
             lootBoxBlue.SetActive(true);
             lootBoxPurple.SetActive(false);
             lootBoxRed.SetActive(false);
         }
         else if (drop.Rank == "Epic")
         {
+            currentParticlePrefab = epicParticlePrefab;
             lootBoxBlue.SetActive(false);
             lootBoxPurple.SetActive(true);
             lootBoxRed.SetActive(false);
         }
         else if (drop.Rank == "Legendary")
         {
+            currentParticlePrefab = legendaryParticlePrefab;
             lootBoxBlue.SetActive(false);
             lootBoxPurple.SetActive(false);
             lootBoxRed.SetActive(true);
