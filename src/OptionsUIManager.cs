@@ -45,8 +45,8 @@ public class OptionsUIManager : MonoBehaviour
 
     void SetVariable()
     {
-        _QualitySettingsIndex = PlayerPrefs.GetInt("Quality", 0);
-        AntialiasingIndex = PlayerPrefs.GetInt("Antialiasing", 0);
+        _QualitySettingsIndex = PlayerPrefs.GetInt("Quality", 5);
+        AntialiasingIndex = PlayerPrefs.GetInt("AntiAliasing", 0);
         AnisotropicIndex = PlayerPrefs.GetInt("Anisotropic", 2);
         BloomIndex = PlayerPrefs.GetInt("Bloom", 0);
 

@@ -117,7 +117,7 @@ public class PetMenu : MonoBehaviour
             if(_PetInstanceUI[i].childCount > 0)
             _PetInstanceUI[i].GetChild(0).GetComponent<PetSkinControl>().SetSkins(Code);
         }
-        FindObjectOfType<MatchSettings>().SetPlayerPetSkin(0);
+        FindObjectOfType<MatchSettings>().SetPlayerPetSkin(Code);
     }
 
     public void LoadDataPet(string pet, int skinCode)
