@@ -255,7 +255,7 @@ public class MenuTests : ServicesTest
             views = Hidden(typeof(CustomizationMenu)).GetComponent<CustomizationMenu>();
             (views._Views, views._ViewsButtonText, views._NotSelectedColor) = (Objects(3), Many<TextMeshProUGUI>(3), Color.black);
         });
-        List<AudioClip> Shots() => Get<List<AudioClip>>(upgrade.audioSource, "oneShots");
+        List<AudioClip> Shots() => upgrade.audioSource.OneShots.Select(s => s.clip).ToList();
         void Shows(string title, int view, float damage)
         {
             Assert.Equal("Customize your " + title + " Weapon", menu._TitleBack.text);
