@@ -72,7 +72,7 @@ public class AiLocomotion : MonoBehaviour
         }
 
 
-        inputReader.Move = new Vector2 (0, Mathf.Clamp(agent.velocity.z, -1, 1));
+        inputReader.Move = new Vector2 (0, Mathf.Clamp(transform.InverseTransformDirection(agent.velocity).z, -1, 1));
         _LastPosition = transform.position;
     }
 

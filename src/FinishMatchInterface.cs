@@ -78,6 +78,7 @@ public class FinishMatchInterface : MonoBehaviour
     void ReceiveStadisticts(PlayerStadistics _Stats, bool _IsVictory)
     {
         dataUser = GameObject.FindGameObjectWithTag("LocalData").GetComponent<DataUser>();
+        dataUser.ReceiveStadisticts(_Stats, _IsVictory);
     }
 
     void VictoryImg(bool victory)

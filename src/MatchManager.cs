@@ -184,7 +184,7 @@ public class MatchManager : MonoBehaviour
     {
         if (MatchID == "Null")
         {
-            _CurrentPlayer._IsMaster();
+            if (_CurrentPlayer._IsMaster()) StartCoroutine(RegisterMatchPost());
         }
     }
     private void CheckMatchReportedOnDatabase()
@@ -271,7 +271,7 @@ public class MatchManager : MonoBehaviour
             ReportMatchGameData SaveData = new ReportMatchGameData();
             SaveData.playerId = _StadisticsPlayers.Key;
             SaveData.stadistics = _StadisticsPlayers.Value;
-            
+            GetData.gameData.Add(SaveData);
         }
         
         _Form.AddField("gameData", JsonUtility.ToJson(GetData));

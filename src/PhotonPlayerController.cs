@@ -93,7 +93,7 @@ public class PhotonPlayerController : MonoBehaviourPun
 
     public int GetTeam()
     {
-        return 1;
+        return _IsABot ? 2 : (_View.Owner.ActorNumber % 2) + 1;
     }
 
     public void ResetPositionAction(Vector3 _GetPlayerPosition)
@@ -240,9 +240,8 @@ public class PhotonPlayerController : MonoBehaviourPun
 
         FindObjectOfType<InGameStatsManager>().CheckKill(_Data);
         FindObjectOfType<InGameStatsManager>().UpdateDeaths(_PlayerName());
-        FindObjectOfType<MatchManager>().CheckGameStatus();
-        
         _HealthManager.Death();
+        FindObjectOfType<MatchManager>().CheckGameStatus();
     }
 
     public void ReviveAction()

@@ -42,7 +42,7 @@ public class SpawnPlayers : MonoBehaviourPunCallbacks
 
         if (PhotonNetwork.IsMasterClient && FindObjectOfType<MatchSettings>().GetMatchType() == MatchTypes.DeathMatch)
         {
-            for (int i = 0; i < 5 - PhotonNetwork.CountOfPlayers; i++)
+            for (int i = 0; i < 5 - PhotonNetwork.CurrentRoom.PlayerCount; i++)
             {
                 PhotonNetwork.InstantiateRoomObject("Bot1", _TeamTwoPoints[Mathf.RoundToInt(Random.value * (_TeamTwoPoints.Length - 1))].position, Quaternion.identity);
             }
