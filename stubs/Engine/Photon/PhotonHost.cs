@@ -4,6 +4,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using Photon.Realtime;
+using UnityEngine;
 
 namespace Photon.Pun
 {
@@ -33,6 +34,10 @@ namespace Photon.Pun
             PhotonServer.Exit(room, player);
             Tell(room, c => c.OnPlayerLeftRoom(player));
         }
+
+        /// <summary>What a remote player's PhotonNetwork.Instantiate makes on this client: the registered prefab, owned by that player.</summary>
+        public static GameObject Instantiate(Player owner, string prefabName, Vector3 position, Quaternion rotation) =>
+            PhotonServer.Spawn(prefabName, position, rotation, owner, null);
 
         /// <summary>The next connect request fails its custom authentication with <paramref name="message"/>.</summary>
         public static void FailNextAuthentication(string message) => PhotonServer.authenticationFailure = message;

@@ -159,6 +159,9 @@ namespace UnityEngine
             return InputSystem.InputAction.CallbackContext.Create(value, phase);
         }
 
+        /// <summary>The root motion <paramref name="animator"/>'s clips make each frame, until set again.</summary>
+        public static void SetRootMotion(Animator animator, Vector3 deltaPositionPerFrame) => animator.SetRootMotion(deltaPositionPerFrame, Quaternion.identity);
+
         public static void SetLayerName(int layer, string name) => LayerMask.SetLayerName(layer, name);
         public static void SetRandomSeed(int seed) => Random.SetSeed(seed);
 
