@@ -21,7 +21,7 @@ public abstract class MatchTest : ServicesTest
     protected readonly PlayerDataPet[] pets;
     protected readonly AudioClip hitSound = Clip("Hit"), deathSound = Clip("Death");
     protected string Pet = "Tierra";
-    private readonly GameObject bullet;
+    private GameObject bullet;
     protected MatchSettings settings;
     protected DataUser user;
     protected MatchManager match;
@@ -32,7 +32,6 @@ public abstract class MatchTest : ServicesTest
 
     protected MatchTest()
     {
-        PlayerPrefs.SetString("MyAddress", Wallet);
         GameObject pet = EngineHost.RegisterPrefab("Pet", PetPrefab);
         pets = DataUserVariables.InugiCodes.Select(name =>
         {
@@ -40,6 +39,13 @@ public abstract class MatchTest : ServicesTest
             (data.NamePet, data.petGamePlay, data.powerUI, data.countdownTimer) = (name, pet, Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero), 15);
             return data;
         }).ToArray();
+    }
+
+    /// <summary>Puts the local client (Nick) in a room with the <paramref name="remotes"/>, and loads the match scene of
+    /// <paramref name="type"/>; its scripts start, and the local character spawns, on the first step.</summary>
+    protected void LoadMatch(MatchTypes type, params string[] remotes)
+    {
+        PlayerPrefs.SetString("MyAddress", Wallet);
         GameObject impact = EngineHost.RegisterPrefab("Impact", () => new GameObject());
         bullet = EngineHost.RegisterPrefab("Bullet", () =>
         {
@@ -52,12 +58,6 @@ public abstract class MatchTest : ServicesTest
         });
         EngineHost.RegisterPrefab(Character, () => Player(false));
         EngineHost.RegisterPrefab("Bot1", () => Player(true));
-    }
-
-    /// <summary>Puts the local client (Nick) in a room with the <paramref name="remotes"/>, and loads the match scene of
-    /// <paramref name="type"/>; its scripts start, and the local character spawns, on the first step.</summary>
-    protected void LoadMatch(MatchTypes type, params string[] remotes)
-    {
         PhotonNetwork.NickName = Nick;
         PhotonNetwork.ConnectUsingSettings();
         EngineHost.StepUntil(() => PhotonNetwork.IsConnectedAndReady, 1);

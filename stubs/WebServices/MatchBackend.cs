@@ -11,6 +11,9 @@ namespace WebServices
         private readonly Dictionary<string, (string players, string type, string statistics)> games =
             new Dictionary<string, (string, string, string)>();
 
+        /// <summary>The players, type and statistics kept for a game; null for an unknown id.</summary>
+        internal (string players, string type, string statistics)? Game(string gameId) => games.TryGetValue(gameId, out var game) ? game : null;
+
         internal Reply Answer(Call call)
         {
             if (call.Method != "POST")

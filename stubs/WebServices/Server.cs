@@ -60,6 +60,7 @@ namespace WebServices
         private readonly HttpListener listener = new HttpListener();
         private readonly Ledger ledger = new Ledger();
         private readonly Func<Call, Reply>[] services;
+        private readonly MatchBackend matches = new MatchBackend();
 
         private Server(int port)
         {
@@ -68,7 +69,7 @@ namespace WebServices
             services = new Func<Call, Reply>[]
             {
                 new PlayerServer().Answer, backend.Answer, new Indexer(ledger).Answer, new JsonStore().Answer,
-                new MatchBackend().Answer
+                matches.Answer
             };
             listener.Prefixes.Add(BaseUrl + "/");
             listener.Start();
@@ -80,6 +81,12 @@ namespace WebServices
 
         /// <summary>The version the game backend answers; SERVICES_VERSION, else 1.0 (the engine's Application.version).</summary>
         public string Version { get; set; } = Environment.GetEnvironmentVariable("SERVICES_VERSION") is { Length: > 0 } v ? v : "1.0";
+
+        /// <summary>What the match backend keeps for a game (players, type, statistics); null for an unknown id.</summary>
+        public (string players, string type, string statistics)? Game(string gameId)
+        {
+            lock (ledger) return matches.Game(gameId);
+        }
 
         /// <summary>Starts the services on 127.0.0.1; port 0 takes a free port.</summary>
         public static Server Start(int port = 0)
