@@ -21,7 +21,6 @@ public abstract class MatchTest : ServicesTest
     protected readonly PlayerDataPet[] pets;
     protected readonly AudioClip hitSound = Clip("Hit"), deathSound = Clip("Death");
     protected string Pet = "Tierra";
-    private GameObject bullet;
     protected MatchSettings settings;
     protected DataUser user;
     protected MatchManager match;
@@ -32,7 +31,15 @@ public abstract class MatchTest : ServicesTest
 
     protected MatchTest()
     {
-        GameObject pet = EngineHost.RegisterPrefab("Pet", PetPrefab);
+        GameObject pet = EngineHost.RegisterPrefab("Pet", () =>
+        {
+            GameObject go = new GameObject("Pet", typeof(NavMeshAgent), typeof(Animator), typeof(ID_Player), typeof(NavMeshAgentMove));
+            PetSkinControl skins = go.AddComponent<PetSkinControl>();
+            skins._MeshRenderer = Add<SkinnedMeshRenderer>("Mesh", go);
+            skins._MeshRenderer.sharedMaterials = new[] { new Material(Shader.Find("Skin")), new Material(Shader.Find("Fur")) };
+            skins._SkinsMaterials = new[] { new Material(Shader.Find("Skin0")), new Material(Shader.Find("Skin1")) };
+            return go;
+        });
         pets = DataUserVariables.InugiCodes.Select(name =>
         {
             PlayerDataPet data = ScriptableObject.CreateInstance<PlayerDataPet>();
@@ -41,23 +48,22 @@ public abstract class MatchTest : ServicesTest
         }).ToArray();
     }
 
-    /// <summary>Puts the local client (Nick) in a room with the <paramref name="remotes"/>, and loads the match scene of
-    /// <paramref name="type"/>; its scripts start, and the local character spawns, on the first step.</summary>
+    /// <summary>Puts the local client (Nick) in a room with the <paramref name="remotes"/>, registers the prefabs and loads
+    /// the match scene of <paramref name="type"/>; its scripts start, and the local character spawns, on the first step.</summary>
     protected void LoadMatch(MatchTypes type, params string[] remotes)
     {
         PlayerPrefs.SetString("MyAddress", Wallet);
         GameObject impact = EngineHost.RegisterPrefab("Impact", () => new GameObject());
-        bullet = EngineHost.RegisterPrefab("Bullet", () =>
+        GameObject bullet = EngineHost.RegisterPrefab("Bullet", () =>
         {
             BulletProjectile shot = Add<BulletProjectile>("Bullet");
             shot.gameObject.AddComponent<Rigidbody>().useGravity = false;
             shot.gameObject.AddComponent<SphereCollider>().radius = 0.05f;
-            (shot.BulletVelocity, shot.DestroyBulletParticle) = (50, impact);
-            Set(shot, "_maxDistance", 100f);
+            Wire(shot, ("BulletVelocity", 50f), ("DestroyBulletParticle", impact), ("_maxDistance", 100f));
             return shot.gameObject;
         });
-        EngineHost.RegisterPrefab(Character, () => Player(false));
-        EngineHost.RegisterPrefab("Bot1", () => Player(true));
+        EngineHost.RegisterPrefab(Character, () => Player(false, bullet));
+        EngineHost.RegisterPrefab("Bot1", () => Player(true, bullet));
         PhotonNetwork.NickName = Nick;
         PhotonNetwork.ConnectUsingSettings();
         EngineHost.StepUntil(() => PhotonNetwork.IsConnectedAndReady, 1);
@@ -92,42 +98,32 @@ public abstract class MatchTest : ServicesTest
         (data.currentCharacter, data.currentCharacterSkin, data.currentPet, data.currentPetSkin) = (Character, 1, Pet, 1);
         user = local.AddComponent<DataUser>();
         user.database = local.AddComponent<DatabaseManager>();
-        (user.database.dataUser, user.database.nameText, user.database.inputCorreoUser) = (user, Add<TMP_InputField>("Name"), Add<TMP_InputField>("Email"));
+        Wire(user.database, ("dataUser", user), ("nameText", Add<TMP_InputField>("Name")), ("inputCorreoUser", Add<TMP_InputField>("Email")));
         Add<AudioManager>("AudioManager").sounds = new[] { "MatchTheme", "BossTheme" }
             .Select(n => new Sound { name = n, clip = Clip(n), volume = 1, pitch = 1, loop = true }).ToArray();
-        Add<BoxCollider>("Ground").size = new Vector3(200, 1, 200);
-        GameObject.Find("Ground").transform.position = Vector3.down * 0.5f;
+        Point("Ground", Vector3.down * 0.5f).gameObject.AddComponent<BoxCollider>().size = new Vector3(200, 1, 200);
 
         GameObject canvas = Go("CanvasPlayer");
         ui = canvas.AddComponent<ManagerUIGamePlay>();
-        Set(ui, "cam", Add<Camera>("MenuCamera", canvas));
-        Set(ui, "img", Add<RawImage>("MenuImage", canvas));
-        (ui.imgHealth, ui.imgShield, ui.imgPowerPet) = (Add<Image>("Health", canvas), Add<Image>("Shield", canvas), Add<Image>("PowerFill", canvas));
-        (ui.textCurrentWeapon, ui.textCurrentAmmount, ui.textKDA, ui.textScore) = (Text("Weapon", canvas), Text("Rounds", canvas), Text("KDA", canvas), Text("Score", canvas));
-        ui.buttonPowerPet = Add<Button>("Power", canvas).gameObject;
+        Wire(ui, ("cam", Add<Camera>("MenuCamera", canvas)), ("img", Add<RawImage>("MenuImage", canvas)), ("imgHealth", Add<Image>("Health", canvas)),
+            ("imgShield", Add<Image>("Shield", canvas)), ("imgPowerPet", Add<Image>("PowerFill", canvas)), ("textCurrentWeapon", Text("Weapon", canvas)),
+            ("textCurrentAmmount", Text("Rounds", canvas)), ("textKDA", Text("KDA", canvas)), ("textScore", Text("Score", canvas)),
+            ("buttonPowerPet", Add<Button>("Power", canvas).gameObject), ("_MenuObject", Go("Menu", canvas, false)), ("_LoadingMenu", Go("Loading", canvas, false)));
         ui.buttonPowerPet.AddComponent<Image>();
-        (ui._MenuObject, ui._LoadingMenu) = (Go("Menu", canvas, false), Go("Loading", canvas, false));
         canvas.AddComponent<CursorManager>();
-
         match = Add<MatchManager>("MatchManager");
-        (match._ControlPoint, match.ScoreObject) = (Go("ControlPoint"), Go("ScoreBanner", null, false));
-        Set(match, "_ManagerUIGamePlay", ui);
+        Wire(match, ("_ControlPoint", Go("ControlPoint")), ("ScoreObject", Go("ScoreBanner", null, false)), ("_ManagerUIGamePlay", ui), ("_ScoreSound", Clip("Score")));
         stats = Add<InGameStatsManager>("Stats");
-        Set(stats, "_MatchManager", match);
-        Set(stats, "_ManagerUIGamePlay", ui);
-
+        Wire(stats, ("_MatchManager", match), ("_ManagerUIGamePlay", ui));
         finish = canvas.AddComponent<FinishMatchInterface>();
-        (finish._InGameStatsManager, finish._ResultsUI, finish._GoBackButton) = (stats, Go("Results", canvas, false), Go("Back", canvas, false));
-        (finish._MainResultText, finish.win, finish.lose) = (Text("Result", canvas), Go("Win", canvas, false), Go("Lose", canvas, false));
-        finish.fatherPlayers = Go("Rows", canvas).transform;
-        finish.prefabPlayer = EngineHost.RegisterPrefab("Row", () =>
-        {
-            ScoreDataPlayer row = Add<ScoreDataPlayer>("Row");
-            (row._nickName, row._KillsText, row._DamageText) = (Text("Nick", row), Text("Kills", row), Text("Damage", row));
-            (row._AssistanceText, row._HeadshotText, row._DeathText) = (Text("Assists", row), Text("Headshots", row), Text("Deaths", row));
-            return row.gameObject;
-        });
-
+        Wire(finish, ("_InGameStatsManager", stats), ("_ResultsUI", Go("Results", canvas, false)), ("_GoBackButton", Go("Back", canvas, false)),
+            ("_MainResultText", Text("Result", canvas)), ("win", Go("Win", canvas, false)), ("lose", Go("Lose", canvas, false)), ("fatherPlayers", Go("Rows", canvas).transform),
+            ("prefabPlayer", EngineHost.RegisterPrefab("Row", () =>
+            {
+                ScoreDataPlayer row = Add<ScoreDataPlayer>("Row");
+                return Wire(row, new[] { "_nickName", "_KillsText", "_DamageText", "_AssistanceText", "_HeadshotText", "_DeathText" }
+                    .Select(f => (f, (object)Text(f, row))).ToArray()).gameObject;
+            })));
         SoundManager sounds = Add<SoundManager>("SoundManager");
         sounds._AudioSource = sounds.gameObject.AddComponent<AudioSource>();
         sounds._SoundPrefab = EngineHost.RegisterPrefab("Sound", () =>
@@ -136,133 +132,90 @@ public abstract class MatchTest : ServicesTest
             sound._AudioPlayer = sound.gameObject.AddComponent<AudioSource>();
             return sound.gameObject;
         });
-
         spawn = Add<SpawnPlayers>("SpawnPlayers");
-        spawn._NeutralPoints = new[] { Go("Neutral").transform };
-        (spawn._TeamOnePoints, spawn._TeamTwoPoints) = (new[] { Go("TeamOne").transform }, new[] { Go("TeamTwo").transform });
-        spawn._TeamOnePoints[0].position = TeamOne;
-        spawn._TeamTwoPoints[0].position = TeamTwo;
-        spawn._BossSpawnPoint = Go("Boss").transform;
-        spawn._BossSpawnPoint.position = new Vector3(0, 0, 20);
-        spawn._EnemySpawnPoints = new[] { Go("Enemy").transform };
-        spawn._EnemySpawnPoints[0].position = new Vector3(5, 0, 20);
+        Wire(spawn, ("_NeutralPoints", new[] { Point("Neutral", Neutral) }), ("_TeamOnePoints", new[] { Point("TeamOne", TeamOne) }),
+            ("_TeamTwoPoints", new[] { Point("TeamTwo", TeamTwo) }), ("_BossSpawnPoint", Point("Boss", new Vector3(0, 0, 20))),
+            ("_EnemySpawnPoints", new[] { Point("Enemy", new Vector3(5, 0, 20)) }));
     }
 
-    private GameObject Player(bool bot)
+    private GameObject Player(bool bot, GameObject bullet)
     {
-        GameObject root = new GameObject { tag = "PlayerPhotonView" };
+        GameObject root = new GameObject { tag = "PlayerPhotonView" }, body = Go("Body", root);
+        body.tag = "Player";
         PhotonView view = root.AddComponent<PhotonView>();
         PhotonPlayerController player = root.AddComponent<PhotonPlayerController>();
         PlayerConfig config = root.AddComponent<PlayerConfig>();
         WeaponManager weapons = root.AddComponent<WeaponManager>();
         PetPower power = root.AddComponent<PetPower>();
         PlayerFlagManager flags = root.AddComponent<PlayerFlagManager>();
-
-        GameObject body = Go("Body", root);
-        body.tag = "Player";
         CharacterController controller = body.AddComponent<CharacterController>();
         controller.center = Vector3.up;
-        Animator animator = body.AddComponent<Animator>();
+        Animator animator = body.AddComponent<Animator>(), aim = Add<Animator>("CameraAnimator", root);
         InputReader reader = body.AddComponent<InputReader>();
         Health health = body.AddComponent<Health>();
         CharacterMotion motion = body.AddComponent<CharacterMotion>();
         CharacterFire fire = body.AddComponent<CharacterFire>();
         WeaponSystem system = body.AddComponent<WeaponSystem>();
-        AnimatorEventReciber events = body.AddComponent<AnimatorEventReciber>();
         ShotControl shot = body.AddComponent<ShotControl>();
-        ResetValues reset = body.AddComponent<ResetValues>();
         RagdollActivation ragdoll = body.AddComponent<RagdollActivation>();
         body.AddComponent<ID_Player>();
         Hitbox(body, "Hitbox", 1, 0.4f, false);
         Hitbox(body, "Head", 1.7f, 0.2f, true);
-        Transform muzzle = Go("Muzzle", body).transform, eyes = Go("Eyes", body).transform;
-        (muzzle.localPosition, eyes.localPosition) = (new Vector3(0, 1.5f, 0.6f), new Vector3(0, 1.6f, 0));
-        InputLocal input = Add<InputLocal>("Input", body);
-        Set(input, "inputReader", reader);
-
+        Transform muzzle = Point("Muzzle", new Vector3(0, 1.5f, 0.6f), body), eyes = Point("Eyes", new Vector3(0, 1.6f, 0), body);
+        InputLocal input = Wire(Add<InputLocal>("Input", body), ("inputReader", reader));
         Camera cam = Add<Camera>("Camera", root);
         cam.gameObject.AddComponent<AudioListener>();
-        cam.transform.localPosition = new Vector3(0, 1.6f, 0);
+        cam.transform.localPosition = eyes.localPosition;
         CinemachineVirtualCamera vcam = Add<CinemachineVirtualCamera>("CM", root);
         vcam.AddCinemachineComponent<CinemachinePOV>();
-        Set(vcam.gameObject.AddComponent<CustomInputCinemachine>(), "inputs", reader);
-        Animator aim = Add<Animator>("CameraAnimator", root);
-        CrossTarget cross = Add<CrossTarget>("Cross", root);
-        (cross.cam, cross.aimPos) = (cam, Go("AimPoint", cam).transform);
-        cross.aimPos.localPosition = Vector3.forward * 50;
+        Wire(vcam.gameObject.AddComponent<CustomInputCinemachine>(), ("inputs", reader));
+        Wire(Add<CrossTarget>("Cross", root), ("cam", cam), ("aimPos", Point("AimPoint", Vector3.forward * 50, cam)));
 
         WeaponFire Gun(string name, bool active)
         {
             WeaponFire gun = Add<WeaponFire>(name, body);
             Go("Model", gun);
-            Set(gun, "photonPlayerController", player);
-            Set(gun, "shotControl", shot);
-            (gun.weaponSystem, gun.recoil) = (system, gun.gameObject.AddComponent<WeaponRecoil>());
-            (gun.recoil.playerCamera, gun.recoil.duration) = (vcam, 0.1f);
+            Wire(gun, ("photonPlayerController", player), ("shotControl", shot), ("weaponSystem", system),
+                ("recoil", Wire(gun.gameObject.AddComponent<WeaponRecoil>(), ("playerCamera", vcam), ("duration", 0.1f))));
             gun.gameObject.SetActive(active);
             return gun;
         }
-        (system.weaponRifle, system.weaponPistol, system.animator, system.animatorEvent, system.inputs) = (Gun("Rifle", true), Gun("Pistol", false), animator, events, reader);
-        Set(system, "photonPlayerController", player);
+        Wire(system, ("weaponRifle", Gun("Rifle", true)), ("weaponPistol", Gun("Pistol", false)), ("animator", animator),
+            ("animatorEvent", body.AddComponent<AnimatorEventReciber>()), ("inputs", reader), ("photonPlayerController", player));
         weapons._Weapons = Enumerable.Range(0, 7).Select(i => Add<PlayerStats>("Weapon" + i, root)).ToArray();
         weapons._Weapons[4].WeaponType = WeaponType.ShotGun;
         weapons._CurrentStats = weapons._Weapons[0];
-        shot.BulletPrefab = bullet;
-        shot.Shoot_Position = muzzle;
-        foreach ((string field, object value) in new (string, object)[] { ("_HealthManager", health), ("_WeaponSystem", system),
-            ("_PhotonPlayerController", player), ("_WeaponManager", weapons), ("_GuideCamera", cam.transform) }) Set(shot, field, value);
-
-        Set(health, "photonPlayerController", player);
-        Set(health, "_PlayerConfig", config);
-        Set(health, "_DamageSound", hitSound);
-        Set(health, "_DeathSound", deathSound);
-        health.anim = animator;
-        foreach ((string field, object value) in new (string, object)[] { ("cameraPlayer", cam), ("cinemachineCameraManager", vcam.gameObject),
-            ("characterController", controller), ("aimLayer", aim), ("photonPlayerController", player), ("distanceToJump", 1.1f) }) Set(motion, field, value);
-        (motion.inputReader, motion.layerMask) = (reader, -1);
-        fire.inputReader = reader;
-        Set(fire, "aimLayer", Add<Rig>("Rig", body));
-        Set(fire, "camAnimator", aim);
-        Set(fire, "weaponSystem", system);
-        (reset.characterHealth, reset.ragdoll, reset.weaponFireRifle, reset.weaponFirePistol) = (health, ragdoll, system.weaponRifle, system.weaponPistol);
-        (ragdoll.anim, ragdoll.characterController, ragdoll.characteMotion, ragdoll.characterFire, ragdoll.health) = (animator, controller, motion, fire, health);
-        Set(reader, "_PhotonPlayerController", player);
-        Set(reader, "weaponSystem", system);
-        UiReader hud = Add<UiReader>("Hud", root);
-        (hud.waepon, hud.health, hud.ammoText, hud.healthText) = (system, health, Add<Text>("Ammo", hud), Add<Text>("HealthText", hud));
-
-        foreach ((string field, object value) in new (string, object)[] { ("_View", view), ("_PlayerNameText", Add<TextMeshPro>("Name", root)),
-            ("_WeaponFire", system.weaponRifle), ("_ShotControl", shot), ("_HealthManager", health), ("_FlagManager", flags), ("_PetPower", power),
-            ("_InputLocal", input), ("_PlayerInput", input.gameObject), ("_PlayerConfig", config), ("_WeaponSystem", system),
-            ("iconMap", Go("MapIcon", root, false)), ("_IsABot", bot) }) Set(player, field, value);
-        config.PetSpawnPoint = Go("PetSpawn", root).transform;
-        config.PetSpawnPoint.localPosition = new Vector3(1, 0, -1);
-        config.CharacterMaterial = new[] { new Material(Shader.Find("Character")) };
-        config.playerDataCharacter = ScriptableObject.CreateInstance<PlayerDataCharacter>();
-        config.playerDataCharacter.CharacterColor = new[] { Color.white, Color.yellow };
-        (config.playerDataPet, config._petPower) = (pets, power);
-        Set(power, "_InputReader", reader);
-        Set(power, "_PlayerHealth", health);
-        Set(power, "_PhotonPlayerController", player);
-        (power.reference, power.cam, power._petDataPower) = (Go("PowerMarker", root), cam, pets);
-        Go("Marker", power.reference);
-        Set(flags, "_PhotonPlayerController", player);
-        flags._FlagItem = Add<FlagItem>("Flag", root);
-        (flags._FlagItem._Rigidbody, flags._FlagItem._Collider, flags._FlagItem._PlayerFlagManager) =
-            (flags._FlagItem.gameObject.AddComponent<Rigidbody>(), flags._FlagItem.gameObject.AddComponent<BoxCollider>(), flags);
-        (flags._FlagItem._Rigidbody.isKinematic, flags._FlagItem._Collider.enabled) = (true, false);
-        (flags._FlagOnPlayer, flags._FlagObject) = (Go("FlagOnPlayer", root, false), new[] { Go("TeamOneFlag", root, false), Go("TeamTwoFlag", root, false) });
+        Wire(shot, ("BulletPrefab", bullet), ("Shoot_Position", muzzle), ("_HealthManager", health), ("_WeaponSystem", system),
+            ("_PhotonPlayerController", player), ("_WeaponManager", weapons), ("_GuideCamera", cam.transform));
+        Wire(health, ("photonPlayerController", player), ("_PlayerConfig", config), ("_DamageSound", hitSound), ("_DeathSound", deathSound), ("anim", animator));
+        Wire(motion, ("cameraPlayer", cam), ("cinemachineCameraManager", vcam.gameObject), ("characterController", controller), ("aimLayer", aim),
+            ("photonPlayerController", player), ("distanceToJump", 1.1f), ("inputReader", reader), ("layerMask", (LayerMask)(-1)));
+        Wire(fire, ("inputReader", reader), ("aimLayer", Add<Rig>("Rig", body)), ("camAnimator", aim), ("weaponSystem", system));
+        Wire(body.AddComponent<ResetValues>(), ("characterHealth", health), ("ragdoll", ragdoll), ("weaponFireRifle", system.weaponRifle), ("weaponFirePistol", system.weaponPistol));
+        Wire(ragdoll, ("anim", animator), ("characterController", controller), ("characteMotion", motion), ("characterFire", fire), ("health", health));
+        Wire(reader, ("_PhotonPlayerController", player), ("weaponSystem", system));
+        Wire(Add<UiReader>("Hud", root), ("waepon", system), ("health", health), ("ammoText", Add<Text>("Ammo", root)), ("healthText", Add<Text>("HealthText", root)));
+        Wire(player, ("_View", view), ("_PlayerNameText", Add<TextMeshPro>("Name", root)), ("_WeaponFire", system.weaponRifle),
+            ("_ShotControl", shot), ("_HealthManager", health), ("_FlagManager", flags), ("_PetPower", power), ("_InputLocal", input), ("_PlayerInput", input.gameObject),
+            ("_PlayerConfig", config), ("_WeaponSystem", system), ("iconMap", Go("MapIcon", root, false)), ("_IsABot", bot));
+        PlayerDataCharacter look = ScriptableObject.CreateInstance<PlayerDataCharacter>();
+        look.CharacterColor = new[] { Color.white, Color.yellow };
+        Wire(config, ("PetSpawnPoint", Point("PetSpawn", new Vector3(1, 0, -1), root)), ("CharacterMaterial", new[] { new Material(Shader.Find("Character")) }),
+            ("playerDataCharacter", look), ("playerDataPet", pets), ("_petPower", power));
+        Wire(power, ("_InputReader", reader), ("_PlayerHealth", health), ("_PhotonPlayerController", player), ("reference", Go("Marker", Go("PowerMarker", root)).transform.parent.gameObject),
+            ("cam", cam), ("_petDataPower", pets));
+        FlagItem flag = Add<FlagItem>("Flag", root);
+        Wire(flag, ("_Rigidbody", flag.gameObject.AddComponent<Rigidbody>()), ("_Collider", flag.gameObject.AddComponent<BoxCollider>()), ("_PlayerFlagManager", flags));
+        (flag._Rigidbody.isKinematic, flag._Collider.enabled) = (true, false);
+        Wire(flags, ("_PhotonPlayerController", player), ("_FlagItem", flag), ("_FlagOnPlayer", Go("FlagOnPlayer", root, false)),
+            ("_FlagObject", new[] { Go("TeamOneFlag", root, false), Go("TeamTwoFlag", root, false) }));
         if (!bot) return root;
 
         body.AddComponent<NavMeshAgent>().stoppingDistance = 2;
-        AiLocomotion walk = body.AddComponent<AiLocomotion>();
-        AiShooting aiming = body.AddComponent<AiShooting>();
-        Set(body.AddComponent<AiTaskManager>(), "_PhotonPlayerController", player);
-        (walk.RayVisionPos, walk.FirePos, walk.angleToSeePlayer) = (eyes, muzzle, 90);
-        Set(walk, "_Health", health);
-        Set(walk, "_PhotonPlayerController", player);
-        foreach ((string field, object value) in new (string, object)[] { ("_PhotonPlayerController", player), ("_ShotControl", shot),
-            ("_Health", health), ("_GunPoint", muzzle), ("_Camera", cam.transform), ("_CameraGuide", eyes) }) Set(aiming, field, value);
+        Wire(body.AddComponent<AiLocomotion>(), ("RayVisionPos", eyes), ("FirePos", muzzle), ("angleToSeePlayer", 90f), ("_Health", health), ("_PhotonPlayerController", player));
+        Wire(body.AddComponent<AiShooting>(), ("_PhotonPlayerController", player), ("_ShotControl", shot), ("_Health", health), ("_GunPoint", muzzle),
+            ("_Camera", cam.transform), ("_CameraGuide", eyes));
+        Wire(body.AddComponent<AiTaskManager>(), ("_PhotonPlayerController", player));
         return root;
     }
 
@@ -270,22 +223,26 @@ public abstract class MatchTest : ServicesTest
     {
         SphereCollider box = Add<SphereCollider>(name, body);
         (box.tag, box.center, box.radius) = ("BulletTarget", Vector3.up * height, radius);
-        Set(box.gameObject.AddComponent<BulletTarget>(), "_IsHead", head);
+        Wire(box.gameObject.AddComponent<BulletTarget>(), ("_IsHead", head));
     }
 
-    private static GameObject PetPrefab()
+    /// <summary>Sets the fields of <paramref name="target"/> as the scene file would.</summary>
+    protected static T Wire<T>(T target, params (string field, object value)[] fields)
     {
-        GameObject pet = new GameObject("Pet", typeof(NavMeshAgent), typeof(Animator), typeof(ID_Player), typeof(NavMeshAgentMove));
-        PetSkinControl skins = pet.AddComponent<PetSkinControl>();
-        skins._MeshRenderer = Add<SkinnedMeshRenderer>("Mesh", pet);
-        skins._MeshRenderer.sharedMaterials = new[] { new Material(Shader.Find("Skin")), new Material(Shader.Find("Fur")) };
-        skins._SkinsMaterials = new[] { new Material(Shader.Find("Skin0")), new Material(Shader.Find("Skin1")) };
-        return pet;
+        foreach ((string field, object value) in fields) Set(target, field, value);
+        return target;
     }
 
     protected static AudioClip Clip(string name) => AudioClip.Create(name, 44100, 1, 44100, false);
 
     private static TextMeshProUGUI Text(string name, object parent) => Add<TextMeshProUGUI>(name, parent);
+
+    private static Transform Point(string name, Vector3 at, object parent = null)
+    {
+        Transform point = Go(name, parent).transform;
+        point.localPosition = at;
+        return point;
+    }
 
     protected static GameObject Go(string name, object parent = null, bool active = true)
     {

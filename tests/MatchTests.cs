@@ -6,26 +6,34 @@ using Photon.Realtime;
 using TMPro;
 using UnityEngine;
 using UnityEngine.InputSystem;
+using static UnityEngine.InputSystem.InputActionPhase;
 using Xunit;
+using static MatchTypes;
+using static UnityEngine.EngineHost;
 
 public class MatchTests : MatchTest
 {
-    private static InputAction.CallbackContext In(InputActionPhase phase, object value = null) => EngineHost.InputContext(value, phase);
+    private static InputAction.CallbackContext In(InputActionPhase phase, object value = null) => InputContext(value, phase);
 
     private static PhotonPlayerController[] Bots() => Object.FindObjectsOfType<PhotonPlayerController>().Where(p => p._IsBot()).ToArray();
+
+    private static BulletProjectile[] Shots() => Object.FindObjectsOfType<BulletProjectile>();
 
     private static bool Played(AudioClip clip) => Object.FindObjectsOfType<SoundObject>().Any(s => s._AudioPlayer.clip == clip && s._AudioPlayer.isPlaying);
 
     private static void Hit(PhotonPlayerController player, float amount, string owner) => player.DamageAction(new Damage(amount, owner, false));
 
-    private string Gmmr() => Get("/v2/accounts/" + Wallet);
+    private string Gmmr()
+    {
+        try { return Get("/v2/accounts/" + Wallet); } catch (System.AggregateException) { return ""; }
+    }
 
     [Fact]
     public void SpawnAndPlayerSetup()
     {
         PhotonHost.Join("Elsewhere", "Other", new RoomOptions());
-        LoadMatch(MatchTypes.DeathMatch);
-        EngineHost.Step();
+        LoadMatch(DeathMatch);
+        Step();
         PhotonPlayerController local = Local;
         Assert.False(PhotonNetwork.CurrentRoom.IsOpen || PhotonNetwork.CurrentRoom.IsVisible);
         Assert.Equal((Nick, Neutral, Color.red), (local.name, local.transform.position, local._PlayerNameText.color));
@@ -48,8 +56,8 @@ public class MatchTests : MatchTest
     [Fact]
     public void SpawnByModeAndTeam()
     {
-        LoadMatch(MatchTypes.TeamDeathMatch, "Ana");
-        EngineHost.Step();
+        LoadMatch(TeamDeathMatch, "Ana");
+        Step();
         PhotonPlayerController ana = Spawn("Ana", TeamOne);
         Assert.Equal((TeamTwo, 2, Color.red), (Local.transform.position, Local.GetTeam(), Local._PlayerNameText.color));
         Assert.Equal(("Ana", 1, Color.green, false), (ana.name, ana.GetTeam(), ana._PlayerNameText.color, ana._PlayerInput.activeSelf));
@@ -57,58 +65,58 @@ public class MatchTests : MatchTest
         Assert.Same(Local, match._CurrentPlayer);
         Assert.Empty(Bots());
 
-        EngineHost.Reset();
-        LoadMatch(MatchTypes.BossFight);
-        EngineHost.Step();
+        Reset();
+        LoadMatch(BossFight);
+        Step();
         Assert.Equal(Neutral, Local.transform.position);
-        Assert.Contains(EngineHost.Log, l => l.Contains("no prefab named \"FireBoss\""));
-        Assert.Contains(EngineHost.Log, l => l.Contains("no prefab named \"Cavecrasher\""));
+        Assert.Contains(Log, l => l.Contains("no prefab named \"FireBoss\""));
+        Assert.Contains(Log, l => l.Contains("no prefab named \"Cavecrasher\""));
     }
 
     [Fact]
     public void MovementAndInput()
     {
-        LoadMatch(MatchTypes.TeamDeathMatch, "Ana");
-        EngineHost.Step();
+        LoadMatch(TeamDeathMatch, "Ana");
+        Step();
         PhotonPlayerController ana = Spawn("Ana", TeamOne);
         InputLocal input = Of<InputLocal>(Local);
         InputReader reader = Of<InputReader>(Local);
         CharacterMotion motion = Of<CharacterMotion>(Local);
         Transform body = motion.transform;
         Animator anim = body.GetComponent<Animator>();
-        EngineHost.Step(5);
+        Step(5);
         input.mouseSensitivity = 0.5f;
-        input.InputMove(In(InputActionPhase.Performed, new Vector2(0, 0.5f)));
-        input.InputRotate(In(InputActionPhase.Performed, new Vector2(10, 4)));
-        input.InputFire(In(InputActionPhase.Performed));
-        input.InputAim(In(InputActionPhase.Performed));
+        input.InputMove(In(Performed, new Vector2(0, 0.5f)));
+        input.InputRotate(In(Performed, new Vector2(10, 4)));
+        input.InputFire(In(Performed));
+        input.InputAim(In(Performed));
         Assert.Equal((new Vector2(0, 1), new Vector2(5, 2), true, true), (reader.Move, reader.Rotate, reader.Fire, reader.Aim));
-        input.InputFire(In(InputActionPhase.Canceled));
-        input.InputAim(In(InputActionPhase.Canceled));
+        input.InputFire(In(Canceled));
+        input.InputAim(In(Canceled));
         Assert.False(reader.Fire || reader.Aim);
 
-        EngineHost.SetRootMotion(anim, new Vector3(0, 0, 0.05f));
-        EngineHost.Step(10);
-        EngineHost.SetRootMotion(anim, Vector3.zero);
+        SetRootMotion(anim, new Vector3(0, 0, 0.05f));
+        Step(10);
+        SetRootMotion(anim, Vector3.zero);
         Assert.Equal(0.5f, body.position.z - TeamTwo.z, 2);
         Assert.True(anim.GetFloat("MoveY") > 0 && !anim.GetBool("inAir"));
-        input.InputRun(In(InputActionPhase.Started));
-        EngineHost.Step();
+        input.InputRun(In(Started));
+        Step();
         Assert.True(anim.GetBool("Sprint"));
-        input.InputRun(In(InputActionPhase.Canceled));
-        input.InputCrouching(In(InputActionPhase.Performed));
-        EngineHost.Step();
+        input.InputRun(In(Canceled));
+        input.InputCrouching(In(Performed));
+        Step();
         Assert.True(anim.GetBool("isCrouching"));
-        input.InputCrouching(In(InputActionPhase.Canceled));
-        input.InputMove(In(InputActionPhase.Performed, Vector2.zero));
+        input.InputCrouching(In(Canceled));
+        input.InputMove(In(Performed, Vector2.zero));
 
         float Jump()
         {
-            input.InputJump(In(InputActionPhase.Started));
+            input.InputJump(In(Started));
             float top = 0;
             for (int i = 0; i < 100; i++, top = Mathf.Max(top, body.position.y))
             {
-                EngineHost.Step();
+                Step();
                 Assert.False(reader.Jump);
             }
             Assert.Equal(0, body.position.y, 1);
@@ -116,56 +124,56 @@ public class MatchTests : MatchTest
         }
         float plain = Jump();
         JumpZone zone = Add<JumpZone>("JumpZone");
-        EngineHost.Trigger("OnTriggerStay", zone.gameObject.AddComponent<BoxCollider>(), body.GetComponent<CharacterController>());
+        Trigger("OnTriggerStay", zone.gameObject.AddComponent<BoxCollider>(), body.GetComponent<CharacterController>());
         float high = Jump();
         Assert.True(high > 3 * plain && plain > 0.3f);
-        EngineHost.Trigger("OnTriggerExit", zone.GetComponent<BoxCollider>(), body.GetComponent<CharacterController>());
+        Trigger("OnTriggerExit", zone.GetComponent<BoxCollider>(), body.GetComponent<CharacterController>());
         Assert.True(Jump() < high / 2);
         body.position += Vector3.up * 5;
-        EngineHost.Step(10);
+        Step(10);
         Assert.True(anim.GetBool("inAir") && anim.GetFloat("Falling") > 0 && body.position.y < 5);
-        EngineHost.Step(100);
+        Step(100);
         Assert.Equal(0, body.position.y, 1);
 
         PhotonStream sent = new PhotonStream(true, null);
-        input.InputJump(In(InputActionPhase.Started));
+        input.InputJump(In(Started));
         reader.OnPhotonSerializeView(sent, default);
         InputReader other = Of<InputReader>(ana);
         other.OnPhotonSerializeView(new PhotonStream(false, sent.ToArray()), default);
         Assert.Equal((reader.Move, true, Camera.main.transform.eulerAngles), (other.Move, other.Jump, other.Rotation));
-        EngineHost.Step();
+        Step();
         Assert.False(other.Jump);
 
         input.SetControllerStatus(false);
-        input.InputMove(In(InputActionPhase.Performed, Vector2.one));
-        Of<InputLocal>(ana).InputMove(In(InputActionPhase.Performed, Vector2.one));
+        input.InputMove(In(Performed, Vector2.one));
+        Of<InputLocal>(ana).InputMove(In(Performed, Vector2.one));
         Assert.Equal((Vector2.zero, Vector2.zero), (reader.Move, other.Move));
     }
 
     [Fact]
     public void CamerasAndPlainController()
     {
-        LoadMatch(MatchTypes.TeamDeathMatch);
+        LoadMatch(TeamDeathMatch);
         PlayerPrefs.SetFloat("SensibilityX", 0.5f);
         PlayerPrefs.SetFloat("SensibilityY", 1);
         PlayerPrefs.SetInt("InvertVertical", 1);
-        EngineHost.Step(2);
+        Step(2);
         InputReader reader = Of<InputReader>(Local);
         CinemachinePOV pov = Of<CinemachinePOV>(Local);
         reader.Rotate = new Vector2(10, 5);
-        EngineHost.Step();
+        Step();
         Assert.Equal((10f, 10f), (pov.m_HorizontalAxis.Value, pov.m_VerticalAxis.Value));
         PlayerPrefs.SetInt("InvertHorizontal", 1);
-        EngineHost.Step();
+        Step();
         float turned = pov.m_HorizontalAxis.Value;
-        EngineHost.Step();
+        Step();
         Assert.Equal(turned - 10, pov.m_HorizontalAxis.Value);
 
         CrossTarget cross = Of<CrossTarget>(Local);
         Assert.Equal(cross.aimPos.position, cross.transform.position);
         BoxCollider wall = Add<BoxCollider>("Wall");
         wall.transform.position = TeamTwo + new Vector3(0, 1.6f, 6);
-        EngineHost.Step();
+        Step();
         Assert.Equal(TeamTwo + new Vector3(0, 1.6f, 5.5f), cross.transform.position);
 
         CharacterController controller = Add<CharacterController>("Plain");
@@ -182,27 +190,334 @@ public class MatchTests : MatchTest
             return crate;
         }
         Rigidbody pushed = Crate(50, 8), kept = Crate(45, 9);
-        EngineHost.Step(2);
+        Step(2);
         Assert.True(Cursor.lockState == CursorLockMode.Locked && controller.isGrounded);
-        EngineHost.SetAxis("Vertical", 1);
-        EngineHost.SetAxis("Mouse X", 3);
-        EngineHost.Step();
-        Assert.Equal((15f, 50.12f), (fps.transform.eulerAngles.y, controller.transform.position.z), new Approx());
-        EngineHost.SetAxis("Mouse X", 0);
+        SetAxis("Vertical", 1);
+        SetAxis("Mouse X", 3);
+        Step();
+        Assert.Equal(15, fps.transform.eulerAngles.y, 3);
+        Assert.Equal(50.116f, controller.transform.position.z, 3);
+        SetAxis("Mouse X", 0);
         fps.transform.rotation = Quaternion.identity;
-        EngineHost.Step(20);
+        Step(20);
         Assert.True(pushed.velocity.z > 0 && pushed.transform.position.z > 52);
         fps.transform.position = new Vector3(45, 0, 50);
-        EngineHost.Step(20);
+        Step(20);
         Assert.Equal(Vector3.zero, kept.velocity);
-        EngineHost.SetButton("Jump", true);
-        EngineHost.Step(5);
+        SetButton("Jump", true);
+        Step(5);
         Assert.True(controller.transform.position.y > 0.3f);
     }
 
-    private sealed class Approx : IEqualityComparer<(float, float)>
+    [Fact]
+    public void ShootingAndDamage()
     {
-        public bool Equals((float, float) a, (float, float) b) => Mathf.Abs(a.Item1 - b.Item1) < 0.01f && Mathf.Abs(a.Item2 - b.Item2) < 0.01f;
-        public int GetHashCode((float, float) a) => 0;
+        LoadMatch(TeamDeathMatch, "Ana");
+        Step();
+        PhotonPlayerController ana = Spawn("Ana", TeamTwo + Vector3.forward * 10);
+        WeaponFire rifle = Of<WeaponSystem>(Local).weaponRifle;
+        rifle.damage = 30;
+        Step();
+        Of<InputLocal>(Local).InputFire(In(Performed));
+        StepSeconds(0.5f);
+        Of<InputLocal>(Local).InputFire(In(Canceled));
+        BulletProjectile[] shots = Shots();
+        Assert.InRange(shots.Length, 4, 5);
+        Assert.Equal(30 - shots.Length, rifle.bulletAmount);
+        Step(10);
+        Assert.Equal(shots.Length, Shots().Length);
+
+        Health health = Of<Health>(ana);
+        foreach ((BulletProjectile shot, string part) in shots.Take(2).Zip(new[] { "Hitbox", "Head" }))
+        {
+            Assert.True(StepUntil(() => shot.transform.position.z > 9.5f, 1));
+            Collide("OnCollisionEnter", shot.GetComponent<Collider>(), ana.transform.Find("Body/" + part).GetComponent<Collider>());
+        }
+        Assert.Equal((0f, 90f), (health.currentShield, health.currentHealth));
+        Assert.Equal((60f, 1), (stats._MatchStadistics[Nick]._DamageCount, stats._MatchStadistics[Nick]._Headshots));
+        Assert.True(Played(hitSound));
+        Step();
+        Assert.Equal(shots.Length - 2, Shots().Length);
+
+        Hit(Local, 70, "Ana");
+        Assert.Equal((0f, 0.8f), (ui.imgShield.fillAmount, ui.imgHealth.fillAmount));
+        StepSeconds(7.1f);
+        Hit(Local, 30, "Bot");
+        Assert.Equal(new[] { "Bot" }, Get<List<string>>(Of<Health>(Local), "_DamageList"));
+
+        rifle.bulletAmount = 1;
+        rifle.bulletTotal = 0;
+        Local.GetComponent<WeaponManager>().UpdateWeapon(1);
+        Of<InputReader>(Local).Fire = true;
+        StepSeconds(0.5f);
+        Assert.Equal((shots.Length + 4, 0), (Shots().Length, rifle.bulletAmount));
+    }
+
+    [Fact]
+    public void BulletTargetsAndDamageText()
+    {
+        LoadMatch(TeamDeathMatch, "Ana");
+        Step();
+        PhotonPlayerController ana = Spawn("Ana", TeamOne);
+        BulletTarget target = Of<BulletTarget>(ana);
+        Assert.True(target.CanReceiveDamage(Nick, 2));
+        Assert.False(target.CanReceiveDamage("Ana", 2) || target.CanReceiveDamage("Ben", 1));
+        settings._MatchType = DeathMatch;
+        Assert.True(target.CanReceiveDamage("Ben", 1));
+
+        BulletProjectile far = Object.Instantiate(Of<ShotControl>(Local).BulletPrefab).GetComponent<BulletProjectile>();
+        far.Shoot(new BulletStats { BulletDamage = 30, BulletOwner = Nick, BulletTeam = 2 }, true);
+        far.transform.position = Vector3.forward * 101;
+        Collide("OnCollisionEnter", far.GetComponent<Collider>(), target.GetComponent<Collider>());
+        Assert.Equal(50f, Of<Health>(ana).currentShield);
+
+        DamageText text = Add<DamageText>("DamageText");
+        (text._FirstDigit, text._SecondDigit, text._DamageWord) = (Add<TextMeshPro>("A", text), Add<TextMeshPro>("B", text), Add<TextMeshPro>("Word", text));
+        text.ShowDamageByNumber(7, Color.red);
+        Assert.Equal(("0", "7", Color.red, false), (text._FirstDigit.text, text._SecondDigit.text, text._SecondDigit.color, text._DamageWord.gameObject.activeSelf));
+        text.ShowDamageByNumber(45, Color.red);
+        Assert.Equal(("4", "5"), (text._FirstDigit.text, text._SecondDigit.text));
+        text.ShowDamageByText("MISS");
+        Assert.True(text._DamageWord.gameObject.activeSelf && !text._FirstDigit.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void ReloadChangeAndPickups()
+    {
+        LoadMatch(TeamDeathMatch);
+        Step(2);
+        InputLocal input = Of<InputLocal>(Local);
+        WeaponSystem weapons = Of<WeaponSystem>(Local);
+        WeaponFire rifle = weapons.weaponRifle;
+        UiReader hud = Of<UiReader>(Local);
+        Animator anim = weapons.animator;
+        bool Pulled(string trigger)
+        {
+            bool set = anim.GetBool(trigger);
+            anim.ResetTrigger(trigger);
+            return set;
+        }
+        input.InputReload(In(Performed));
+        Step();
+        Assert.False(Pulled("Reload") || Of<InputReader>(Local).Reload);
+        rifle.bulletAmount = 10;
+        input.InputReload(In(Performed));
+        Step();
+        Assert.True(Pulled("Reload"));
+        Assert.Equal(("10/100", "100", "Rifle"), (hud.ammoText.text, hud.healthText.text, ui.textCurrentWeapon.text));
+        weapons.animatorEvent.ReloadWeapon();
+        Step();
+        Assert.Equal((30, 80, "30/80"), (rifle.bulletAmount, rifle.bulletTotal, hud.ammoText.text));
+
+        rifle.bulletAmount = 0;
+        Step();
+        Assert.True(Pulled("Reload"));
+        Step(3);
+        Assert.False(Pulled("Reload"));
+        rifle.bulletTotal = 0;
+        input.InputReload(In(Performed));
+        Step();
+        Assert.False(Pulled("Reload"));
+
+        weapons.animatorEvent.ReloadingStart();
+        input.InputChangeWeapon(In(Performed));
+        Step();
+        Assert.False(Pulled("ChangeWeapon"));
+        weapons.animatorEvent.ReloadingEnds();
+        input.InputChangeWeapon(In(Performed));
+        Step();
+        Assert.True(Pulled("ChangeWeapon"));
+        Assert.Equal("Pistol", ui.textCurrentWeapon.text);
+        rifle.gameObject.SetActive(false);
+        weapons.weaponPistol.gameObject.SetActive(true);
+        Step();
+        Assert.Equal((weapons.weaponPistol, "30/100"), (weapons.CurrentWeapon(), hud.ammoText.text));
+
+        Collider body = Of<CharacterController>(Local);
+        Ammo ammo = Add<Ammo>("Ammo");
+        ammo.ammoAmount = 15;
+        Trigger("OnTriggerEnter", ammo.gameObject.AddComponent<BoxCollider>(), body);
+        Hit(Local, 110, "Ana");
+        foreach (int amount in new[] { 25, 50 })
+        {
+            Healer healer = Add<Healer>("Healer");
+            healer.healAmount = amount;
+            Trigger("OnTriggerEnter", healer.gameObject.AddComponent<BoxCollider>(), body);
+            Step();
+            Assert.Equal(amount == 25 ? "65" : "100", hud.healthText.text);
+            Assert.Null(Object.FindObjectOfType<Healer>());
+        }
+        Assert.Equal((45, "45/100"), (weapons.weaponPistol.bulletAmount, hud.ammoText.text));
+        Assert.Null(Object.FindObjectOfType<Ammo>());
+    }
+
+    [Fact]
+    public void DeathKillsAndRevive()
+    {
+        LoadMatch(DeathMatch);
+        Step(2);
+        PhotonPlayerController bot = Bots()[0];
+        Health health = Of<Health>(bot);
+        Of<WeaponSystem>(bot).weaponRifle.bulletAmount = 3;
+        Hit(bot, 60, Nick);
+        Hit(bot, 60, "Ana");
+        Hit(bot, 40, Nick);
+        Assert.False(health.isAlive());
+        Assert.Equal((1, 0, 1), (stats._MatchStadistics[Nick]._KillsCount, stats._MatchStadistics[Nick]._AssistanceCount, stats._MatchStadistics[bot.name]._DeathCount));
+        Assert.Equal((0, 1), (stats._MatchStadistics["Ana"]._KillsCount, stats._MatchStadistics["Ana"]._AssistanceCount));
+        Assert.Equal("1|0|0", ui.textKDA.text);
+        Assert.True(Played(deathSound) && health.anim.GetBool("Death"));
+        Of<RagdollActivation>(bot).Dead();
+        Assert.False(Of<CharacterController>(bot).enabled);
+
+        Hit(Local, 200, bot.name);
+        PlayerConfig config = Local.GetComponent<PlayerConfig>();
+        Assert.True(config.Pet.GetComponent<Animator>().GetBool("Death"));
+        Assert.Equal("1|1|0", ui.textKDA.text);
+        StepSeconds(9.9f);
+        Assert.False(health.isAlive() || Of<Health>(Local).isAlive());
+        StepSeconds(0.2f);
+        Assert.Equal((100f, 50f, 30, true), (health.currentHealth, health.currentShield, Of<WeaponSystem>(bot).weaponRifle.bulletAmount, Of<CharacterController>(bot).enabled));
+        Assert.Equal(TeamTwo.x, health.transform.position.x, 3);
+        Assert.Equal(TeamOne.x, Of<Health>(Local).transform.position.x, 3);
+        Assert.True(Of<Health>(Local).isAlive() && config.Pet.activeSelf);
+        Assert.Equal(1f, ui.imgHealth.fillAmount);
+    }
+
+    [Fact]
+    public void UnrankedKillsPayAndDeathsRevokeGmmr()
+    {
+        LoadMatch(GmmrUnrank);
+        Step();
+        PhotonPlayerController bot = PhotonNetwork.InstantiateRoomObject("Bot1", TeamOne, Quaternion.identity).GetComponent<PhotonPlayerController>();
+        Hit(bot, 200, Nick);
+        Until(() => Gmmr().Contains("\"asset-id\":1000001,\"amount\":10"));
+        Hit(Local, 200, bot.name);
+        Until(() => Gmmr().Contains("\"asset-id\":1000001,\"amount\":7"));
+        StepSeconds(12);
+        Assert.False(Of<Health>(Local).isAlive());
+    }
+
+    [Fact]
+    public void MatchEndAndResults()
+    {
+        PlayerPrefs.SetString("Correo", "river@mail.com");
+        LoadMatch(TeamDeathMatch, "Ana");
+        Step();
+        PhotonPlayerController ana = Spawn("Ana", TeamOne);
+        Until(() => Get<string>(match, "MatchID") != "Null");
+        string id = Get<string>(match, "MatchID");
+        Assert.Equal(("[\"River\",\"Ana\"]", "teamdeathmatch"), (services.Game(id).Value.players, services.Game(id).Value.type));
+        Hit(Local, 30, "Ana");
+        Hit(ana, 200, Nick);
+        Assert.False(match.GameContinues());
+        Until(() => Get<bool>(match, "MatchReported"));
+        Assert.Contains("{\"playerId\":\"River\",\"stadistics\":{\"_KillsCount\":1,", services.Game(id).Value.statistics);
+        Assert.Contains("\"playerId\":\"Ana\"", services.Game(id).Value.statistics);
+        Assert.True(Cursor.visible);
+        StepSeconds(2);
+        Assert.Equal(("YOUR TEAM WINS", Color.green, true, false), (finish._MainResultText.text, finish._MainResultText.color, finish.win.activeSelf, finish.lose.activeSelf));
+        ScoreDataPlayer[] rows = finish.fatherPlayers.GetComponentsInChildren<ScoreDataPlayer>();
+        Assert.Equal(new[] { "River 1 200 0", "Ana 0 30 1" }, rows.Select(r => string.Join(" ", r._nickName.text, r._KillsText.text, r._DamageText.text, r._DeathText.text)));
+        Assert.True(finish._ResultsUI.activeSelf);
+        Assert.Equal((1, 1, 200f), (user.services.data.DataInfo.Wins, user.services.data.playerStadistics._KillsCount, user.services.data.playerStadistics._DamageCount));
+        Until(() => Get("/river1mail4com.json").Contains("\"Wins\":1"));
+        Assert.False(PhotonNetwork.InRoom || finish._GoBackButton.activeSelf);
+        StepSeconds(3);
+        Assert.True(finish._GoBackButton.activeSelf);
+        finish.GoBackToLobby();
+        Step();
+        Assert.Equal("DemoMenu", RequestedScene);
+        Assert.False(System.Array.Find(AudioManager.instance.sounds, x => x.name == "MatchTheme").source.isPlaying);
+    }
+
+    [Fact]
+    public void MatchEndByMode()
+    {
+        LoadMatch(DeathMatch);
+        Step();
+        stats.CheckPlayer(Nick);
+        stats._MatchStadistics[Nick]._KillsCount = 9;
+        Hit(Bots()[0], 200, Nick);
+        Hit(Bots()[1], 200, Bots()[2].name);
+        Assert.Equal(MatchManager.MatchState.MatchFinish, match._MatchContinues);
+        StepSeconds(2.1f);
+        Assert.Equal(("YOUR TEAM WINS", true), (finish._MainResultText.text, finish.win.activeSelf));
+
+        Reset();
+        LoadMatch(BossFight);
+        Step();
+        Hit(Local, 200, "Boss");
+        StepSeconds(2.1f);
+        Assert.Equal(("YOU LOSE", Color.red, true), (finish._MainResultText.text, finish._MainResultText.color, finish.lose.activeSelf));
+        Assert.False(stats._MatchStadistics.ContainsKey("Boss"));
+
+        Reset();
+        LoadMatch(SoloVsAi);
+        Step();
+        finish.StartCoroutine(finish.ShowResults(true));
+        Until(() => Gmmr().Contains("\"asset-id\":1000001,\"amount\":20"));
+        StepSeconds(2.1f);
+        Assert.Equal("YOU WIN", finish._MainResultText.text);
+    }
+
+    [Fact]
+    public void InMatchMenu()
+    {
+        LoadMatch(TeamDeathMatch, "Ana");
+        Step(2);
+        PhotonPlayerController ana = Spawn("Ana", TeamOne);
+        InputLocal input = Of<InputLocal>(Local);
+        Vector2 forward = new Vector2(0, 1);
+        Hit(Local, 10, "Ana");
+        Assert.Equal((false, CursorLockMode.Locked, "0|0|0", "Rifle"), (Cursor.visible, Cursor.lockState, ui.textKDA.text, ui.textCurrentWeapon.text));
+        Of<InputLocal>(ana).InputPauseAction();
+        Assert.False(ui._MenuObject.activeSelf);
+        input.InputPauseAction();
+        Assert.Equal((true, true, CursorLockMode.None), (ui._MenuObject.activeSelf, Cursor.visible, Cursor.lockState));
+        input.InputMove(In(Performed, forward));
+        input.InputPauseAction();
+        Assert.Equal((true, Vector2.zero), (ui._MenuObject.activeSelf, Of<InputReader>(Local).Move));
+        ui.Continue();
+        input.InputMove(In(Performed, forward));
+        Assert.Equal((false, false, forward), (ui._MenuObject.activeSelf, Cursor.visible, Of<InputReader>(Local).Move));
+        match._MatchContinues = MatchManager.MatchState.MatchFinish;
+        input.InputPauseAction();
+        Assert.False(ui._MenuObject.activeSelf);
+
+        ui.GoToMenu();
+        StepSeconds(1.4f);
+        Assert.False(PhotonNetwork.InRoom || ui._LoadingMenu.activeSelf);
+        StepSeconds(0.2f);
+        Assert.Equal((true, "DemoMenu"), (ui._LoadingMenu.activeSelf, RequestedScene));
+        ui.LeaveGame();
+        Assert.True(Application.quitRequested);
+    }
+
+    [Fact]
+    public void BotsHuntAndShoot()
+    {
+        SetRandomSeed(3);
+        LoadMatch(DeathMatch);
+        Step();
+        Transform player = Local.transform.GetChild(0);
+        AiLocomotion[] walkers = Bots().Select(b => Of<AiLocomotion>(b)).ToArray();
+        StepSeconds(0.5f);
+        Assert.All(walkers, w => Assert.Same(player, w.target));
+        Assert.All(walkers, w => Assert.True(w.transform.position.x < TeamTwo.x - 1 && Of<InputReader>(w).Move.y == 1));
+        StepSeconds(3);
+        Assert.All(walkers, w => Assert.True(w.distanceToTarget < 3.1f && w.canSeeTarget && Vector3.Angle(w.transform.forward, -Vector3.right) < 1));
+        Assert.NotEmpty(Shots());
+        Hit(walkers[0].GetComponentInParent<PhotonPlayerController>(), 200, Nick);
+        Vector3 at = walkers[0].transform.position;
+        Step(30);
+        Assert.Equal(at, walkers[0].transform.position);
+        Assert.False(walkers[0].GetComponent<AiShooting>().readyToShoot);
+
+        Hit(Local, 200, "Ana");
+        PhotonPlayerController late = PhotonNetwork.InstantiateRoomObject("Bot1", new Vector3(0, 0, 20), Quaternion.identity).GetComponent<PhotonPlayerController>();
+        StepSeconds(0.5f);
+        Assert.NotSame(player, Of<AiLocomotion>(late).target);
+        Assert.True(Of<AiLocomotion>(late).target.GetComponentInParent<PhotonPlayerController>()._IsBot());
     }
 }
