@@ -11,6 +11,7 @@ using UnityEngine;
 using UnityEngine.AI;
 using UnityEngine.Animations.Rigging;
 using UnityEngine.UI;
+using static UnityEngine.EngineHost;
 
 public abstract class MatchTest : ServicesTest
 {
@@ -31,7 +32,7 @@ public abstract class MatchTest : ServicesTest
 
     protected MatchTest()
     {
-        GameObject pet = EngineHost.RegisterPrefab("Pet", () =>
+        GameObject pet = RegisterPrefab("Pet", () =>
         {
             GameObject go = new GameObject("Pet", typeof(NavMeshAgent), typeof(Animator), typeof(ID_Player), typeof(NavMeshAgentMove));
             PetSkinControl skins = go.AddComponent<PetSkinControl>();
@@ -53,8 +54,8 @@ public abstract class MatchTest : ServicesTest
     protected void LoadMatch(MatchTypes type, params string[] remotes)
     {
         PlayerPrefs.SetString("MyAddress", Wallet);
-        GameObject impact = EngineHost.RegisterPrefab("Impact", () => new GameObject());
-        GameObject bullet = EngineHost.RegisterPrefab("Bullet", () =>
+        GameObject impact = RegisterPrefab("Impact", () => new GameObject());
+        GameObject bullet = RegisterPrefab("Bullet", () =>
         {
             BulletProjectile shot = Add<BulletProjectile>("Bullet");
             shot.gameObject.AddComponent<Rigidbody>().useGravity = false;
@@ -62,17 +63,17 @@ public abstract class MatchTest : ServicesTest
             Wire(shot, ("BulletVelocity", 50f), ("DestroyBulletParticle", impact), ("_maxDistance", 100f));
             return shot.gameObject;
         });
-        EngineHost.RegisterPrefab(Character, () => Player(false, bullet));
-        EngineHost.RegisterPrefab("Bot1", () => Player(true, bullet));
+        RegisterPrefab(Character, () => Player(false, bullet));
+        RegisterPrefab("Bot1", () => Player(true, bullet));
         PhotonNetwork.NickName = Nick;
         PhotonNetwork.ConnectUsingSettings();
-        EngineHost.StepUntil(() => PhotonNetwork.IsConnectedAndReady, 1);
+        StepUntil(() => PhotonNetwork.IsConnectedAndReady, 1);
         PhotonNetwork.CreateRoom("Match", new RoomOptions { MaxPlayers = 5 });
-        EngineHost.StepUntil(() => PhotonNetwork.InRoom, 1);
+        StepUntil(() => PhotonNetwork.InRoom, 1);
         foreach (string nick in remotes) PhotonHost.Join(nick);
         string scene = type == MatchTypes.BossFight ? "Boss" : "Versus";
-        EngineHost.RegisterScene(scene, () => Build(type));
-        EngineHost.LoadScene(scene);
+        RegisterScene(scene, () => Build(type));
+        LoadScene(scene);
     }
 
     protected PhotonPlayerController Local => spawn._CurrentPlayer.GetComponent<PhotonPlayerController>();
@@ -118,7 +119,7 @@ public abstract class MatchTest : ServicesTest
         finish = canvas.AddComponent<FinishMatchInterface>();
         Wire(finish, ("_InGameStatsManager", stats), ("_ResultsUI", Go("Results", canvas, false)), ("_GoBackButton", Go("Back", canvas, false)),
             ("_MainResultText", Text("Result", canvas)), ("win", Go("Win", canvas, false)), ("lose", Go("Lose", canvas, false)), ("fatherPlayers", Go("Rows", canvas).transform),
-            ("prefabPlayer", EngineHost.RegisterPrefab("Row", () =>
+            ("prefabPlayer", RegisterPrefab("Row", () =>
             {
                 ScoreDataPlayer row = Add<ScoreDataPlayer>("Row");
                 return Wire(row, new[] { "_nickName", "_KillsText", "_DamageText", "_AssistanceText", "_HeadshotText", "_DeathText" }
@@ -126,7 +127,7 @@ public abstract class MatchTest : ServicesTest
             })));
         SoundManager sounds = Add<SoundManager>("SoundManager");
         sounds._AudioSource = sounds.gameObject.AddComponent<AudioSource>();
-        sounds._SoundPrefab = EngineHost.RegisterPrefab("Sound", () =>
+        sounds._SoundPrefab = RegisterPrefab("Sound", () =>
         {
             SoundObject sound = Add<SoundObject>("Sound");
             sound._AudioPlayer = sound.gameObject.AddComponent<AudioSource>();
@@ -141,6 +142,7 @@ public abstract class MatchTest : ServicesTest
     private GameObject Player(bool bot, GameObject bullet)
     {
         GameObject root = new GameObject { tag = "PlayerPhotonView" }, body = Go("Body", root);
+        T On<T>() where T : Component => body.AddComponent<T>();
         body.tag = "Player";
         PhotonView view = root.AddComponent<PhotonView>();
         PhotonPlayerController player = root.AddComponent<PhotonPlayerController>();
@@ -148,17 +150,17 @@ public abstract class MatchTest : ServicesTest
         WeaponManager weapons = root.AddComponent<WeaponManager>();
         PetPower power = root.AddComponent<PetPower>();
         PlayerFlagManager flags = root.AddComponent<PlayerFlagManager>();
-        CharacterController controller = body.AddComponent<CharacterController>();
+        CharacterController controller = On<CharacterController>();
         controller.center = Vector3.up;
-        Animator animator = body.AddComponent<Animator>(), aim = Add<Animator>("CameraAnimator", root);
-        InputReader reader = body.AddComponent<InputReader>();
-        Health health = body.AddComponent<Health>();
-        CharacterMotion motion = body.AddComponent<CharacterMotion>();
-        CharacterFire fire = body.AddComponent<CharacterFire>();
-        WeaponSystem system = body.AddComponent<WeaponSystem>();
-        ShotControl shot = body.AddComponent<ShotControl>();
-        RagdollActivation ragdoll = body.AddComponent<RagdollActivation>();
-        body.AddComponent<ID_Player>();
+        Animator animator = On<Animator>(), aim = Add<Animator>("CameraAnimator", root);
+        InputReader reader = On<InputReader>();
+        Health health = On<Health>();
+        CharacterMotion motion = On<CharacterMotion>();
+        CharacterFire fire = On<CharacterFire>();
+        WeaponSystem system = On<WeaponSystem>();
+        ShotControl shot = On<ShotControl>();
+        RagdollActivation ragdoll = On<RagdollActivation>();
+        On<ID_Player>();
         Hitbox(body, "Hitbox", 1, 0.4f, false);
         Hitbox(body, "Head", 1.7f, 0.2f, true);
         Transform muzzle = Point("Muzzle", new Vector3(0, 1.5f, 0.6f), body), eyes = Point("Eyes", new Vector3(0, 1.6f, 0), body);
@@ -181,7 +183,7 @@ public abstract class MatchTest : ServicesTest
             return gun;
         }
         Wire(system, ("weaponRifle", Gun("Rifle", true)), ("weaponPistol", Gun("Pistol", false)), ("animator", animator),
-            ("animatorEvent", body.AddComponent<AnimatorEventReciber>()), ("inputs", reader), ("photonPlayerController", player));
+            ("animatorEvent", On<AnimatorEventReciber>()), ("inputs", reader), ("photonPlayerController", player));
         weapons._Weapons = Enumerable.Range(0, 7).Select(i => Add<PlayerStats>("Weapon" + i, root)).ToArray();
         weapons._Weapons[4].WeaponType = WeaponType.ShotGun;
         weapons._CurrentStats = weapons._Weapons[0];
@@ -191,7 +193,7 @@ public abstract class MatchTest : ServicesTest
         Wire(motion, ("cameraPlayer", cam), ("cinemachineCameraManager", vcam.gameObject), ("characterController", controller), ("aimLayer", aim),
             ("photonPlayerController", player), ("distanceToJump", 1.1f), ("inputReader", reader), ("layerMask", (LayerMask)(-1)));
         Wire(fire, ("inputReader", reader), ("aimLayer", Add<Rig>("Rig", body)), ("camAnimator", aim), ("weaponSystem", system));
-        Wire(body.AddComponent<ResetValues>(), ("characterHealth", health), ("ragdoll", ragdoll), ("weaponFireRifle", system.weaponRifle), ("weaponFirePistol", system.weaponPistol));
+        Wire(On<ResetValues>(), ("characterHealth", health), ("ragdoll", ragdoll), ("weaponFireRifle", system.weaponRifle), ("weaponFirePistol", system.weaponPistol));
         Wire(ragdoll, ("anim", animator), ("characterController", controller), ("characteMotion", motion), ("characterFire", fire), ("health", health));
         Wire(reader, ("_PhotonPlayerController", player), ("weaponSystem", system));
         Wire(Add<UiReader>("Hud", root), ("waepon", system), ("health", health), ("ammoText", Add<Text>("Ammo", root)), ("healthText", Add<Text>("HealthText", root)));
@@ -211,11 +213,11 @@ public abstract class MatchTest : ServicesTest
             ("_FlagObject", new[] { Go("TeamOneFlag", root, false), Go("TeamTwoFlag", root, false) }));
         if (!bot) return root;
 
-        body.AddComponent<NavMeshAgent>().stoppingDistance = 2;
-        Wire(body.AddComponent<AiLocomotion>(), ("RayVisionPos", eyes), ("FirePos", muzzle), ("angleToSeePlayer", 90f), ("_Health", health), ("_PhotonPlayerController", player));
-        Wire(body.AddComponent<AiShooting>(), ("_PhotonPlayerController", player), ("_ShotControl", shot), ("_Health", health), ("_GunPoint", muzzle),
+        On<NavMeshAgent>().stoppingDistance = 2;
+        Wire(On<AiLocomotion>(), ("RayVisionPos", eyes), ("FirePos", muzzle), ("angleToSeePlayer", 90f), ("_Health", health), ("_PhotonPlayerController", player));
+        Wire(On<AiShooting>(), ("_PhotonPlayerController", player), ("_ShotControl", shot), ("_Health", health), ("_GunPoint", muzzle),
             ("_Camera", cam.transform), ("_CameraGuide", eyes));
-        Wire(body.AddComponent<AiTaskManager>(), ("_PhotonPlayerController", player));
+        Wire(On<AiTaskManager>(), ("_PhotonPlayerController", player));
         return root;
     }
 

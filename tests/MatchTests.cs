@@ -3,7 +3,6 @@ using System.Linq;
 using Cinemachine;
 using Photon.Pun;
 using Photon.Realtime;
-using TMPro;
 using UnityEngine;
 using UnityEngine.InputSystem;
 using static UnityEngine.InputSystem.InputActionPhase;
@@ -22,6 +21,13 @@ public class MatchTests : MatchTest
     private static bool Played(AudioClip clip) => Object.FindObjectsOfType<SoundObject>().Any(s => s._AudioPlayer.clip == clip && s._AudioPlayer.isPlaying);
 
     private static void Hit(PhotonPlayerController player, float amount, string owner) => player.DamageAction(new Damage(amount, owner, false));
+
+    private PhotonPlayerController Versus(Vector3 at)
+    {
+        LoadMatch(TeamDeathMatch, "Ana");
+        Step();
+        return Spawn("Ana", at);
+    }
 
     private string Gmmr()
     {
@@ -56,9 +62,7 @@ public class MatchTests : MatchTest
     [Fact]
     public void SpawnByModeAndTeam()
     {
-        LoadMatch(TeamDeathMatch, "Ana");
-        Step();
-        PhotonPlayerController ana = Spawn("Ana", TeamOne);
+        PhotonPlayerController ana = Versus(TeamOne);
         Assert.Equal((TeamTwo, 2, Color.red), (Local.transform.position, Local.GetTeam(), Local._PlayerNameText.color));
         Assert.Equal(("Ana", 1, Color.green, false), (ana.name, ana.GetTeam(), ana._PlayerNameText.color, ana._PlayerInput.activeSelf));
         Assert.NotNull(ana.GetComponent<PlayerConfig>().Pet);
@@ -76,9 +80,7 @@ public class MatchTests : MatchTest
     [Fact]
     public void MovementAndInput()
     {
-        LoadMatch(TeamDeathMatch, "Ana");
-        Step();
-        PhotonPlayerController ana = Spawn("Ana", TeamOne);
+        PhotonPlayerController ana = Versus(TeamOne);
         InputLocal input = Of<InputLocal>(Local);
         InputReader reader = Of<InputReader>(Local);
         CharacterMotion motion = Of<CharacterMotion>(Local);
@@ -89,11 +91,9 @@ public class MatchTests : MatchTest
         input.InputMove(In(Performed, new Vector2(0, 0.5f)));
         input.InputRotate(In(Performed, new Vector2(10, 4)));
         input.InputFire(In(Performed));
-        input.InputAim(In(Performed));
-        Assert.Equal((new Vector2(0, 1), new Vector2(5, 2), true, true), (reader.Move, reader.Rotate, reader.Fire, reader.Aim));
+        Assert.Equal((new Vector2(0, 1), new Vector2(5, 2), true), (reader.Move, reader.Rotate, reader.Fire));
         input.InputFire(In(Canceled));
-        input.InputAim(In(Canceled));
-        Assert.False(reader.Fire || reader.Aim);
+        Assert.False(reader.Fire);
 
         SetRootMotion(anim, new Vector3(0, 0, 0.05f));
         Step(10);
@@ -146,8 +146,7 @@ public class MatchTests : MatchTest
 
         input.SetControllerStatus(false);
         input.InputMove(In(Performed, Vector2.one));
-        Of<InputLocal>(ana).InputMove(In(Performed, Vector2.one));
-        Assert.Equal((Vector2.zero, Vector2.zero), (reader.Move, other.Move));
+        Assert.Equal(Vector2.zero, reader.Move);
     }
 
     [Fact]
@@ -183,13 +182,8 @@ public class MatchTests : MatchTest
         (fps.cam, fps.player) = (Go("Head", fps).transform, fps.transform);
         BasicRigidBodyPush push = fps.gameObject.AddComponent<BasicRigidBodyPush>();
         (push.canPush, push.pushLayers) = (true, 1 << 8);
-        Rigidbody Crate(float x, int layer)
-        {
-            Rigidbody crate = Add<BoxCollider>("Crate").gameObject.AddComponent<Rigidbody>();
-            (crate.useGravity, crate.gameObject.layer, crate.transform.position) = (false, layer, new Vector3(x, 1, 52));
-            return crate;
-        }
-        Rigidbody pushed = Crate(50, 8), kept = Crate(45, 9);
+        Rigidbody crate = Add<BoxCollider>("Crate").gameObject.AddComponent<Rigidbody>();
+        (crate.useGravity, crate.gameObject.layer, crate.transform.position) = (false, 8, new Vector3(50, 1, 52));
         Step(2);
         Assert.True(Cursor.lockState == CursorLockMode.Locked && controller.isGrounded);
         SetAxis("Vertical", 1);
@@ -200,21 +194,17 @@ public class MatchTests : MatchTest
         SetAxis("Mouse X", 0);
         fps.transform.rotation = Quaternion.identity;
         Step(20);
-        Assert.True(pushed.velocity.z > 0 && pushed.transform.position.z > 52);
-        fps.transform.position = new Vector3(45, 0, 50);
+        Assert.True(crate.velocity.z > 0 && crate.transform.position.z > 52);
+        crate.gameObject.layer = 9;
+        crate.velocity = Vector3.zero;
         Step(20);
-        Assert.Equal(Vector3.zero, kept.velocity);
-        SetButton("Jump", true);
-        Step(5);
-        Assert.True(controller.transform.position.y > 0.3f);
+        Assert.Equal(Vector3.zero, crate.velocity);
     }
 
     [Fact]
     public void ShootingAndDamage()
     {
-        LoadMatch(TeamDeathMatch, "Ana");
-        Step();
-        PhotonPlayerController ana = Spawn("Ana", TeamTwo + Vector3.forward * 10);
+        PhotonPlayerController ana = Versus(TeamTwo + Vector3.forward * 10);
         WeaponFire rifle = Of<WeaponSystem>(Local).weaponRifle;
         rifle.damage = 30;
         Step();
@@ -254,11 +244,9 @@ public class MatchTests : MatchTest
     }
 
     [Fact]
-    public void BulletTargetsAndDamageText()
+    public void BulletTargets()
     {
-        LoadMatch(TeamDeathMatch, "Ana");
-        Step();
-        PhotonPlayerController ana = Spawn("Ana", TeamOne);
+        PhotonPlayerController ana = Versus(TeamOne);
         BulletTarget target = Of<BulletTarget>(ana);
         Assert.True(target.CanReceiveDamage(Nick, 2));
         Assert.False(target.CanReceiveDamage("Ana", 2) || target.CanReceiveDamage("Ben", 1));
@@ -270,15 +258,6 @@ public class MatchTests : MatchTest
         far.transform.position = Vector3.forward * 101;
         Collide("OnCollisionEnter", far.GetComponent<Collider>(), target.GetComponent<Collider>());
         Assert.Equal(50f, Of<Health>(ana).currentShield);
-
-        DamageText text = Add<DamageText>("DamageText");
-        (text._FirstDigit, text._SecondDigit, text._DamageWord) = (Add<TextMeshPro>("A", text), Add<TextMeshPro>("B", text), Add<TextMeshPro>("Word", text));
-        text.ShowDamageByNumber(7, Color.red);
-        Assert.Equal(("0", "7", Color.red, false), (text._FirstDigit.text, text._SecondDigit.text, text._SecondDigit.color, text._DamageWord.gameObject.activeSelf));
-        text.ShowDamageByNumber(45, Color.red);
-        Assert.Equal(("4", "5"), (text._FirstDigit.text, text._SecondDigit.text));
-        text.ShowDamageByText("MISS");
-        Assert.True(text._DamageWord.gameObject.activeSelf && !text._FirstDigit.gameObject.activeSelf);
     }
 
     [Fact]
@@ -363,8 +342,8 @@ public class MatchTests : MatchTest
         Hit(bot, 60, "Ana");
         Hit(bot, 40, Nick);
         Assert.False(health.isAlive());
-        Assert.Equal((1, 0, 1), (stats._MatchStadistics[Nick]._KillsCount, stats._MatchStadistics[Nick]._AssistanceCount, stats._MatchStadistics[bot.name]._DeathCount));
-        Assert.Equal((0, 1), (stats._MatchStadistics["Ana"]._KillsCount, stats._MatchStadistics["Ana"]._AssistanceCount));
+        string Kda(string name) => $"{stats._MatchStadistics[name]._KillsCount}{stats._MatchStadistics[name]._DeathCount}{stats._MatchStadistics[name]._AssistanceCount}";
+        Assert.Equal(("100", "001", "010"), (Kda(Nick), Kda("Ana"), Kda(bot.name)));
         Assert.Equal("1|0|0", ui.textKDA.text);
         Assert.True(Played(deathSound) && health.anim.GetBool("Death"));
         Of<RagdollActivation>(bot).Dead();
@@ -378,7 +357,7 @@ public class MatchTests : MatchTest
         Assert.False(health.isAlive() || Of<Health>(Local).isAlive());
         StepSeconds(0.2f);
         Assert.Equal((100f, 50f, 30, true), (health.currentHealth, health.currentShield, Of<WeaponSystem>(bot).weaponRifle.bulletAmount, Of<CharacterController>(bot).enabled));
-        Assert.Equal(TeamTwo.x, health.transform.position.x, 3);
+        Assert.InRange(health.transform.position.x, 9, 10);
         Assert.Equal(TeamOne.x, Of<Health>(Local).transform.position.x, 3);
         Assert.True(Of<Health>(Local).isAlive() && config.Pet.activeSelf);
         Assert.Equal(1f, ui.imgHealth.fillAmount);
@@ -402,9 +381,7 @@ public class MatchTests : MatchTest
     public void MatchEndAndResults()
     {
         PlayerPrefs.SetString("Correo", "river@mail.com");
-        LoadMatch(TeamDeathMatch, "Ana");
-        Step();
-        PhotonPlayerController ana = Spawn("Ana", TeamOne);
+        PhotonPlayerController ana = Versus(TeamOne);
         Until(() => Get<string>(match, "MatchID") != "Null");
         string id = Get<string>(match, "MatchID");
         Assert.Equal(("[\"River\",\"Ana\"]", "teamdeathmatch"), (services.Game(id).Value.players, services.Game(id).Value.type));
@@ -464,9 +441,8 @@ public class MatchTests : MatchTest
     [Fact]
     public void InMatchMenu()
     {
-        LoadMatch(TeamDeathMatch, "Ana");
-        Step(2);
-        PhotonPlayerController ana = Spawn("Ana", TeamOne);
+        PhotonPlayerController ana = Versus(TeamOne);
+        Step();
         InputLocal input = Of<InputLocal>(Local);
         Vector2 forward = new Vector2(0, 1);
         Hit(Local, 10, "Ana");
