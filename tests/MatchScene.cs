@@ -137,7 +137,14 @@ public abstract class MatchTest : ServicesTest
         Wire(spawn, ("_NeutralPoints", new[] { Point("Neutral", Neutral) }), ("_TeamOnePoints", new[] { Point("TeamOne", TeamOne) }),
             ("_TeamTwoPoints", new[] { Point("TeamTwo", TeamTwo) }), ("_BossSpawnPoint", Point("Boss", new Vector3(0, 0, 20))),
             ("_EnemySpawnPoints", new[] { Point("Enemy", new Vector3(5, 0, 20)) }));
+        Furnish(type);
     }
+
+    /// <summary>Adds a derived test's objects to the scene as it is built (before anything wakes).</summary>
+    protected virtual void Furnish(MatchTypes type) { }
+
+    /// <summary>Adds a derived test's parts to the character and bot prefabs as they are built.</summary>
+    protected virtual void Equip(GameObject root, bool bot) { }
 
     private GameObject Player(bool bot, GameObject bullet)
     {
@@ -211,8 +218,8 @@ public abstract class MatchTest : ServicesTest
         (flag._Rigidbody.isKinematic, flag._Collider.enabled) = (true, false);
         Wire(flags, ("_PhotonPlayerController", player), ("_FlagItem", flag), ("_FlagOnPlayer", Go("FlagOnPlayer", root, false)),
             ("_FlagObject", new[] { Go("TeamOneFlag", root, false), Go("TeamTwoFlag", root, false) }));
+        Equip(root, bot);
         if (!bot) return root;
-
         On<NavMeshAgent>().stoppingDistance = 2;
         Wire(On<AiLocomotion>(), ("RayVisionPos", eyes), ("FirePos", muzzle), ("angleToSeePlayer", 90f), ("_Health", health), ("_PhotonPlayerController", player));
         Wire(On<AiShooting>(), ("_PhotonPlayerController", player), ("_ShotControl", shot), ("_Health", health), ("_GunPoint", muzzle),
