@@ -18,7 +18,7 @@ public abstract class MatchTest : ServicesTest
     protected const string Character = "Blaze", Nick = "River";
     protected static readonly Vector3 Neutral = Vector3.zero, TeamOne = new Vector3(-10, 0, 0), TeamTwo = new Vector3(10, 0, 0);
 
-    /// <summary>One entry per pet name (DataUserVariables.InugiCodes), each with the pet prefab; the user has Pet.</summary>
+    // One entry per pet name (DataUserVariables.InugiCodes), each with the pet prefab; the user has Pet.
     protected readonly PlayerDataPet[] pets;
     protected readonly AudioClip hitSound = Clip("Hit"), deathSound = Clip("Death");
     protected string Pet = "Tierra";
@@ -49,8 +49,8 @@ public abstract class MatchTest : ServicesTest
         }).ToArray();
     }
 
-    /// <summary>Puts the local client (Nick) in a room with the <paramref name="remotes"/>, registers the prefabs and loads
-    /// the match scene of <paramref name="type"/>; its scripts start, and the local character spawns, on the first step.</summary>
+    // Puts the local client (Nick) in a room with the remotes, registers the prefabs and loads the match scene of type;
+    // its scripts start, and the local character spawns, on the first step.
     protected void LoadMatch(MatchTypes type, params string[] remotes)
     {
         PlayerPrefs.SetString("MyAddress", Wallet);
@@ -78,7 +78,7 @@ public abstract class MatchTest : ServicesTest
 
     protected PhotonPlayerController Local => spawn._CurrentPlayer.GetComponent<PhotonPlayerController>();
 
-    /// <summary>A remote player's character as their Instantiate and buffered setup reach this client.</summary>
+    // A remote player's character as their Instantiate and buffered setup reach this client.
     protected PhotonPlayerController Spawn(string nick, Vector3 at)
     {
         Player owner = PhotonNetwork.PlayerList.First(p => p.NickName == nick);
@@ -140,10 +140,10 @@ public abstract class MatchTest : ServicesTest
         Furnish(type);
     }
 
-    /// <summary>Adds a derived test's objects to the scene as it is built (before anything wakes).</summary>
+    // Adds a derived test's objects to the scene as it is built (before anything wakes).
     protected virtual void Furnish(MatchTypes type) { }
 
-    /// <summary>Adds a derived test's parts to the character and bot prefabs as they are built.</summary>
+    // Adds a derived test's parts to the character and bot prefabs as they are built.
     protected virtual void Equip(GameObject root, bool bot) { }
 
     private GameObject Player(bool bot, GameObject bullet)
@@ -235,7 +235,7 @@ public abstract class MatchTest : ServicesTest
         Wire(box.gameObject.AddComponent<BulletTarget>(), ("_IsHead", head));
     }
 
-    /// <summary>Sets the fields of <paramref name="target"/> as the scene file would.</summary>
+    // Sets the fields of target as the scene file would.
     protected static T Wire<T>(T target, params (string field, object value)[] fields)
     {
         foreach ((string field, object value) in fields) Set(target, field, value);
