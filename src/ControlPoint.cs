@@ -21,7 +21,7 @@ public class ControlPoint : MonoBehaviour
             {
                 if (item.tag == "Player" && item.GetComponent<Health>().isAlive())
                 {
-                    _PlaywersInContact.Add(item.GetComponent<PhotonPlayerController>());
+                    _PlaywersInContact.Add(item.GetComponentInParent<PhotonPlayerController>());
                 }
             }
 

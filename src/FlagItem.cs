@@ -50,7 +50,7 @@ public class FlagItem : MonoBehaviour
                     _PlayerFlagManager.transform.GetComponent<PlayerFlagManager>().ReturnFlagToBase();
                     return;
                 }
-                collision.gameObject.GetComponent<PhotonPlayerController>().FlagAction(true);
+                collision.gameObject.GetComponentInParent<PhotonPlayerController>().FlagAction(true);
             }
         }
 

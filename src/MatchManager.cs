@@ -48,6 +48,14 @@ public class MatchManager : MonoBehaviour
     }
     public void RevivePlayerAction()
     {
+        if (_CurrentPlayer._IsMaster())
+        {
+            foreach (PhotonPlayerController _Player in FindObjectsOfType<PhotonPlayerController>())
+            {
+                if (!_Player.GetComponentInChildren<Health>().isAlive()) _Player.ReviveAction();
+            }
+        }
+        Invoke("RevivePlayerAction", 30f);
     }
 
     public bool GameContinues()
