@@ -146,7 +146,11 @@ public abstract class MatchTest : ServicesTest
         spawn._BossSpawnPoint.position = new Vector3(0, 0, 20);
         spawn._EnemySpawnPoints = new[] { Go("Enemy").transform };
         spawn._EnemySpawnPoints[0].position = new Vector3(5, 0, 20);
+        BuildMore();
     }
+
+    /// <summary>What a derived test's scene file holds besides, made with the rest so that it wakes with it.</summary>
+    protected virtual void BuildMore() { }
 
     private GameObject Player(bool bot)
     {
@@ -251,7 +255,8 @@ public abstract class MatchTest : ServicesTest
         (flags._FlagItem._Rigidbody, flags._FlagItem._Collider, flags._FlagItem._PlayerFlagManager) =
             (flags._FlagItem.gameObject.AddComponent<Rigidbody>(), flags._FlagItem.gameObject.AddComponent<BoxCollider>(), flags);
         (flags._FlagItem._Rigidbody.isKinematic, flags._FlagItem._Collider.enabled) = (true, false);
-        (flags._FlagOnPlayer, flags._FlagObject) = (Go("FlagOnPlayer", root, false), new[] { Go("TeamOneFlag", root, false), Go("TeamTwoFlag", root, false) });
+        (flags._FlagOnPlayer, flags._FlagObject) = (flags._FlagItem.gameObject, new[] { Go("TeamOneFlag", flags._FlagItem, false), Go("TeamTwoFlag", flags._FlagItem, false) });
+        flags._FlagOnPlayer.SetActive(false);
         if (!bot) return root;
 
         body.AddComponent<NavMeshAgent>().stoppingDistance = 2;
