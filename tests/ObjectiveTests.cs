@@ -6,7 +6,7 @@ using Xunit;
 
 public class ObjectiveTests : MatchTest
 {
-    private readonly AudioClip win = Clip("FlagWin"), lose = Clip("FlagLose"), score = Clip("Score");
+    private readonly AudioClip win = Clip("FlagWin"), lose = Clip("FlagLose");
     private FlagBase[] bases;
     private ControlPoint point;
     private PhotonPlayerController river, ash, bo, cy;
@@ -15,17 +15,14 @@ public class ObjectiveTests : MatchTest
     {
         bases = new[] { 1, 2 }.Select(team =>
         {
-            FlagBase flagBase = Add<BoxCollider>("FlagBase" + team).gameObject.AddComponent<FlagBase>();
-            (flagBase.tag, flagBase.transform.position, flagBase.GetComponent<BoxCollider>().isTrigger) = ("FlagBase", team == 1 ? TeamOne : TeamTwo, true);
-            (flagBase._TeamID, flagBase._MatchManager, flagBase._FlagObject) = (team, match, Go("Flag", flagBase));
-            Set(flagBase, "_LoseSound", lose);
-            Set(flagBase, "_WinSound", win);
-            return flagBase;
+            BoxCollider zone = Add<BoxCollider>("FlagBase" + team);
+            (zone.tag, zone.isTrigger, zone.transform.position) = ("FlagBase", true, team == 1 ? TeamOne : TeamTwo);
+            return Wire(zone.gameObject.AddComponent<FlagBase>(), ("_TeamID", team), ("_MatchManager", match), ("_FlagObject", Go("Flag", zone)),
+                ("_LoseSound", lose), ("_WinSound", win));
         }).ToArray();
         match._FlagZones = bases.Select(b => b.gameObject).ToArray();
-        Set(match, "_ScoreSound", score);
-        point = match._ControlPoint.AddComponent<ControlPoint>();
-        (point._MatchManager, point._LayerMask, point._ZoneParticles) = (match, ~0, Add<ParticleSystem>("Zone", point));
+        point = Wire(match._ControlPoint.AddComponent<ControlPoint>(), ("_MatchManager", match), ("_LayerMask", (LayerMask)~0),
+            ("_ZoneParticles", Add<ParticleSystem>("Zone", match._ControlPoint)));
     }
 
     /// <summary>Loads the match with <paramref name="remotes"/> of Ash (team one), Bo (team two) and Cy (team one)
@@ -61,7 +58,7 @@ public class ObjectiveTests : MatchTest
         Assert.False(Flags(cy).HasFlag());
         Touch(bases[0], ash);
         Assert.Equal("<color=green>0</color><color=red>1</color>", ui.textScore.text);
-        Assert.True(Played(score) && bases[1]._FlagObject.activeSelf);
+        Assert.True(Played(Get<AudioClip>(match, "_ScoreSound")) && bases[1]._FlagObject.activeSelf);
         Assert.False(Flags(ash).HasFlag() || carried.gameObject.activeSelf);
 
         // A carrier who dies drops the flag; a team-mate picks it up, an enemy sends it home.
