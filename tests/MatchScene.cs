@@ -216,8 +216,9 @@ public abstract class MatchTest : ServicesTest
         FlagItem flag = Add<FlagItem>("Flag", root);
         Wire(flag, ("_Rigidbody", flag.gameObject.AddComponent<Rigidbody>()), ("_Collider", flag.gameObject.AddComponent<BoxCollider>()), ("_PlayerFlagManager", flags));
         (flag._Rigidbody.isKinematic, flag._Collider.enabled) = (true, false);
-        Wire(flags, ("_PhotonPlayerController", player), ("_FlagItem", flag), ("_FlagOnPlayer", Go("FlagOnPlayer", root, false)),
-            ("_FlagObject", new[] { Go("TeamOneFlag", root, false), Go("TeamTwoFlag", root, false) }));
+        Wire(flags, ("_PhotonPlayerController", player), ("_FlagItem", flag), ("_FlagOnPlayer", flag.gameObject),
+            ("_FlagObject", new[] { Go("TeamOneFlag", flag, false), Go("TeamTwoFlag", flag, false) }));
+        flag.gameObject.SetActive(false);
         Equip(root, bot);
         if (!bot) return root;
         On<NavMeshAgent>().stoppingDistance = 2;
