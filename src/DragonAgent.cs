@@ -29,6 +29,7 @@ public class DragonAgent : MonoBehaviour
         idPlayer=GetComponent<ID_Player>();
 
         agent.updatePosition = false; // OldUnity
+        FindPartner();
     }
 
     void FindPartner(){
