@@ -119,7 +119,7 @@ public class RockFallEvent : MonoBehaviour
             bool inRangeR = true;
             bool isRan = true;
             Vector3 randVect = randomPosGen();
-            while (inRangeR && isRan)
+            while (inRangeR || isRan)
             {
                 //generar un vector
                 randVect = randomPosGen();

@@ -22,6 +22,7 @@ public abstract class MatchTest : ServicesTest
     protected readonly AudioClip hitSound = Clip("Hit"), deathSound = Clip("Death");
     protected string Pet = "Tierra";
     private readonly GameObject bullet;
+    internal readonly ArrayList players = ScriptableObject.CreateInstance<ArrayList>(); // the list each character joins
     protected MatchSettings settings;
     protected DataUser user;
     protected MatchManager match;
@@ -173,6 +174,7 @@ public abstract class MatchTest : ServicesTest
         ResetValues reset = body.AddComponent<ResetValues>();
         RagdollActivation ragdoll = body.AddComponent<RagdollActivation>();
         body.AddComponent<ID_Player>();
+        Set(body.AddComponent<AddObjectArray>(), "arrayList", players);
         Hitbox(body, "Hitbox", 1, 0.4f, false);
         Hitbox(body, "Head", 1.7f, 0.2f, true);
         Transform muzzle = Go("Muzzle", body).transform, eyes = Go("Eyes", body).transform;

@@ -75,7 +75,7 @@ public class TrainingFoesTests : EngineTest
     }
 
     // Whether the trigger is set; clears it, as the transition taking it would.
-    private static bool Fired(Animator animator, string trigger)
+    internal static bool Fired(Animator animator, string trigger)
     {
         bool set = animator.GetBool(trigger);
         animator.ResetTrigger(trigger);
