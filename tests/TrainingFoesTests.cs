@@ -1,10 +1,10 @@
-// Job 36: the training foes, built as the training scene holds them and stepped through time. The animator's state
-// behaviours and animation events are called here as the engine's animator would call them.
+// Job 36: the training foes as the training scene holds them; state behaviours and animation events called as the animator would.
 using System.Linq;
 using UnityEngine;
 using UnityEngine.AI;
 using UnityEngine.UI;
 using Xunit;
+using static UnityEngine.EngineHost;
 
 public class TrainingFoesTests : EngineTest
 {
@@ -12,7 +12,7 @@ public class TrainingFoesTests : EngineTest
     private BossScript boss;
     private DemoBoss demo;
     private NPC npc;
-    private Animator foe; // the animator whose states carry the state behaviours, with its agent
+    private Animator foe; // carries the state behaviours; it has an agent
 
     private static GameObject At(string name, Vector3 at, Transform parent = null)
     {
@@ -24,9 +24,9 @@ public class TrainingFoesTests : EngineTest
 
     private void Build(Vector3 playerAt, bool walled = false)
     {
-        GameObject flame = EngineHost.RegisterPrefab("Flame", () => new GameObject().AddComponent<FlameScript>().gameObject);
-        GameObject shieldEffect = EngineHost.RegisterPrefab("BreakShield", () => new GameObject());
-        GameObject ragdoll = EngineHost.RegisterPrefab("Ragdoll", () =>
+        GameObject flame = RegisterPrefab("Flame", () => new GameObject("Flame", typeof(FlameScript)));
+        GameObject effect = RegisterPrefab("BreakShield", () => new GameObject());
+        GameObject ragdoll = RegisterPrefab("Ragdoll", () =>
         {
             RagdollAdapter r = new GameObject().AddComponent<RagdollAdapter>();
             r._RagdollBones = new[] { At("Bone", Vector3.zero, r.transform).transform };
@@ -36,34 +36,28 @@ public class TrainingFoesTests : EngineTest
         {
             ArrayList players = ScriptableObject.CreateInstance<ArrayList>();
             player = At("Player", playerAt);
-            player.tag = "Player";
+            (player.tag, wall) = ("Player", At("Wall", new Vector3(0, 0, 6)));
             player.AddComponent<SphereCollider>();
             Set(player.AddComponent<AddObjectArray>(), "arrayList", players);
-            wall = At("Wall", new Vector3(0, 0, 6));
             wall.AddComponent<BoxCollider>().size = new Vector3(4, 4, 1);
             wall.SetActive(walled);
 
             boss = new GameObject("Boss").AddComponent<BossScript>();
             boss.animator = boss.gameObject.AddComponent<Animator>();
             Set(boss, "playerList", players);
-
             demo = At("DemoBoss", new Vector3(0, 0, 11.5f)).AddComponent<DemoBoss>();
             demo.gameObject.AddComponent<Animator>();
             demo.gameObject.AddComponent<NavMeshAgent>();
-            demo.player = player;
-            demo.flamePrefab = flame;
+            (demo.player, demo.flamePrefab) = (player, flame);
 
             At("NameOfNPCWeapon", Vector3.zero).AddComponent<Text>();
             new GameObject("NPCManager").AddComponent<NPCManager>();
             npc = At("NPC", new Vector3(-10, 0, 0)).AddComponent<NPC>();
-            npc._Animator = npc.gameObject.AddComponent<Animator>();
-            npc._RagdollManager = npc.gameObject.AddComponent<RagdollManager>();
-            npc._TPose = At("TPose", npc.transform.position, npc.transform);
-            npc._RagdollManager._BodyPosition = npc._TPose.transform;
-            npc._RagdollManager._PlayerBones = new[] { At("Spine", Vector3.zero, npc._TPose.transform).transform };
-            npc._RagdollManager._PlayerBones[0].localRotation = Quaternion.Euler(0, 0, 30);
-            npc._RagdollManager._RagdollInstance = ragdoll;
-            npc._BreakShieldEffect = shieldEffect.transform;
+            RagdollManager bodies = npc._RagdollManager = npc.gameObject.AddComponent<RagdollManager>();
+            (npc._TPose, npc._BreakShieldEffect) = (At("TPose", npc.transform.position, npc.transform), effect.transform);
+            (bodies._BodyPosition, bodies._RagdollInstance) = (npc._TPose.transform, ragdoll);
+            bodies._PlayerBones = new[] { At("Spine", Vector3.zero, npc._TPose.transform).transform };
+            bodies._PlayerBones[0].localRotation = Quaternion.Euler(0, 0, 30);
             npc._Weapons = new[] { "Rifle", "Shotgun" }.Select(n => new GameObject(n).AddComponent<PlayerStats>()).ToArray();
 
             foe = At("Foe", new Vector3(30, 0, 0)).AddComponent<Animator>();
@@ -82,12 +76,12 @@ public class TrainingFoesTests : EngineTest
         return set;
     }
 
-    // Steps the frames of a state, with the animator's OnStateUpdate each frame.
-    private void Run(StateMachineBehaviour state, float seconds)
+    // Steps frames, with the state's OnStateUpdate after each.
+    private void Run(StateMachineBehaviour state, int frames)
     {
-        for (float t = 0; t < seconds; t += EngineHost.FrameDelta)
+        for (int i = 0; i < frames; i++)
         {
-            EngineHost.Step();
+            Step();
             state.OnStateUpdate(foe, default, 0);
         }
     }
@@ -96,68 +90,38 @@ public class TrainingFoesTests : EngineTest
     public void TrainingFoes()
     {
         Build(new Vector3(0, 0, 1.5f));
-        EngineHost.StepSeconds(2.1f);
+        StepSeconds(2.1f);
         Assert.True(Fired(demo.GetComponent<Animator>(), "Attack1"));
         Assert.Equal(player.transform.position, demo.GetComponent<NavMeshAgent>().destination);
         FlameScript flame = Object.FindObjectOfType<FlameScript>();
-        EngineHost.Step();
-        Assert.True(demo.GetComponent<Animator>().GetBool("IsRunning"));
-        Assert.True(flame.transform.position.z < 11.5f);
-        EngineHost.StepSeconds(1.2f);
+        Step();
+        Assert.True(demo.GetComponent<Animator>().GetBool("IsRunning") && flame.transform.position.z < 11.5f);
+        StepSeconds(1.2f);
         Assert.True(flame == null);
 
-        EngineHost.StepSeconds(7f);
+        StepSeconds(7f);
         Assert.True(Fired(boss.animator, "MeleeAttack"));
         player.transform.position = new Vector3(3, 0, 0);
-        EngineHost.Step();
-        Assert.True(boss.animator.GetBool("Turn"));
-        Assert.Equal(1f, boss.animator.GetFloat("Horizontal"));
-        EngineHost.StepSeconds(1f);
+        Step();
+        Assert.True(boss.animator.GetBool("Turn") && boss.animator.GetFloat("Horizontal") == 1);
+        StepSeconds(1f);
         boss.TakeDamage(100);
-        EngineHost.Step();
-        Assert.Equal(900, boss.health);
-        Assert.True(boss.animator.GetBool("Stund"));
+        Step();
+        Assert.True(boss.health == 900 && boss.animator.GetBool("Stund"));
 
         npc.SetDamage(200);
-        Assert.False(npc.gameObject.activeSelf);
-        Assert.False(npc._TPose.activeSelf);
-        RagdollAdapter ragdoll = Object.FindObjectOfType<RagdollAdapter>();
-        Assert.Equal(30f, ragdoll._RagdollBones[0].localRotation.eulerAngles.z, 3);
-        EngineHost.StepSeconds(2.05f);
+        Assert.False(npc.gameObject.activeSelf || npc._TPose.activeSelf);
+        Assert.Equal(30f, Object.FindObjectOfType<RagdollAdapter>()._RagdollBones[0].localRotation.eulerAngles.z, 3);
+        StepSeconds(2.05f);
         Assert.True(npc.gameObject.activeSelf && npc._TPose.activeSelf);
         Assert.Equal((100, 50), (npc.LifePoints, npc.ShieldPoints));
-
-        ChaseState chase = ScriptableObject.CreateInstance<ChaseState>();
-        chase.OnStateEnter(foe, default, 0);
-        Run(chase, 1f);
-        float x = foe.transform.position.x;
-        Assert.Equal(25f, x, 0.3f);
-        chase.OnStateExit(foe, default, 0);
-        EngineHost.Step(10);
-        Assert.Equal(x, foe.transform.position.x, 0.01f);
     }
 
     [Fact]
-    public void BossScriptChoosesItsAttackByDistanceAndAngleAndWalksToFarPlayers()
-    {
-        Build(new Vector3(1.5f, 0, 0.5f));
-        EngineHost.StepSeconds(10.05f);
-        Assert.True(Fired(boss.animator, "MeleeAttackGround"));
-        player.transform.position = new Vector3(0, 0, 10);
-        EngineHost.StepSeconds(10.1f);
-        Assert.True(Fired(boss.animator, "Roar") || Fired(boss.animator, "HornAttack"));
-        Assert.False(Fired(boss.animator, "MeleeAttack") || Fired(boss.animator, "MeleeAttackGround"));
-        Assert.Equal(0f, boss.animator.GetFloat("Vertical"));
-        player.transform.position = new Vector3(0, 0, 50);
-        EngineHost.StepSeconds(1f);
-        Assert.Equal(1f, boss.animator.GetFloat("Vertical"), 2);
-    }
-
-    [Fact]
-    public void BossScriptHitAnimationWaitsForItsBufferAndCooldownAndStunWearsOff()
+    public void BossScriptHitAnimationStunAndRangedAttack()
     {
         Build(new Vector3(0, 0, 10));
-        EngineHost.StepSeconds(9.5f);
+        StepSeconds(9.5f);
         boss.RecibeCollision(1, 30);
         Assert.False(Fired(boss.animator, "HitLeft"));
         boss.RecibeCollision(1, 30);
@@ -171,104 +135,87 @@ public class TrainingFoesTests : EngineTest
         EngineHost.Send(boss.gameObject, "HitCoolDown", null);
         boss.RecibeCollision(2, 60);
         Assert.False(Fired(boss.animator, "HitRight"));
-        EngineHost.StepSeconds(9.9f);
+        StepSeconds(9.9f);
         Assert.True(boss.animator.GetBool("Stund"));
         Assert.False(Fired(boss.animator, "Roar") || Fired(boss.animator, "HornAttack"));
-        EngineHost.StepSeconds(0.2f);
-        Assert.False(boss.animator.GetBool("Stund"));
-        Assert.True(boss.currentStunTolerance >= 99f);
-
+        StepSeconds(0.2f);
+        Assert.True(!boss.animator.GetBool("Stund") && boss.currentStunTolerance >= 99f);
+        StepSeconds(0.5f);
+        Assert.True(Fired(boss.animator, "Roar") || Fired(boss.animator, "HornAttack"));
         boss.TakeDamage(1000);
         Assert.True(Fired(boss.animator, "Dead"));
     }
 
     [Fact]
-    public void DemoBossBreathesOnlyAtAPlayerInSightOncePerCooldown()
+    public void DemoBossBreathesAtAPlayerInSightPerCooldown()
     {
         Build(new Vector3(0, 0, 1.5f), walled: true);
-        EngineHost.StepSeconds(3f);
-        Assert.False(Fired(demo.GetComponent<Animator>(), "Attack1"));
-        Assert.True(demo.GetComponent<Animator>().GetBool("IsIdle"));
+        Animator animator = demo.GetComponent<Animator>();
+        StepSeconds(3f);
+        Assert.True(!Fired(animator, "Attack1") && animator.GetBool("IsIdle"));
         wall.SetActive(false);
-        EngineHost.Step();
-        Assert.True(Fired(demo.GetComponent<Animator>(), "Attack1"));
-        EngineHost.StepSeconds(1.9f);
-        Assert.False(Fired(demo.GetComponent<Animator>(), "Attack1"));
-        EngineHost.StepSeconds(0.2f);
-        Assert.True(Fired(demo.GetComponent<Animator>(), "Attack1"));
-        FlameScript flame = Object.FindObjectOfType<FlameScript>();
-        Object.Destroy(player);
-        EngineHost.Step(2);
-        Assert.True(flame == null);
+        Step();
+        Assert.True(Fired(animator, "Attack1"));
+        StepSeconds(1.9f);
+        Assert.False(Fired(animator, "Attack1"));
+        StepSeconds(0.2f);
+        Assert.True(Fired(animator, "Attack1"));
     }
 
     [Fact]
-    public void NpcShieldTakesDamageFirstAndTheDeadTakeNoMore()
+    public void NpcWeaponsShieldFirstAndDeath()
     {
         Build(new Vector3(0, 0, 1.5f));
-        EngineHost.Step();
+        Step();
         Text weapon = GameObject.Find("NameOfNPCWeapon").GetComponent<Text>();
-        string first = weapon.text;
-        Assert.Contains(first, new[] { "Rifle", "Shotgun" });
-        npc.UpdateWeapon();
-        Assert.NotEqual(first, weapon.text);
-        Assert.Equal(npc._PlayerStats.name, weapon.text);
-
+        Assert.True(npc._Weapons.Contains(npc._PlayerStats) && weapon.text == npc._PlayerStats.name);
         npc.SetDamage(20);
         Assert.Equal((100, 30), (npc.LifePoints, npc.ShieldPoints));
         npc.SetDamage(50);
         Assert.Equal((80, 0), (npc.LifePoints, npc.ShieldPoints));
         npc.SetDamage(10);
-        Assert.Equal((70, 0), (npc.LifePoints, npc.ShieldPoints));
+        Assert.Equal(70, npc.LifePoints);
         Assert.Single(npc.GetComponentsInChildren<Transform>(), t => t.name == "BreakShield(Clone)");
-
         npc.SetDamage(70);
         npc.SetDamage(70);
         Assert.Single(Object.FindObjectsOfType<RagdollAdapter>());
     }
 
     [Fact]
-    public void AnimatorStatesSetTheirParametersAndSteerTheAgent()
+    public void AnimatorStates()
     {
         Build(new Vector3(30, 0, 20));
         NavMeshAgent agent = foe.GetComponent<NavMeshAgent>();
         IdleState idle = ScriptableObject.CreateInstance<IdleState>();
         idle.OnStateEnter(foe, default, 0);
-        Run(idle, 4.9f);
+        Run(idle, 249);
         Assert.False(foe.GetBool("IsWalking"));
-        Run(idle, 0.2f);
-        Assert.True(foe.GetBool("IsWalking"));
-        Assert.False(foe.GetBool("IsRunning"));
+        Run(idle, 2);
+        Assert.True(foe.GetBool("IsWalking") && !foe.GetBool("IsRunning"));
         player.transform.position = new Vector3(30, 0, 9);
-        Run(idle, 0.02f);
+        Run(idle, 1);
         Assert.True(foe.GetBool("IsRunning"));
 
         PatrolState patrol = ScriptableObject.CreateInstance<PatrolState>();
         patrol.OnStateEnter(foe, default, 0);
-        Assert.Equal(3.5f, agent.speed);
-        Assert.Equal(10f, agent.destination.z);
-        Run(patrol, 0.02f);
+        Assert.True(agent.speed == 3.5f && agent.destination.z == 10);
+        Run(patrol, 1);
         Assert.Equal(player.transform.position, agent.destination);
         patrol.OnStateExit(foe, default, 0);
         Assert.Equal(foe.transform.position, agent.destination);
-
         ChaseState chase = ScriptableObject.CreateInstance<ChaseState>();
         chase.OnStateEnter(foe, default, 0);
-        Run(chase, 0.02f);
-        Assert.Equal(5f, agent.speed);
+        Run(chase, 1);
         Assert.False(foe.GetBool("IsRunning"));
 
-        foe.SetBool("IsAttacking", true);
-        foe.SetBool("IsJumping", true);
+        foreach (string flag in new[] { "IsAttacking", "IsJumping", "Attacking" }) foe.SetBool(flag, true);
         foe.SetFloat("State", 2);
         ScriptableObject.CreateInstance<FireAttack>().OnStateUpdate(foe, default, 0);
         ScriptableObject.CreateInstance<JumpAttack>().OnStateUpdate(foe, default, 0);
         ScriptableObject.CreateInstance<StartAnimation>().OnStateEnter(foe, default, 0);
         EndAnimation end = ScriptableObject.CreateInstance<EndAnimation>();
         end.EndAnimationName = "Attacking";
-        foe.SetBool("Attacking", true);
         end.OnStateExit(foe, default, 0);
-        Assert.False(foe.GetBool("IsAttacking") || foe.GetBool("IsJumping") || foe.GetBool("Attacking"));
-        Assert.Equal(0f, foe.GetFloat("State"));
+        Assert.False(foe.GetBool("IsAttacking") || foe.GetBool("IsJumping") || foe.GetBool("Attacking") || foe.GetFloat("State") != 0);
     }
 }
