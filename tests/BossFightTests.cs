@@ -69,14 +69,12 @@ public class BossFightTests : MatchTest
         RockFallEvent fall = Add<RockFallEvent>("RockFall", root);
         (fall.FloorPos, fall.RuufPos, fall.Boss, fall.radius, fall.decalPrefab, fall.rocks) = (Go("Floor", fall).transform, Go("Roof", fall).transform, body.transform, 15, decal, new[] { rock });
         fall.RuufPos.localPosition = Vector3.up * 10;
-        foreach ((string field, object value) in new (string, object)[] { ("_triggerEvent", trigger), ("_bossAttack", attack), ("_animator", anim),
-            ("_View", root.AddComponent<PhotonView>()) }) Set(controller, field, value);
-        foreach ((string field, object value) in new (string, object)[] { ("BPEasy", Level(12)), ("BPMedium", Level(6)), ("BPHard", Level(3)),
-            ("bossController", controller), ("bossTargetAsignator", aim) }) Set(attack, field, value);
+        Wire(controller, ("_triggerEvent", trigger), ("_bossAttack", attack), ("_animator", anim), ("_View", root.AddComponent<PhotonView>()));
+        Wire(attack, ("BPEasy", Level(12)), ("BPMedium", Level(6)), ("BPHard", Level(3)), ("bossController", controller), ("bossTargetAsignator", aim));
         (attack.animator, attack.RFE) = (anim, fall);
         (move.BA, move.anim, move.agent, move.centerPoint) = (attack, anim, agent, Go("Center", root).transform);
         (aim.BM, aim.BA) = (move, attack);
-        Set(aim, "playerList", players);
+        Wire(aim, ("playerList", players));
         return root;
     }
 
@@ -91,9 +89,8 @@ public class BossFightTests : MatchTest
         EnemyLaunchRock launch = root.AddComponent<EnemyLaunchRock>();
         (move.distanceToDetect, attack.canAttack, health.maxHealth, health.UseUI) = (30, true, 100, true);
         (health.slidedrHealth, health.slidedrStun) = (Add<Slider>("HealthBar", root), Add<Slider>("StunBar", root));
-        Set(move, "_AttackComponent", attack);
-        Set(net, "_View", root.GetComponent<PhotonView>());
-        Set(net, "_Health", health);
+        Wire(move, ("_AttackComponent", attack));
+        Wire(net, ("_View", root.GetComponent<PhotonView>()), ("_Health", health));
         (attack.leftHandCollider, attack.rightHandCollider) = (Zone(root, new Vector3(-0.5f, 1, 1)), Zone(root, new Vector3(0.5f, 1, 1)));
         (launch.leftSocket, launch.rightSocket, launch.rocksPrefab) = (attack.leftHandCollider.transform, attack.rightHandCollider.transform, new[] { boulder });
         Hitbox(root).AddComponent<EnemyCollitionDetect>();
