@@ -14,6 +14,7 @@ public class BossFightTests : MatchTest
     private bossAttack boss;
     private EnemyHealth enemy;
     private MoveEvent gate;
+    private readonly ArrayList players = ScriptableObject.CreateInstance<ArrayList>();
 
     public BossFightTests()
     {
@@ -97,23 +98,30 @@ public class BossFightTests : MatchTest
         return root;
     }
 
+    // Each character joins the players' list the boss reads.
+    protected override void Equip(GameObject root, bool bot) =>
+        Wire(root.GetComponentInChildren<Health>().gameObject.AddComponent<AddObjectArray>(), ("arrayList", players));
+
+    protected override void Furnish(MatchTypes type)
+    {
+        spawn._BossSpawnPoint.rotation = Quaternion.Euler(0, 180, 0);
+        gate = Wire(Add<MoveEvent>("Gate"), ("blockWall", Go("Wall", null, false)));
+    }
+
     private void Load(params string[] remotes)
     {
         LoadMatch(MatchTypes.BossFight, remotes);
-        spawn._BossSpawnPoint.rotation = Quaternion.Euler(0, 180, 0);
-        EngineHost.Build(() => Set(gate = Add<MoveEvent>("Gate"), "blockWall", Go("Wall", null, false)));
         Step();
         (boss, enemy) = (Object.FindObjectOfType<bossAttack>(), Object.FindObjectOfType<EnemyHealth>());
     }
 
     private Transform Body(Component player) => Of<Health>(player).transform;
 
-    // Whether the indexer shows the wallet holding that amount (a pattern) of coin.
-    private bool Holds(string amount)
+    private bool Holds(string coins)
     {
         try
         {
-            return Regex.IsMatch(Get("/v2/accounts/" + Wallet), Coin + ",\"amount\":" + amount + ",");
+            return Regex.IsMatch(Get("/v2/accounts/" + Wallet), Coin + ",\"amount\":" + coins + ",");
         }
         catch (System.AggregateException)
         {

@@ -68,7 +68,7 @@ public class TrainingFoesTests : EngineTest
         });
     }
 
-    // Whether the trigger is set; clears it, as the transition taking it would.
+    // Whether the trigger is set; clears it as a transition would.
     internal static bool Fired(Animator animator, string trigger)
     {
         bool set = animator.GetBool(trigger);
@@ -104,7 +104,6 @@ public class TrainingFoesTests : EngineTest
         player.transform.position = new Vector3(3, 0, 0);
         Step();
         Assert.True(boss.animator.GetBool("Turn") && boss.animator.GetFloat("Horizontal") == 1);
-        StepSeconds(1f);
         boss.TakeDamage(100);
         Step();
         Assert.True(boss.health == 900 && boss.animator.GetBool("Stund"));
