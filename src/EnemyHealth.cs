@@ -133,6 +133,6 @@ public class EnemyHealth : MonoBehaviour
             Die();
             return;
         }
-        if (!dead) DamageAnim();
+        DamageAnim();
     }
 }

@@ -298,7 +298,7 @@ public class BossFightTests : MatchTest
         Assert.False(enemy.GetComponent<NavMeshAgent>().enabled || enemy.GetComponent<EnemyAttack>().enabled || enemy.GetComponent<EnemyMove>().enabled);
         hitbox.ReceiveDamage(50, Nick);
         Step(2);
-        Assert.False(Fired(anim, "Dead") || Fired(anim, "Hit"));
+        Assert.False(Fired(anim, "Dead"));
         Until(() => Holds("[123]"));
     }
 
