@@ -68,7 +68,9 @@ public class BulletProjectile : MonoBehaviour
         {
             GetComponent<Collider>().enabled = false;
             rb.velocity = Vector3.zero;
-            collision.transform.GetComponent<BulletTarget>().ReceiveDamage(_CurrentStats.BulletDamage, _CurrentStats.BulletOwner);
+            collision.transform.GetComponent<BulletTarget>().ReceiveDamage(_Damage, _CurrentStats.BulletOwner);
+            if (_isMine)
+                Instantiate(_DamageText, collision.contacts[0].point, Quaternion.identity).GetComponent<DamageText>().ShowDamageByNumber(_Damage, _isCritical ? Color.red : Color.white);
         }
 
         GameObject _DestroyedBulletClone = Instantiate(DestroyBulletParticle, collision.contacts[0].point, Quaternion.FromToRotation(transform.forward, DestroyBulletRotation) * transform.rotation);

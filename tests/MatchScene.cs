@@ -60,7 +60,9 @@ public abstract class MatchTest : ServicesTest
             BulletProjectile shot = Add<BulletProjectile>("Bullet");
             shot.gameObject.AddComponent<Rigidbody>().useGravity = false;
             shot.gameObject.AddComponent<SphereCollider>().radius = 0.05f;
-            Wire(shot, ("BulletVelocity", 50f), ("DestroyBulletParticle", impact), ("_maxDistance", 100f));
+            DamageText text = Add<DamageText>("DamageText");
+            (text._FirstDigit, text._SecondDigit, text._DamageWord) = (Add<TextMeshPro>("First", text), Add<TextMeshPro>("Second", text), Add<TextMeshPro>("Word", text));
+            Wire(shot, ("BulletVelocity", 50f), ("DestroyBulletParticle", impact), ("_maxDistance", 100f), ("_DamageText", text.gameObject));
             return shot.gameObject;
         });
         RegisterPrefab(Character, () => Player(false, bullet));
@@ -102,6 +104,7 @@ public abstract class MatchTest : ServicesTest
         Wire(user.database, ("dataUser", user), ("nameText", Add<TMP_InputField>("Name")), ("inputCorreoUser", Add<TMP_InputField>("Email")));
         Add<AudioManager>("AudioManager").sounds = new[] { "MatchTheme", "BossTheme" }
             .Select(n => new Sound { name = n, clip = Clip(n), volume = 1, pitch = 1, loop = true }).ToArray();
+        Add<Camera>("Main Camera").tag = "MainCamera";
         Point("Ground", Vector3.down * 0.5f).gameObject.AddComponent<BoxCollider>().size = new Vector3(200, 1, 200);
 
         GameObject canvas = Go("CanvasPlayer");

@@ -214,6 +214,7 @@ public class MatchTests : MatchTest
         Assert.Equal((0f, 90f), (health.currentShield, health.currentHealth));
         Assert.Equal((60f, 1), (stats._MatchStadistics[Nick]._DamageCount, stats._MatchStadistics[Nick]._Headshots));
         Assert.True(Played(hitSound));
+        Assert.Equal(new[] { "30", "30" }, Object.FindObjectsOfType<DamageText>().Select(t => t._FirstDigit.text + t._SecondDigit.text));
         Step();
         Assert.Equal(shots.Length - 2, Shots().Length);
 
