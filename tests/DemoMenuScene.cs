@@ -138,16 +138,6 @@ public abstract class DemoMenuTest : EngineTest
         menu.myAddrText = Add<Text>("Address");
     }
 
-    protected static GameObject Go(string name, object parent = null, bool active = true)
-    {
-        GameObject go = new GameObject(name);
-        go.transform.SetParent((parent as Component)?.transform ?? (parent as GameObject)?.transform);
-        go.SetActive(active);
-        return go;
-    }
-
-    protected static T Add<T>(string name, object parent = null) where T : Component => Go(name, parent).AddComponent<T>();
-
     private static T[] Many<T>(int count, Func<int, T> make) => Enumerable.Range(0, count).Select(make).ToArray();
 
     private static Sprite Icon(string name)

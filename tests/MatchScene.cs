@@ -256,14 +256,4 @@ public abstract class MatchTest : ServicesTest
         point.localPosition = at;
         return point;
     }
-
-    protected static GameObject Go(string name, object parent = null, bool active = true)
-    {
-        GameObject go = new GameObject(name);
-        go.transform.SetParent((parent as Component)?.transform ?? (parent as GameObject)?.transform);
-        go.SetActive(active);
-        return go;
-    }
-
-    protected static T Add<T>(string name, object parent = null) where T : Component => Go(name, parent).AddComponent<T>();
 }
