@@ -46,6 +46,7 @@ namespace UnityEngine
 
         public void SetActive(bool value)
         {
+            if (destroyed) throw new MissingReferenceException("The object of type 'GameObject' has been destroyed but you are still trying to access it.");
             if (active == value) return;
             active = value;
             EngineHost.RefreshHierarchy(this);
@@ -103,6 +104,14 @@ namespace UnityEngine
         public static GameObject[] FindGameObjectsWithTag(string tag)
         {
             return EngineHost.sceneObjects.Where(g => !g.destroyed && g.activeInHierarchy && g.tag == tag).ToArray();
+        }
+    }
+
+    /// <summary>Thrown when a destroyed engine object is used, as the engine throws it.</summary>
+    public class MissingReferenceException : SystemException
+    {
+        public MissingReferenceException(string message) : base(message)
+        {
         }
     }
 }
