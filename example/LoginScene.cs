@@ -3,6 +3,7 @@
 // game's own classes, runs frames at the engine's pace until the continue button is shown (or the game asks for
 // another scene, or ten seconds pass), and prints the game's log.
 using System;
+using System.Reflection;
 using System.Threading;
 using Assets.Scripts.UI.Demo.Connection;
 using TMPro;
@@ -41,18 +42,26 @@ public static class LoginScene
         }
     }
 
-    /// <summary>The login scene's objects, as its scene file holds them.</summary>
+    /// <summary>The login scene's objects, as its scene file holds them. ServerManager's sections and its Photon connect
+    /// (with the panels its DemoUIManager switches) sit under LocalData, which lives on into the menu scene.</summary>
     public static void Build()
     {
         GameObject localData = new GameObject("LocalData") { tag = "LocalData" };
         localData.AddComponent<MatchSettings>();
         ServerManager server = localData.AddComponent<ServerManager>();
-        server.LoginSection = new[] { new GameObject("LoginPanel") };
-        server.RegisterSection = new[] { Hidden("RegisterPanel") };
-        server.LoadingSection = Hidden("Loading");
+        server.LoginSection = new[] { Panel("LoginPanel", localData.transform, true) };
+        server.RegisterSection = new[] { Panel("RegisterPanel", localData.transform) };
+        server.LoadingSection = Panel("Loading", localData.transform);
         server._InputNickname = Child<TMP_InputField>(server.RegisterSection[0].transform, "Nickname");
         Child<Button>(server.RegisterSection[0].transform, "RegisterButton").onClick.AddListener(server.RegisterAction);
-        server._PhotonConnectToServer = Hidden("Menu").AddComponent<PhotonConnectFromMenu>();
+        GameObject menu = Panel("Menu", localData.transform);
+        server._PhotonConnectToServer = menu.AddComponent<PhotonConnectFromMenu>();
+        DemoUIManager manager = menu.AddComponent<DemoUIManager>();
+        manager.loginMenuObject = Panel("LoginMenu", menu.transform, true);
+        manager.characterMenuObject = Panel("CharacterMenu", menu.transform);
+        manager.loadingUIObject = Panel("LoadingUI", menu.transform);
+        // The scene file sets PhotonConnectFromMenu's private serialized field.
+        typeof(PhotonConnectFromMenu).GetField("manager", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(server._PhotonConnectToServer, manager);
 
         AudioManager audio = new GameObject("AudioManager").AddComponent<AudioManager>();
         audio.sounds = new[] { Theme("LoginTheme"), Theme("CharacterSelectionTheme") };
@@ -74,10 +83,11 @@ public static class LoginScene
         return new Sound { name = name, clip = AudioClip.Create(name, 0, 2, 44100, false), volume = 1f, pitch = 1f, loop = true };
     }
 
-    private static GameObject Hidden(string name)
+    private static GameObject Panel(string name, Transform parent, bool active = false)
     {
         GameObject go = new GameObject(name);
-        go.SetActive(false);
+        go.transform.SetParent(parent);
+        go.SetActive(active);
         return go;
     }
 

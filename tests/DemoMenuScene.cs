@@ -16,14 +16,14 @@ public abstract class DemoMenuTest : EngineTest
 
     protected Connection connection;
     protected MatchSettings settings;
-    protected DemoUIManager ui;
-    protected PhotonConnectFromMenu connect;
-    protected CharacterSelection characters;
-    protected CreatePlayerInGame spawner;
-    protected CameraToInugiSelection cameras;
-    protected InugiSelection pets;
-    protected PhotonCreateOrJoinRoom matchmaking;
-    protected ManagerDemoMenu menu;
+    protected static DemoUIManager ui;
+    protected static PhotonConnectFromMenu connect;
+    protected static CharacterSelection characters;
+    protected static CreatePlayerInGame spawner;
+    protected static CameraToInugiSelection cameras;
+    protected static InugiSelection pets;
+    protected static PhotonCreateOrJoinRoom matchmaking;
+    protected static ManagerDemoMenu menu;
 
     /// <summary>Logs in <paramref name="nickname"/> with a wallet whose validated asset ids are <paramref name="owned"/>,
     /// registers the room prefab and loads DemoMenu (its scripts start on the first step).</summary>
@@ -47,7 +47,8 @@ public abstract class DemoMenuTest : EngineTest
         AudioManager.instance.Play("CharacterSelectionTheme");
     }
 
-    private void Build()
+    /// <summary>The DemoMenu scene's objects; the test's fields point at them.</summary>
+    internal static void Build()
     {
         ui = Add<DemoUIManager>("UI");
         ui.characterMenuObject = Go("CharacterMenu", ui);

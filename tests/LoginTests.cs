@@ -8,6 +8,7 @@ using Assets.Scripts.UI.Demo.Connection;
 using Cysharp.Threading.Tasks;
 using Photon.Pun;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using WalletConnectUnity.Core;
 using WebServices;
@@ -140,25 +141,34 @@ public class LoginTests : ServicesTest
     [Fact]
     public void PlayerRegistration()
     {
+        EngineHost.RegisterScene("DemoMenu", DemoMenuTest.Build);
         Connection connection = LoadLogin();
         ServerManager server = Server();
         Until(() => Approved() && connection.btnContinue.gameObject.activeSelf);
         connection.btnContinue.onClick.Invoke();
-        Until(() => server.RegisterSection[0].activeSelf);
+        Until(() => server.RegisterSection[0].activeSelf && PhotonNetwork.IsConnectedAndReady);
+        Assert.Equal("DemoMenu", SceneManager.GetActiveScene().name);
         Assert.False(server.LoginSection[0].activeSelf);
 
+        Button register = server.RegisterSection[0].GetComponentInChildren<Button>();
+        server._InputNickname.text = " Riv ";
+        register.onClick.Invoke();
+        Assert.False(server.LoadingSection.activeSelf);
         server._InputNickname.text = "River";
-        server.RegisterSection[0].GetComponentInChildren<Button>().onClick.Invoke();
+        register.onClick.Invoke();
         Assert.True(server.LoadingSection.activeSelf);
         Until(() => !server.LoadingSection.activeSelf);
         Assert.Equal(Wallet, Settings().CurrentUser.address);
         Assert.NotEmpty(Settings().CurrentUser._id);
         Assert.False(server.RegisterSection[0].activeSelf);
         Assert.Equal(Wallet, PhotonNetwork.NickName);
+        DemoUIManager shown = server._PhotonConnectToServer.GetComponent<DemoUIManager>();
+        Assert.Equal((false, true, false), (shown.loginMenuObject.activeSelf, shown.characterMenuObject.activeSelf, shown.loadingUIObject.activeSelf));
+        Assert.DoesNotContain(EngineHost.Log, line => line.Contains("Exception"));
     }
 
     [Fact]
-    public void RegistrationRefusesShortNicknamesAndKnownAddresses()
+    public void RegistrationRefusesKnownAddresses()
     {
         Post("/src/createplayer.php", "address=" + Wallet + "&nickname=" + Wallet, Form);
         LoadLogin();
@@ -167,13 +177,8 @@ public class LoginTests : ServicesTest
         Until(() => Settings().CurrentUser.address == Wallet);
         string id = Settings().CurrentUser._id;
 
-        Button register = server.RegisterSection[0].GetComponentInChildren<Button>(true);
-        server._InputNickname.text = " Riv ";
-        register.onClick.Invoke();
-        Assert.False(server.LoadingSection.activeSelf);
-
         server._InputNickname.text = "River";
-        register.onClick.Invoke();
+        server.RegisterSection[0].GetComponentInChildren<Button>(true).onClick.Invoke();
         Assert.True(server.LoadingSection.activeSelf);
         Until(() => !server.LoadingSection.activeSelf);
         Assert.Equal(id, Settings().CurrentUser._id);
