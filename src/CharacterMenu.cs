@@ -150,6 +150,7 @@ public class CharacterMenu : MonoBehaviour
             }
         }
         Debug.Log(character + characterCode.ToString());
+        FindObjectOfType<MatchSettings>()._PlayerIndex = characterCode;
         for (int i = 0; i < FatherCharacters.childCount; i++)
         {
             if (i == characterCode)

@@ -155,9 +155,9 @@ public class DatabaseManager : MonoBehaviour
 
     private void LoadData() 
     {   
+        dataUser.LoadCurrenData();
         logins[0].SetActive(false);
         logins[1].SetActive(true);
         logins[2].SetActive(false);
-        dataUser.LoadCurrenData();
     }
 }

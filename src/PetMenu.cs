@@ -27,14 +27,13 @@ public class PetMenu : MonoBehaviour
     public void InstancePets(){
         for (int i = 0; i < _PlayerDataPet.Length; i++)
         {  
-            if(FindAnyObjectByType<ServerManager>().playerHasPet(_PlayerDataPet[i].NamePet)){
                 GameObject pet = Instantiate(prefabPet , fatherPets);
+                pet.SetActive(FindAnyObjectByType<ServerManager>().playerHasPet(_PlayerDataPet[i].NamePet));
                 pet.transform.GetChild(1).GetComponent<Image>().sprite = _PlayerDataPet[i].ImgPet;
                 pet.transform.GetChild(2).GetChild(0).GetComponent<TextMeshProUGUI>().text = _PlayerDataPet[i].NamePet;
                 pet.transform.GetChild(2).GetChild(1).GetComponent<TextMeshProUGUI>().text = _PlayerDataPet[i].NamePet;
 
                 pet.GetComponent<ButtonSelectPet>()._petMenu = GetComponent<PetMenu>()   ;   
-            }
         }
 
         for (int i = 0; i < _PlayerDataPet[0].Skins.Length; i++)
@@ -95,6 +94,11 @@ public class PetMenu : MonoBehaviour
                 FindObjectOfType<MatchSettings>().SetPlayerPetSkin(0);
             }
         }
+        if (Code != -1)
+        {
+            FindObjectOfType<DataUser>().SetPlayerPet(_PlayerDataPet[Code].NamePet);
+            FindObjectOfType<DataUser>().SaveData();
+        }
     }
 
     public void SetSkin(int Code)
@@ -133,6 +137,7 @@ public class PetMenu : MonoBehaviour
             }
         }
         _CurrentSkin = skinCode;
+        FindObjectOfType<MatchSettings>().SetPlayerPet(pet);
 
         for (int i = 0; i < fatherPets.childCount; i++)
         {

@@ -109,19 +109,43 @@ public class MenuTests : ServicesTest
         return data;
     }
 
+    private static void Wire(CharacterMenu menu, PlayerDataCharacter[] data)
+    {
+        menu._PlayerDataCharacter = data;
+        menu.prefabCharacter = EngineHost.RegisterPrefab("CharacterButton", () => Card(typeof(ButtonSelectCharacter)));
+        menu.prefabSkin = EngineHost.RegisterPrefab("CharacterSkin",
+            () => Node(null, Node(typeof(ButtonCharacterSkin)), Node(null, Node(typeof(Image))), Hidden()));
+        (menu.FatherCharacters, menu.FatherSkins) = (Make<RectTransform>(), Make<Transform>());
+        (menu._PlayerPreview, menu._PlayerInstanceUI) = (Many<Image>(1), Many<Transform>(2));
+    }
+
+    private static void Wire(PetMenu menu, PlayerDataPet[] data)
+    {
+        menu._PlayerDataPet = data;
+        menu.prefabPet = EngineHost.RegisterPrefab("PetButton", () => Card(typeof(ButtonSelectPet)));
+        menu.prefabSkin = EngineHost.RegisterPrefab("PetSkin", () => Card(typeof(ButtonPetSkin)));
+        (menu.fatherPets, menu.fatherSkins) = (Make<Transform>(), Make<Transform>());
+        menu._PetInstanceUI = new[] { Make<Transform>(), new GameObject("PetSelectCustom").transform };
+    }
+
+    // Gun with two skins and SubFusil with three, on two stands of four models.
+    private void Wire(WeaponMenu menu)
+    {
+        PlayerDataWeapon[] data = { ScriptableObject.CreateInstance<PlayerDataWeapon>(), ScriptableObject.CreateInstance<PlayerDataWeapon>() };
+        (data[0].NameWeapon, data[0].Skins, data[1].NameWeapon, data[1].Skins) = ("Gun", Sprites(2), "SubFusil", Sprites(3));
+        Transform Stand() => Node(null, Guns(4)).transform;
+        menu._PlayerDataWeapon = data;
+        menu._PrefabButtonWeapon = EngineHost.RegisterPrefab("WeaponButton",
+            () => Node(typeof(ButtonSelectWeapon), Node(typeof(Image)), Node(typeof(TextMeshProUGUI), Node(typeof(TextMeshProUGUI))), Hidden()));
+        menu._PrefabButtonSkin = EngineHost.RegisterPrefab("WeaponSkin", () => Node(typeof(ButtonWeaponSkin), Hidden(), Node(typeof(Image))));
+        (menu._FatherWeapon, menu._FatherSkins, menu._WeaponInstanceUI) = (Make<Transform>(), Make<Transform>(), new[] { Stand(), Stand() });
+    }
+
     [Fact]
     public void CharacterCustomization()
     {
         PlayerDataCharacter[] data = { Character("Rangi"), Character("Biotor") };
-        CharacterMenu menu = Scene<CharacterMenu>(menu =>
-        {
-            menu._PlayerDataCharacter = data;
-            menu.prefabCharacter = EngineHost.RegisterPrefab("CharacterButton", () => Card(typeof(ButtonSelectCharacter)));
-            menu.prefabSkin = EngineHost.RegisterPrefab("CharacterSkin",
-                () => Node(null, Node(typeof(ButtonCharacterSkin)), Node(null, Node(typeof(Image))), Hidden()));
-            (menu.FatherCharacters, menu.FatherSkins) = (Make<RectTransform>(), Make<Transform>());
-            (menu._PlayerPreview, menu._PlayerInstanceUI) = (Many<Image>(1), Many<Transform>(2));
-        });
+        CharacterMenu menu = Scene<CharacterMenu>(menu => Wire(menu, data));
         Until(() => Get(Store).Contains("\"CurrentCharacter\":\"Rangi\""));
         Transform list = menu.FatherCharacters, skins = menu.FatherSkins;
         Assert.Equal(("Biotor", 3), (Name(list.GetChild(1)), skins.childCount));
@@ -153,26 +177,20 @@ public class MenuTests : ServicesTest
     [Fact]
     public void PetCustomization()
     {
-        PlayerDataPet[] data = { Pet("Dragon", 2), Pet("FurFly", 3), Pet("Lobo", 1) };
-        PetMenu menu = Scene<PetMenu>(menu =>
-        {
-            menu._PlayerDataPet = data;
-            menu.prefabPet = EngineHost.RegisterPrefab("PetButton", () => Card(typeof(ButtonSelectPet)));
-            menu.prefabSkin = EngineHost.RegisterPrefab("PetSkin", () => Card(typeof(ButtonPetSkin)));
-            (menu.fatherPets, menu.fatherSkins) = (Make<Transform>(), Make<Transform>());
-            menu._PetInstanceUI = new[] { Make<Transform>(), new GameObject("PetSelectCustom").transform };
-        }, " dragon", "FurFly");
+        PlayerDataPet[] data = { Pet("Dragon", 2), Pet("FurFly", 1), Pet("Lobo", 3) };
+        PetMenu menu = Scene<PetMenu>(menu => Wire(menu, data), " dragon", "Lobo");
         Transform list = menu.fatherPets, skins = menu.fatherSkins;
-        Assert.Equal(new[] { "Dragon", "FurFly" }, list.Cast<Transform>().Select(Name));
+        Assert.Equal(new[] { "Dragon", "Lobo" }, On(list).Select(i => Name(list.GetChild(i))));
 
-        list.GetChild(1).GetComponent<ButtonSelectPet>().SelectPet();
-        Assert.Equal((1, "FurFly"), (On(list, 3).Single(), Settings.GetPlayerPet()));
+        list.GetChild(2).GetComponent<ButtonSelectPet>().SelectPet();
+        Assert.Equal((2, "Lobo"), (On(list, 3).Single(), Settings.GetPlayerPet()));
         EngineHost.StepSeconds(1f);
-        Assert.Equal(new[] { "FurFly1", "FurFly2", "FurFly3" }, skins.Cast<Transform>().Select(Name));
+        Assert.Equal(new[] { "Lobo1", "Lobo2", "Lobo3" }, skins.Cast<Transform>().Select(Name));
         Transform[] models = Array.ConvertAll(menu._PetInstanceUI, holder => holder.GetChild(0));
-        Assert.All(models, model => Assert.Equal("FurFly(Clone)", model.name));
+        Assert.All(models, model => Assert.Equal("Lobo(Clone)", model.name));
         Assert.Equal((0f, true), (models[0].eulerAngles.y, models[1].GetComponent<AudioSource>().isPlaying));
         Assert.InRange(models[1].eulerAngles.y, 80f, 91f);
+        Until(() => Get(Store).Contains("\"CurrentPet\":\"Lobo\""));
 
         skins.GetChild(2).GetComponent<ButtonPetSkin>().SelectPetSkin();
         Assert.Equal((2, 2), (On(skins, 3).Single(), Settings.GetPlayerPetSkin()));
@@ -180,6 +198,7 @@ public class MenuTests : ServicesTest
 
         menu.LoadDataPet("Dragon", 1);
         Assert.Equal(new[] { 0 }, On(list, 3));
+        Assert.Equal("Dragon", Settings.GetPlayerPet());
         EngineHost.StepSeconds(0.98f);
         Assert.Equal(("Dragon2", 0), (Name(skins.GetChild(1)), On(skins, 3).Length));
         EngineHost.Step();
@@ -192,23 +211,13 @@ public class MenuTests : ServicesTest
         custom.gameObject.SetActive(true);
         custom.SetSkin(2);
         Assert.All(new[] { custom._PreviewsObjects, custom._PreviewsObjects_Menu },
-            previews => Assert.Equal(new[] { null, mats[2], null }, previews.Select(p => p.activeSelf ? Skin(p.transform) : null)));
+            previews => Assert.Equal(new[] { mats[2], null, null }, previews.Select(p => p.activeSelf ? Skin(p.transform) : null)));
     }
 
     [Fact]
     public void WeaponCustomization()
     {
-        PlayerDataWeapon[] data = { ScriptableObject.CreateInstance<PlayerDataWeapon>(), ScriptableObject.CreateInstance<PlayerDataWeapon>() };
-        (data[0].NameWeapon, data[0].Skins, data[1].NameWeapon, data[1].Skins) = ("Gun", Sprites(2), "SubFusil", Sprites(3));
-        Transform Stand() => Node(null, Guns(4)).transform;
-        WeaponMenu menu = Scene<WeaponMenu>(menu =>
-        {
-            menu._PlayerDataWeapon = data;
-            menu._PrefabButtonWeapon = EngineHost.RegisterPrefab("WeaponButton",
-                () => Node(typeof(ButtonSelectWeapon), Node(typeof(Image)), Node(typeof(TextMeshProUGUI), Node(typeof(TextMeshProUGUI))), Hidden()));
-            menu._PrefabButtonSkin = EngineHost.RegisterPrefab("WeaponSkin", () => Node(typeof(ButtonWeaponSkin), Hidden(), Node(typeof(Image))));
-            (menu._FatherWeapon, menu._FatherSkins, menu._WeaponInstanceUI) = (Make<Transform>(), Make<Transform>(), new[] { Stand(), Stand() });
-        });
+        WeaponMenu menu = Scene<WeaponMenu>(Wire);
         Transform list = menu._FatherWeapon, skins = menu._FatherSkins;
         Assert.Equal(("SubFusil", 2), (list.GetChild(1).GetChild(1).GetComponent<TextMeshProUGUI>().text, skins.childCount));
 
@@ -233,6 +242,48 @@ public class MenuTests : ServicesTest
         EngineHost.StepSeconds(1f);
         Assert.Equal(1, On(skins, 0).Single());
         Assert.All(menu._WeaponInstanceUI, stand => Assert.Same(mats[1], Skin(stand.GetChild(0))));
+    }
+
+    // The three menus under the email account's menu section (logins[1]), open or, as before a login, closed.
+    private DataUser Account(bool open, PlayerDataCharacter[] characters, PlayerDataPet[] pets)
+    {
+        Scene<Transform>(section =>
+        {
+            DataUser user = UnityEngine.Object.FindObjectOfType<DataUser>();
+            user.database.logins = new[] { Node(null), section.gameObject, Node(typeof(TextMeshProUGUI)) };
+            Wire(user._CharacterMenu = Make<CharacterMenu>(), characters);
+            Wire(user._PetMenu = Make<PetMenu>(), pets);
+            Wire(user._WeaponMenu = Make<WeaponMenu>());
+            foreach (Component menu in new Component[] { user._CharacterMenu, user._PetMenu, user._WeaponMenu }) menu.transform.SetParent(section);
+            section.gameObject.SetActive(open);
+        }, "Dragon", "FurFly");
+        return UnityEngine.Object.FindObjectOfType<DataUser>();
+    }
+
+    [Fact]
+    public void ChoicesComeBackAtTheNextLogin()
+    {
+        PlayerDataCharacter[] characters = { Character("Rangi"), Character("Biotor") };
+        PlayerDataPet[] pets = { Pet("Dragon", 1), Pet("FurFly", 1) };
+        DataUser user = Account(true, characters, pets);
+        user._CharacterMenu.FatherCharacters.GetChild(1).GetComponent<ButtonSelectCharacter>().SelectCharacter();
+        Until(() => Get(Store).Contains("\"CurrentCharacter\":\"Biotor\""));
+        user._PetMenu.fatherPets.GetChild(1).GetComponent<ButtonSelectPet>().SelectPet();
+        Until(() => Get(Store).Contains("\"CurrentPet\":\"FurFly\""));
+        user._WeaponMenu._FatherWeapon.GetChild(1).GetComponent<ButtonSelectWeapon>().SelectWeapon();
+        bool Stored() => new[] { "\"CurrentCharacter\":\"Biotor\"", "\"CurrentPet\":\"FurFly\"", "\"CurrentWeapon\":\"SubFusil\"" }.All(Get(Store).Contains);
+        Until(Stored);
+
+        EngineHost.Reset();
+        user = Account(false, characters, pets);
+        user.database.LoginWithCorreo();
+        Until(() => user.database.isLogin);
+        EngineHost.StepSeconds(2.1f);
+        Assert.Equal((1, "FurFly"), (Settings._PlayerIndex, Settings.GetPlayerPet()));
+        Assert.Equal(("Biotor(Clone)", "FurFly(Clone)"), (user._CharacterMenu._PlayerInstanceUI[0].GetChild(0).name, user._PetMenu._PetInstanceUI[0].GetChild(0).name));
+        Assert.Equal(new[] { 1 }, On(user._PetMenu.fatherPets, 3));
+        Assert.Equal(new[] { 1, 3 }, On(user._WeaponMenu._WeaponInstanceUI[0]));
+        Until(Stored);
     }
 
     [Fact]
