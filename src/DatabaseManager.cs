@@ -28,7 +28,7 @@ public class DatabaseManager : MonoBehaviour
         inputCorreoUser.text = correoUser;
         nameText.text = playerName;
         correoUser = PlayerPrefs.GetString("Correo");
-        token = Mail(correoUser);
+        token = Mail(correoUser).ToLower();
         
     }
 
@@ -63,7 +63,7 @@ public class DatabaseManager : MonoBehaviour
         correoUser = inputCorreoUser.text;
         PlayerPrefs.SetString("Correo", correoUser);
         correoUser = PlayerPrefs.GetString("Correo"); 
-        token = Mail(correoUser);
+        token = Mail(correoUser).ToLower();
 
         PostToDataBase();
     }

@@ -297,7 +297,7 @@ public class InugiSelection : MonoBehaviour
     private void UpdateSelectedInugi(int playerIndex, int inugiIndex)
     {
         selectedCharacterImages[playerIndex].color = Color.white;
-        selectedCharacterImages[playerIndex].sprite = inugiImages[inugiIndex].sprite;
+        selectedCharacterImages[playerIndex].sprite = inugiIcons[inugiIndex];
 
     }
 

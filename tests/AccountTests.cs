@@ -1,4 +1,5 @@
 using System.IO;
+using Proyecto26;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -62,11 +63,11 @@ public class AccountTests : ServicesTest
     [Fact]
     public void EmailAccount()
     {
-        PlayerPrefs.SetString("Correo", "ana@mail.com");
+        PlayerPrefs.SetString("Correo", "Ana@Mail.com");
         PlayerPrefs.SetString("PlayerName", "river1234");
         DatabaseManager database = Account();
         DataUser user = database.dataUser;
-        Assert.Equal("ana@mail.com", database.inputCorreoUser.text);
+        Assert.Equal("Ana@Mail.com", database.inputCorreoUser.text);
         Assert.Equal("river", database.nameText.text);
 
         user.services.data.DataCurrent.CurrentPet = "Tierra";
@@ -108,15 +109,24 @@ public class AccountTests : ServicesTest
     }
 
     [Fact]
-    public void UnregisteredEmailShowsUnregisteredUser()
+    public void SavedAndUnregisteredEmails()
     {
         DatabaseManager database = Account();
+        database.inputCorreoUser.text = "Ana.Ruiz@Mail.com";
+        database.SaveUser();
+        Until(() => Get("/ana4ruiz1mail4com.json") != "null");
+
         database.inputCorreoUser.text = "nobody@mail.com";
         database.LoginWithCorreo();
         Until(() => database.logins[2].activeSelf);
         Assert.Equal("UNREGISTERED USER", Status(database));
         Assert.False(database.isLogin);
         Assert.True(database.logins[0].activeSelf);
+
+        database.inputCorreoUser.text = "Ana.Ruiz@Mail.com";
+        database.LoginWithCorreo();
+        Until(() => database.isLogin);
+        Assert.Equal("LOADING...", Status(database));
     }
 
     [Fact]
@@ -136,10 +146,6 @@ public class AccountTests : ServicesTest
         score.nameText.text = "River Song";
         score.OnSubmit();
         Until(() => Get("/River%20Song.json") != "null");
-        score.OnGetScore();
-        Until(() => score.existUser);
-        Assert.Equal("Score " + PlayerScore.playerScore, score.scoreText.text);
-
         score.RetrieveFromDataBaseComplete();
         Until(() => score.existUser);
         Assert.Equal("River", score.services.data.NickName);
@@ -148,5 +154,12 @@ public class AccountTests : ServicesTest
         score.SaveData();
         Assert.Equal("River", JsonUtility.FromJson<Services<Data>>(File.ReadAllText(saved)).data.NickName);
         File.Delete(saved);
+
+        // A score record stored under the name, as the score service keeps it.
+        RestClient.Put("https://score-data.example/River%20Song.json", new User { userName = "River Song", userScore = 7 });
+        Until(() => Get("/River%20Song.json").Contains("\"userScore\":7"));
+        score.OnGetScore();
+        Until(() => score.existUser);
+        Assert.Equal("Score 7", score.scoreText.text);
     }
 }

@@ -141,6 +141,10 @@ public class LobbyTests : DemoMenuTest
         EngineHost.Step();
         Assert.Same(pets.inugiIcons[4], pets.selectedCharacterImages[0].sprite);
         Assert.Equal(Color.white, pets.selectedCharacterImages[0].color);
+        // Bob's pick, as his buffered RPC reaches this client: a pet this wallet lacks shows with its icon.
+        UnityEngine.Object.FindObjectOfType<InRoomPhotonListener>().GetComponent<PhotonView>().RPC("SetupActionRPC", RpcTarget.All, "Bob", 0);
+        EngineHost.Step();
+        Assert.Same(pets.inugiIcons[0], pets.selectedCharacterImages[1].sprite);
 
         pets.SelectCharacter(0);
         Assert.True(pets.characterModels[4].activeSelf);
