@@ -90,6 +90,7 @@ public class PlayerConfig : MonoBehaviour
     public void ChangeColor()
     {
 
+        CharacterMaterial = GetComponentInChildren<SkinnedMeshRenderer>().materials;
         foreach (Material material in CharacterMaterial)
         {
             material.color = CharacterColor;

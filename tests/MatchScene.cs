@@ -212,7 +212,7 @@ public abstract class MatchTest : ServicesTest
             ("_PlayerConfig", config), ("_WeaponSystem", system), ("iconMap", Go("MapIcon", root, false)), ("_IsABot", bot));
         PlayerDataCharacter look = ScriptableObject.CreateInstance<PlayerDataCharacter>();
         look.CharacterColor = new[] { Color.white, Color.yellow };
-        Wire(config, ("PetSpawnPoint", Point("PetSpawn", new Vector3(1, 0, -1), root)), ("CharacterMaterial", new[] { new Material(Shader.Find("Character")) }),
+        Wire(config, ("PetSpawnPoint", Point("PetSpawn", new Vector3(1, 0, -1), root)), ("CharacterMaterial", On<SkinnedMeshRenderer>().sharedMaterials = new[] { new Material(Shader.Find("Character")) }),
             ("playerDataCharacter", look), ("playerDataPet", pets), ("_petPower", power));
         Wire(power, ("_InputReader", reader), ("_PlayerHealth", health), ("_PhotonPlayerController", player), ("reference", Go("Marker", Go("PowerMarker", root)).transform.parent.gameObject),
             ("cam", cam), ("_petDataPower", pets));

@@ -61,11 +61,16 @@ public class MatchTests : MatchTest
     [Fact]
     public void SpawnByModeAndTeam()
     {
-        PhotonPlayerController ana = Versus(TeamOne);
+        LoadMatch(TeamDeathMatch, "Ana");
+        Step();
+        settings.GetDataUser().currentCharacterSkin = 0;
+        PhotonPlayerController ana = Spawn("Ana", TeamOne);
         Assert.Equal((TeamTwo, 2, Color.red), (Local.transform.position, Local.GetTeam(), Local._PlayerNameText.color));
         Assert.Equal(("Ana", 1, Color.green, false), (ana.name, ana.GetTeam(), ana._PlayerNameText.color, ana._PlayerInput.activeSelf));
         Assert.NotNull(ana.GetComponent<PlayerConfig>().Pet);
         Assert.Empty(Bots());
+        PlayerConfig[] configs = { Local.GetComponent<PlayerConfig>(), ana.GetComponent<PlayerConfig>() };
+        Assert.Equal(new[] { Color.yellow, Color.white }, configs.Select(c => Of<SkinnedMeshRenderer>(c).sharedMaterial.color));
     }
 
     [Fact]
