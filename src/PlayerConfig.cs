@@ -56,6 +56,7 @@ public class PlayerConfig : MonoBehaviour
         // Order matters: SetPet picks the prefab SpawnPet needs, and SpawnPet creates the Pet that
         // ChangeColor and SetPowers use.
         SetPet();
+        PlayerID = GetComponent<PhotonPlayerController>().GetID();
         GetComponentInChildren<ID_Player>().ID = PlayerID;
 
         SpawnPet();

@@ -71,6 +71,7 @@ public class MatchTests : MatchTest
         Assert.Empty(Bots());
         PlayerConfig[] configs = { Local.GetComponent<PlayerConfig>(), ana.GetComponent<PlayerConfig>() };
         Assert.Equal(new[] { Color.yellow, Color.white }, configs.Select(c => Of<SkinnedMeshRenderer>(c).sharedMaterial.color));
+        Assert.Equal(new[] { Local.GetID(), Local.GetID(), ana.GetID(), ana.GetID() }, configs.SelectMany(c => new[] { Of<ID_Player>(c).ID, c.Pet.GetComponent<ID_Player>().ID }));
     }
 
     [Fact]
