@@ -170,6 +170,7 @@ public class MatchManager : MonoBehaviour
                     {
                         _MatchContinues = MatchState.MatchFinish;
                         StartCoroutine(FindObjectOfType<FinishMatchInterface>().ShowResults(Players[i]._PlayerName() == _StadisticsPlayers.Key));
+                        CheckMatchReportedOnDatabase();
                         
                     }
                 }

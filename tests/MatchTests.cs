@@ -409,9 +409,11 @@ public class MatchTests : MatchTest
         Step();
         stats.CheckPlayer(Nick);
         stats._MatchStadistics[Nick]._KillsCount = 9;
+        Until(() => Get<string>(match, "MatchID") != "Null");
         Hit(Bots()[0], 200, Nick);
         Hit(Bots()[1], 200, Bots()[2].name);
         Assert.Equal(MatchManager.MatchState.MatchFinish, match._MatchContinues);
+        Until(() => Get<bool>(match, "MatchReported"));
         StepSeconds(2.1f);
         Assert.Equal(("YOUR TEAM WINS", true), (finish._MainResultText.text, finish.win.activeSelf));
 
