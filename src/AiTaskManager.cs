@@ -40,6 +40,7 @@ public class AiTaskManager : MonoBehaviour
     void CheckPlayers( bool IncludeBots ) {
 
         distancePlayer = 10000;
+        playerClosetTarget = null;
 
         // Obtener todos los scripts de PhotonPlayerController en la escena
         PhotonPlayerController[] players = FindObjectsOfType<PhotonPlayerController>();

@@ -492,7 +492,6 @@ public class MatchTests : MatchTest
         Hit(Local, 200, "Ana");
         PhotonPlayerController late = PhotonNetwork.InstantiateRoomObject("Bot1", new Vector3(0, 0, 20), Quaternion.identity).GetComponent<PhotonPlayerController>();
         StepSeconds(0.5f);
-        Assert.NotSame(player, Of<AiLocomotion>(late).target);
-        Assert.True(Of<AiLocomotion>(late).target.GetComponentInParent<PhotonPlayerController>()._IsBot());
+        Assert.All(walkers.Skip(1).Append(Of<AiLocomotion>(late)), w => Assert.True(w.target.GetComponentInParent<PhotonPlayerController>()._IsBot()));
     }
 }
