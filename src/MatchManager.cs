@@ -353,6 +353,7 @@ public class MatchManager : MonoBehaviour
                 StartCoroutine(FindObjectOfType<FinishMatchInterface>().ShowResults(false));
                 _MatchContinues = MatchState.MatchFinish;
             }
+            _ManagerUIGamePlay.SetScore(_MyTeamPoints, _EnemyTeamPoints);
         }
         
     }

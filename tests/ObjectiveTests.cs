@@ -120,6 +120,7 @@ public class ObjectiveTests : MatchTest
         EngineHost.StepSeconds(1);
         Assert.Equal(Color.green, point._ZoneParticles.startColor);
         Assert.Equal((0, 4), (Get<int>(match, "_MyTeamPoints"), Get<int>(match, "_EnemyTeamPoints")));
+        Assert.Equal("<color=green>0</color><color=red>4</color>", ui.textScore.text);
 
         river.transform.position = Vector3.zero;
         EngineHost.StepSeconds(1);
