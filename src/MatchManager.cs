@@ -170,6 +170,7 @@ public class MatchManager : MonoBehaviour
                     {
                         _MatchContinues = MatchState.MatchFinish;
                         StartCoroutine(FindObjectOfType<FinishMatchInterface>().ShowResults(Players[i]._PlayerName() == _StadisticsPlayers.Key));
+                        CheckMatchReportedOnDatabase();
                         
                     }
                 }
@@ -352,6 +353,7 @@ public class MatchManager : MonoBehaviour
                 StartCoroutine(FindObjectOfType<FinishMatchInterface>().ShowResults(false));
                 _MatchContinues = MatchState.MatchFinish;
             }
+            _ManagerUIGamePlay.SetScore(_MyTeamPoints, _EnemyTeamPoints);
         }
         
     }

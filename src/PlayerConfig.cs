@@ -56,6 +56,7 @@ public class PlayerConfig : MonoBehaviour
         // Order matters: SetPet picks the prefab SpawnPet needs, and SpawnPet creates the Pet that
         // ChangeColor and SetPowers use.
         SetPet();
+        PlayerID = GetComponent<PhotonPlayerController>().GetID();
         GetComponentInChildren<ID_Player>().ID = PlayerID;
 
         SpawnPet();
@@ -90,6 +91,7 @@ public class PlayerConfig : MonoBehaviour
     public void ChangeColor()
     {
 
+        CharacterMaterial = GetComponentInChildren<SkinnedMeshRenderer>().materials;
         foreach (Material material in CharacterMaterial)
         {
             material.color = CharacterColor;

@@ -61,11 +61,17 @@ public class MatchTests : MatchTest
     [Fact]
     public void SpawnByModeAndTeam()
     {
-        PhotonPlayerController ana = Versus(TeamOne);
+        LoadMatch(TeamDeathMatch, "Ana");
+        Step();
+        settings.GetDataUser().currentCharacterSkin = 0;
+        PhotonPlayerController ana = Spawn("Ana", TeamOne);
         Assert.Equal((TeamTwo, 2, Color.red), (Local.transform.position, Local.GetTeam(), Local._PlayerNameText.color));
         Assert.Equal(("Ana", 1, Color.green, false), (ana.name, ana.GetTeam(), ana._PlayerNameText.color, ana._PlayerInput.activeSelf));
         Assert.NotNull(ana.GetComponent<PlayerConfig>().Pet);
         Assert.Empty(Bots());
+        PlayerConfig[] configs = { Local.GetComponent<PlayerConfig>(), ana.GetComponent<PlayerConfig>() };
+        Assert.Equal(new[] { Color.yellow, Color.white }, configs.Select(c => Of<SkinnedMeshRenderer>(c).sharedMaterial.color));
+        Assert.Equal(new[] { Local.GetID(), Local.GetID(), ana.GetID(), ana.GetID() }, configs.SelectMany(c => new[] { Of<ID_Player>(c).ID, c.Pet.GetComponent<ID_Player>().ID }));
     }
 
     [Fact]
@@ -403,9 +409,11 @@ public class MatchTests : MatchTest
         Step();
         stats.CheckPlayer(Nick);
         stats._MatchStadistics[Nick]._KillsCount = 9;
+        Until(() => Get<string>(match, "MatchID") != "Null");
         Hit(Bots()[0], 200, Nick);
         Hit(Bots()[1], 200, Bots()[2].name);
         Assert.Equal(MatchManager.MatchState.MatchFinish, match._MatchContinues);
+        Until(() => Get<bool>(match, "MatchReported"));
         StepSeconds(2.1f);
         Assert.Equal(("YOUR TEAM WINS", true), (finish._MainResultText.text, finish.win.activeSelf));
 
@@ -484,7 +492,6 @@ public class MatchTests : MatchTest
         Hit(Local, 200, "Ana");
         PhotonPlayerController late = PhotonNetwork.InstantiateRoomObject("Bot1", new Vector3(0, 0, 20), Quaternion.identity).GetComponent<PhotonPlayerController>();
         StepSeconds(0.5f);
-        Assert.NotSame(player, Of<AiLocomotion>(late).target);
-        Assert.True(Of<AiLocomotion>(late).target.GetComponentInParent<PhotonPlayerController>()._IsBot());
+        Assert.All(walkers.Skip(1).Append(Of<AiLocomotion>(late)), w => Assert.True(w.target.GetComponentInParent<PhotonPlayerController>()._IsBot()));
     }
 }
