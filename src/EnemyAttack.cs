@@ -44,6 +44,15 @@ public class EnemyAttack : MonoBehaviour
                     currentCoolDown = coolDownOfMeleeAttack;
                 }
             }
+            else if (playerDis < distanceToAttackLaunch)
+            {
+                currentCoolDownLaunch -= Time.deltaTime;
+                if (currentCoolDownLaunch <= 0)
+                {
+                    AttackDistance();
+                    currentCoolDownLaunch = coolDownOfLaunchAttack;
+                }
+            }
         }
     }
 

@@ -133,6 +133,15 @@ public class EnemyHealth : MonoBehaviour
             Die();
             return;
         }
+        if (isStunned == false)
+        {
+            currentStunTolerance -= damage;
+            if (currentStunTolerance <= 0)
+            {
+                isStunned = true;
+                currentStunTimer = stunDuration;
+            }
+        }
         DamageAnim();
     }
 }

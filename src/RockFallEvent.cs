@@ -125,10 +125,11 @@ public class RockFallEvent : MonoBehaviour
                 randVect = randomPosGen();
 
                 //preguntar si es mayor a la distancia exclusiva
+                isRan = false;
                 foreach (Vector3 player in positions)
                 {
                     //preguntar si existe el vector
-                    isRan = inRange(player, randVect);
+                    isRan |= inRange(player, randVect);
                 }
 
                 //preguntar si es mayor

@@ -188,6 +188,11 @@ public class bossAttack : MonoBehaviour
         if (isStunned == false)
         {
             currentStunTolerance -= damage;
+            if (currentStunTolerance <= 0)
+            {
+                isStunned = true;
+                currentStunTimer = stunDuration;
+            }
         }
     }
 

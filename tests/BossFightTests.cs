@@ -88,7 +88,7 @@ public class BossFightTests : MatchTest
         EnemyHealth health = root.AddComponent<EnemyHealth>();
         EnemyPhotonController net = root.AddComponent<EnemyPhotonController>();
         EnemyLaunchRock launch = root.AddComponent<EnemyLaunchRock>();
-        (move.distanceToDetect, attack.canAttack, health.maxHealth, health.UseUI) = (30, true, 100, true);
+        (move.distanceToDetect, attack.canAttack, health.maxHealth, health.UseUI, health.stunTolerance) = (30, true, 100, true, 50);
         (health.slidedrHealth, health.slidedrStun) = (Add<Slider>("HealthBar", root), Add<Slider>("StunBar", root));
         Wire(move, ("_AttackComponent", attack));
         Wire(net, ("_View", root.GetComponent<PhotonView>()), ("_Health", health));
@@ -151,7 +151,7 @@ public class BossFightTests : MatchTest
         Step(2);
         Slider[] bars = boss.GetComponentsInChildren<Slider>();
         Assert.True(boss.health == 900 && bars[0].value == 900 && stats._MatchStadistics[Nick]._DamageCount == 100);
-        Assert.True(boss.currentStunTolerance < 1 && bars[1].value == boss.currentStunTolerance);
+        Assert.True(boss.currentStunTolerance < 1 && bars[1].value == boss.currentStunTolerance && boss.animator.GetBool("Stund"));
 
         hitbox.ReceiveDamage(900, Nick);
         Step(2);
@@ -203,7 +203,7 @@ public class BossFightTests : MatchTest
         Assert.Equal(12, rocks.Length);
         Assert.Equal(12, Object.FindObjectsOfType<Transform>().Count(t => t.name == "Decal(Clone)" && t.position.y == 0));
         Vector2 Flat(Component c) => new Vector2(c.transform.position.x, c.transform.position.z);
-        Assert.All(rocks.Where(r => r != first), r => Assert.True(Vector2.Distance(Flat(r), Flat(boss)) >= 5));
+        Assert.All(rocks.Where(r => r != first), r => Assert.True(Vector2.Distance(Flat(r), Flat(boss)) >= 5 && rocks.All(o => o == r || Vector2.Distance(Flat(r), Flat(o)) >= 5)));
         StepSeconds(3.1f);
         Assert.True(first == null);
     }
@@ -272,6 +272,9 @@ public class BossFightTests : MatchTest
         EngineHost.Send(enemy.gameObject, "OnZoneLeft", null);
         Step();
         Assert.Equal(30f, Of<Health>(Local).currentShield);
+        // A player keeping out of reach but within throwing distance draws a rock, on the throw's cooldown.
+        bool Throws(float seconds) => StepUntil(() => { Local.transform.position = enemy.transform.position + Vector3.back * 5; return Fired(anim, "LaunchRock"); }, seconds);
+        Assert.True(Throws(5.1f) && !Throws(9.9f) && Throws(0.2f));
 
         EnemyLaunchRock launch = enemy.GetComponent<EnemyLaunchRock>();
         EngineHost.Send(enemy.gameObject, "RockInstanciate", null);
@@ -285,7 +288,10 @@ public class BossFightTests : MatchTest
         BulletTarget hitbox = enemy.GetComponentInChildren<BulletTarget>();
         hitbox.ReceiveDamage(60, Nick);
         Step(2);
-        Assert.True(enemy.health == 40 && enemy.slidedrHealth.value == 40 && Fired(anim, "Hit"));
+        EnemyAttack attack = enemy.GetComponent<EnemyAttack>();
+        Assert.True(enemy.health == 40 && enemy.slidedrHealth.value == 40 && !Fired(anim, "Hit") && !attack.canAttack && enemy.slidedrStun.value < 1);
+        StepSeconds(6);
+        Assert.True(attack.canAttack && enemy.slidedrStun.value >= 50);
         Collider shot = null;
         EngineHost.Build(() => shot = Add<SphereCollider>("Shot"));
         (shot.tag, shot.gameObject.AddComponent<bulletTest>().rb) = ("Bullet", shot.gameObject.AddComponent<Rigidbody>());
