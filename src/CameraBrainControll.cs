@@ -16,6 +16,6 @@ public class CameraBrainControll : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        brain.SetCameraOverride(m_BrainOverrideId, vCam, vCam, 1, Time.deltaTime);
+        m_BrainOverrideId = brain.SetCameraOverride(m_BrainOverrideId, vCam, vCam, 1, Time.deltaTime);
     }
 }

@@ -148,6 +148,7 @@ public class SceneScriptsTests : EngineTest
         Assert.Equal(0, Vector3.Distance(new Vector3(10 * Mathf.Cos(Mathf.PI / 6), 0, -5), orbiter.position), 3);
         Assert.False(bloom.active);
         Assert.Same(aim, effects.GetComponent<CinemachineBrain>().OverrideCamera);
+        Assert.Equal(1, control.m_BrainOverrideId);
         Assert.Equal((new Vector3(1, 4, 3), Vector3.zero), (world.transform.position, screen.transform.position));
         Assert.Contains("Error: Asegúrate de que el Canvas esté configurado correctamente.", EngineHost.Log);
 
