@@ -96,8 +96,9 @@ public class PetMenu : MonoBehaviour
         }
         if (Code != -1)
         {
-            FindObjectOfType<DataUser>().SetPlayerPet(_PlayerDataPet[Code].NamePet);
-            FindObjectOfType<DataUser>().SaveData();
+            DataUser dataUser = FindObjectOfType<DataUser>();
+            dataUser.SetPlayerPet(_PlayerDataPet[Code].NamePet);
+            dataUser.SaveData();
         }
     }
 

@@ -247,9 +247,10 @@ public class MenuTests : ServicesTest
     // The three menus under the email account's menu section (logins[1]), open or, as before a login, closed.
     private DataUser Account(bool open, PlayerDataCharacter[] characters, PlayerDataPet[] pets)
     {
+        DataUser user = null;
         Scene<Transform>(section =>
         {
-            DataUser user = UnityEngine.Object.FindObjectOfType<DataUser>();
+            user = UnityEngine.Object.FindObjectOfType<DataUser>();
             user.database.logins = new[] { Node(null), section.gameObject, Node(typeof(TextMeshProUGUI)) };
             Wire(user._CharacterMenu = Make<CharacterMenu>(), characters);
             Wire(user._PetMenu = Make<PetMenu>(), pets);
@@ -257,7 +258,7 @@ public class MenuTests : ServicesTest
             foreach (Component menu in new Component[] { user._CharacterMenu, user._PetMenu, user._WeaponMenu }) menu.transform.SetParent(section);
             section.gameObject.SetActive(open);
         }, "Dragon", "FurFly");
-        return UnityEngine.Object.FindObjectOfType<DataUser>();
+        return user;
     }
 
     [Fact]
