@@ -159,5 +159,6 @@ public class DatabaseManager : MonoBehaviour
         logins[0].SetActive(false);
         logins[1].SetActive(true);
         logins[2].SetActive(false);
+        dataUser.LoadCurrenData();
     }
 }

@@ -138,7 +138,7 @@ public class PetMenu : MonoBehaviour
             }
         }
         _CurrentSkin = skinCode;
-        FindObjectOfType<MatchSettings>().SetPlayerPet(pet);
+        FindObjectOfType<MatchSettings>().SetPlayerPet(_PlayerDataPet[_CurrentIndex].NamePet);
 
         for (int i = 0; i < fatherPets.childCount; i++)
         {

@@ -266,24 +266,43 @@ public class MenuTests : ServicesTest
     {
         PlayerDataCharacter[] characters = { Character("Rangi"), Character("Biotor") };
         PlayerDataPet[] pets = { Pet("Dragon", 1), Pet("FurFly", 1) };
-        DataUser user = Account(true, characters, pets);
+        void LogIn(DataUser account)
+        {
+            account.database.LoginWithCorreo();
+            Until(() => account.database.isLogin);
+            EngineHost.StepSeconds(3.1f);
+        }
+        // A new account, with no pet chosen yet: its first login shows the first pet in both previews.
+        DataUser user = Account(false, characters, pets);
+        user.database.inputCorreoUser.text = "bo@mail.com";
+        user.database.SaveUser();
+        Until(() => Get("/bo1mail4com.json") != "null");
+        LogIn(user);
+        Assert.All(user._PetMenu._PetInstanceUI, holder => Assert.Equal("Dragon(Clone)", holder.GetChild(0).name));
+        Assert.DoesNotContain(EngineHost.Log, line => line.Contains("Exception"));
+
+        EngineHost.Reset();
+        user = Account(true, characters, pets);
+        Until(() => Get(Store).Contains("\"CurrentCharacter\":\"Rangi\""));
         user._CharacterMenu.FatherCharacters.GetChild(1).GetComponent<ButtonSelectCharacter>().SelectCharacter();
         Until(() => Get(Store).Contains("\"CurrentCharacter\":\"Biotor\""));
         user._PetMenu.fatherPets.GetChild(1).GetComponent<ButtonSelectPet>().SelectPet();
         Until(() => Get(Store).Contains("\"CurrentPet\":\"FurFly\""));
         user._WeaponMenu._FatherWeapon.GetChild(1).GetComponent<ButtonSelectWeapon>().SelectWeapon();
-        bool Stored() => new[] { "\"CurrentCharacter\":\"Biotor\"", "\"CurrentPet\":\"FurFly\"", "\"CurrentWeapon\":\"SubFusil\"" }.All(Get(Store).Contains);
+        Until(() => Get(Store).Contains("\"CurrentWeapon\":\"SubFusil\""));
+        EngineHost.Step();
+        user._WeaponMenu._FatherSkins.GetChild(1).GetComponent<ButtonWeaponSkin>().SelectWeaponSkin();
+        bool Stored() => new[] { "\"CurrentCharacter\":\"Biotor\"", "\"CurrentPet\":\"FurFly\"", "\"CurrentWeapon\":\"SubFusil\"", "\"CurrentWeaponSkin\":1" }.All(Get(Store).Contains);
         Until(Stored);
 
         EngineHost.Reset();
         user = Account(false, characters, pets);
-        user.database.LoginWithCorreo();
-        Until(() => user.database.isLogin);
-        EngineHost.StepSeconds(2.1f);
+        LogIn(user);
         Assert.Equal((1, "FurFly"), (Settings._PlayerIndex, Settings.GetPlayerPet()));
         Assert.Equal(("Biotor(Clone)", "FurFly(Clone)"), (user._CharacterMenu._PlayerInstanceUI[0].GetChild(0).name, user._PetMenu._PetInstanceUI[0].GetChild(0).name));
         Assert.Equal(new[] { 1 }, On(user._PetMenu.fatherPets, 3));
         Assert.Equal(new[] { 1, 3 }, On(user._WeaponMenu._WeaponInstanceUI[0]));
+        Assert.Equal((1, 3, 1), (On(user._WeaponMenu._FatherWeapon, 2).Single(), user._WeaponMenu._FatherSkins.childCount, On(user._WeaponMenu._FatherSkins, 0).Single()));
         Until(Stored);
     }
 
