@@ -251,7 +251,7 @@ public class BossScript : MonoBehaviour
         {
             Vector3 direction = g.transform.position - transform.position;
             direction.Normalize();
-            float angle = Vector3.SignedAngle(transform.forward, direction, Vector3.up);
+            float angle = Mathf.Abs(Vector3.SignedAngle(transform.forward, direction, Vector3.up));
             if (angle < closest)
             {
                 closest = angle;
@@ -282,7 +282,7 @@ public class BossScript : MonoBehaviour
     {
         Vector3 direction = target.position - transform.position;
         direction.Normalize();
-        return Vector3.SignedAngle(transform.forward, direction, Vector3.up);
+        return Mathf.Abs(Vector3.SignedAngle(transform.forward, direction, Vector3.up));
     }
 
     public void LookAt(Transform target)

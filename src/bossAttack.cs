@@ -298,6 +298,6 @@ public class bossAttack : MonoBehaviour
     {
         Vector3 direction = target.position - transform.position;
         direction.Normalize();
-        return Vector3.SignedAngle(transform.forward, direction, Vector3.up);
+        return Mathf.Abs(Vector3.SignedAngle(transform.forward, direction, Vector3.up));
     }
 }

@@ -48,7 +48,7 @@ public class bossTargetAsignator : MonoBehaviour
         {
             Vector3 direction = g.transform.position - transform.position;
             direction.Normalize();
-            float angle = Vector3.SignedAngle(transform.forward, direction, Vector3.up);
+            float angle = Mathf.Abs(Vector3.SignedAngle(transform.forward, direction, Vector3.up));
             if (angle < closest)
             {
                 closest = angle;

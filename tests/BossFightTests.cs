@@ -176,7 +176,7 @@ public class BossFightTests : MatchTest
         Step();
         Assert.Same(Body(Local), boss.closestPlayer);
         Assert.True(StepUntil(() => Fired(boss.animator, "MeleeAttack"), 10));
-        Local.transform.position = new Vector3(-1.5f, 0, 19.5f);
+        Local.transform.position = new Vector3(1.5f, 0, 19.5f);
         Assert.True(StepUntil(() => Fired(boss.animator, "MeleeAttackGround"), 5.1f));
 
         Assert.Equal(12, boss.rockAmount);

@@ -101,9 +101,14 @@ public class TrainingFoesTests : EngineTest
 
         StepSeconds(7f);
         Assert.True(Fired(boss.animator, "MeleeAttack"));
+        player.transform.position = new Vector3(-1, 0, -1);
+        Assert.True(StepUntil(() => Fired(boss.animator, "MeleeAttackGround"), 5.1f) && !Fired(boss.animator, "MeleeAttack"));
         player.transform.position = new Vector3(3, 0, 0);
-        Step();
+        StepSeconds(1.1f);
         Assert.True(boss.animator.GetBool("Turn") && boss.animator.GetFloat("Horizontal") == 1);
+        Get<ArrayList>(boss, "playerList").AddObject(At("Behind", new Vector3(-3, 0, -5)));
+        Step();
+        Assert.Same(player.transform, boss.closetAngle);
         boss.TakeDamage(100);
         Step();
         Assert.True(boss.health == 900 && boss.animator.GetBool("Stund"));
