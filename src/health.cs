@@ -23,6 +23,9 @@ public class health : MonoBehaviour
         else {
             currentHealth -= value;
             healthSlider.value = currentHealth;
+            if (currentHealth <= 0) {
+                Death();
+            }
         }
         StartCoroutine(DamageEffect());
     }
