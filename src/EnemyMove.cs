@@ -89,7 +89,7 @@ public class EnemyMove : MonoBehaviour
         //medir mi distancia con el origen
         float distancia = Vector3.Distance(originPos, transform.position);
         //si aun no llego
-        if (agent.remainingDistance > agent.stoppingDistance){
+        if (distancia > agent.stoppingDistance){
             MovingEvent();
             //anim
             anim.SetBool("Walk", true);

@@ -312,9 +312,9 @@ public class BossFightTests : MatchTest
     public void EnemiesGoHomeAndRetarget()
     {
         Load("Ana");
-        Step(25);
+        StepSeconds(8);
         Local.transform.position = new Vector3(0, 0, -60);
-        StepSeconds(4);
+        StepSeconds(5);
         Assert.True(Vector3.Distance(enemy.transform.position, enemy.GetComponent<EnemyMove>().originPos) <= 2.05f);
 
         EnemyTarget target = enemy.GetComponent<EnemyTarget>();
