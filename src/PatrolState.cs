@@ -29,10 +29,17 @@ public class PatrolState : StateMachineBehaviour
     override public void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
     {
 
-        agent.SetDestination(player.position);
+        if (agent.remainingDistance <= agent.stoppingDistance)
+        {
+            agent.SetDestination(wayPoints[Random.Range(0, wayPoints.Count)].position);
+        }
 
 
         float distance = Vector3.Distance(player.position, animator.transform.position);
+        if (distance < chaseRange)
+        {
+            animator.SetBool("IsRunning", true);
+        }
 
     }
 

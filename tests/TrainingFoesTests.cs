@@ -203,8 +203,9 @@ public class TrainingFoesTests : EngineTest
         PatrolState patrol = ScriptableObject.CreateInstance<PatrolState>();
         patrol.OnStateEnter(foe, default, 0);
         Assert.True(agent.speed == 3.5f && agent.destination.z == 10);
+        foe.SetBool("IsRunning", false);
         Run(patrol, 1);
-        Assert.Equal(player.transform.position, agent.destination);
+        Assert.True(agent.destination.z == 10 && foe.GetBool("IsRunning"));
         patrol.OnStateExit(foe, default, 0);
         Assert.Equal(foe.transform.position, agent.destination);
         ChaseState chase = ScriptableObject.CreateInstance<ChaseState>();
