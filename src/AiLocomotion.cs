@@ -49,7 +49,7 @@ public class AiLocomotion : MonoBehaviour
 
     void Update()
     {
-        if (!_Health.isAlive() || !_PhotonPlayerController.BotControl()) {
+        if (!_Health.isAlive() || !_PhotonPlayerController.BotControl() || target == null) {
 
             agent.isStopped = true;
             return;
@@ -87,7 +87,7 @@ public class AiLocomotion : MonoBehaviour
         destinationTargetVertical = FirePos.InverseTransformPoint(target.position + Vector3.up);
         angleToTargetVertical = Mathf.Atan2(destinationTargetVertical.y, destinationTargetVertical.z);
 
-        angleToTargetDegree = angleToTarget * 180;
+        angleToTargetDegree = angleToTarget * Mathf.Rad2Deg;
         distanceToTarget = Vector3.Distance(transform.position, target.position);
     }
 
@@ -114,7 +114,7 @@ public class AiLocomotion : MonoBehaviour
         Vector3 lookPos = destination - transform.position;
         lookPos.y = 0;
         Quaternion rotation = Quaternion.LookRotation(lookPos);
-        transform.rotation = Quaternion.Slerp(transform.rotation, rotation, rotationSpeed);
+        transform.rotation = Quaternion.Slerp(transform.rotation, rotation, rotationSpeed * Time.deltaTime);
     }
     void FallowTarget() {
     }   

@@ -35,7 +35,7 @@ public class AiShooting : MonoBehaviour
 
         _Camera.position = _CameraGuide.position;
 
-        if (AiMove.distanceToTarget < MaxDistanceToShoot)
+        if (AiMove.target != null && AiMove.distanceToTarget < MaxDistanceToShoot)
         {
             Quaternion _RotationForLookAtTarget = Quaternion.LookRotation((AiMove.target.position + new Vector3(0, 1.5f + (AiMove.target.position.y - transform.position.y), 0)) - _Camera.transform.position);
             _Camera.transform.rotation = Quaternion.Lerp(_Camera.transform.rotation, _RotationForLookAtTarget, 0.05f);

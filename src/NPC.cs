@@ -45,7 +45,10 @@ public class NPC : MonoBehaviour
     {
         PlayerWeaponCode = (PlayerWeaponCode + 1) % _Weapons.Length;
         _PlayerStats = _Weapons[PlayerWeaponCode];
-        GameObject.Find("NameOfNPCWeapon").GetComponent<UnityEngine.UI.Text>().text = _PlayerStats.name;
+        if (GameObject.Find("NameOfNPCWeapon"))
+        {
+            GameObject.Find("NameOfNPCWeapon").GetComponent<UnityEngine.UI.Text>().text = _PlayerStats.name;
+        }
         ResetBullets();
     }
     void ResetBullets() //Recarga automatica del arma.

@@ -36,7 +36,7 @@ public class NPCManager : MonoBehaviour
     IEnumerator ReviveAction(GameObject _NPCObject)
     {
         _NPCObject.gameObject.SetActive(false);
-        yield return new WaitForSeconds(2);
+        yield return new WaitForSeconds(RespawnTime);
         _NPCObject.gameObject.SetActive(true);
     }
 }

@@ -53,7 +53,7 @@ public class RockFallEvent : MonoBehaviour
         yield return new WaitForSeconds(delay);
 
         //calculate pos decal (sup)
-        Vector3 posAtFloor = new Vector3(pos.x, -FloorPos.position.y, pos.z);
+        Vector3 posAtFloor = new Vector3(pos.x, FloorPos.position.y, pos.z);
         Vector3 posAfterCalc = posAtFloor + gameObject.transform.position;
         Vector3 decalPos = new Vector3(posAfterCalc.x, 0, posAfterCalc.z);
         //instance decal and delet

@@ -89,7 +89,7 @@ public class bossAttack : MonoBehaviour
         {
             ReadPropeties(BPEasy);
         }
-        else if (health > maxHealth * 0.33 && health < maxHealth * 0.66)
+        else if (health > maxHealth * 0.33 && health <= maxHealth * 0.66)
         {
             ReadPropeties(BPMedium);
         }

@@ -77,6 +77,7 @@ public class bossTargetAsignator : MonoBehaviour
     public Transform ClosetPlayer()
     {
         float closestDistance = 10000.0f;
+        closest = null;
         foreach (GameObject g in playerList.objectList)
         {
             float distance = Vector3.Distance(transform.position, g.transform.position);
