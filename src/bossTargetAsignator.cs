@@ -48,7 +48,7 @@ public class bossTargetAsignator : MonoBehaviour
         {
             Vector3 direction = g.transform.position - transform.position;
             direction.Normalize();
-            float angle = Vector3.SignedAngle(transform.forward, direction, Vector3.up);
+            float angle = Mathf.Abs(Vector3.SignedAngle(transform.forward, direction, Vector3.up));
             if (angle < closest)
             {
                 closest = angle;
@@ -77,6 +77,7 @@ public class bossTargetAsignator : MonoBehaviour
     public Transform ClosetPlayer()
     {
         float closestDistance = 10000.0f;
+        closest = null;
         foreach (GameObject g in playerList.objectList)
         {
             float distance = Vector3.Distance(transform.position, g.transform.position);

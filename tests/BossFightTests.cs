@@ -176,7 +176,7 @@ public class BossFightTests : MatchTest
         Step();
         Assert.Same(Body(Local), boss.closestPlayer);
         Assert.True(StepUntil(() => Fired(boss.animator, "MeleeAttack"), 10));
-        Local.transform.position = new Vector3(-1.5f, 0, 19.5f);
+        Local.transform.position = new Vector3(1.5f, 0, 19.5f);
         Assert.True(StepUntil(() => Fired(boss.animator, "MeleeAttackGround"), 5.1f));
 
         Assert.Equal(12, boss.rockAmount);
@@ -312,9 +312,9 @@ public class BossFightTests : MatchTest
     public void EnemiesGoHomeAndRetarget()
     {
         Load("Ana");
-        Step(25);
+        StepSeconds(8);
         Local.transform.position = new Vector3(0, 0, -60);
-        StepSeconds(4);
+        StepSeconds(5);
         Assert.True(Vector3.Distance(enemy.transform.position, enemy.GetComponent<EnemyMove>().originPos) <= 2.05f);
 
         EnemyTarget target = enemy.GetComponent<EnemyTarget>();

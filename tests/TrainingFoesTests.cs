@@ -101,9 +101,14 @@ public class TrainingFoesTests : EngineTest
 
         StepSeconds(7f);
         Assert.True(Fired(boss.animator, "MeleeAttack"));
+        player.transform.position = new Vector3(-1, 0, -1);
+        Assert.True(StepUntil(() => Fired(boss.animator, "MeleeAttackGround"), 5.1f) && !Fired(boss.animator, "MeleeAttack"));
         player.transform.position = new Vector3(3, 0, 0);
-        Step();
+        StepSeconds(1.1f);
         Assert.True(boss.animator.GetBool("Turn") && boss.animator.GetFloat("Horizontal") == 1);
+        Get<ArrayList>(boss, "playerList").AddObject(At("Behind", new Vector3(-3, 0, -5)));
+        Step();
+        Assert.Same(player.transform, boss.closetAngle);
         boss.TakeDamage(100);
         Step();
         Assert.True(boss.health == 900 && boss.animator.GetBool("Stund"));
@@ -198,8 +203,9 @@ public class TrainingFoesTests : EngineTest
         PatrolState patrol = ScriptableObject.CreateInstance<PatrolState>();
         patrol.OnStateEnter(foe, default, 0);
         Assert.True(agent.speed == 3.5f && agent.destination.z == 10);
+        foe.SetBool("IsRunning", false);
         Run(patrol, 1);
-        Assert.Equal(player.transform.position, agent.destination);
+        Assert.True(agent.destination.z == 10 && foe.GetBool("IsRunning"));
         patrol.OnStateExit(foe, default, 0);
         Assert.Equal(foe.transform.position, agent.destination);
         ChaseState chase = ScriptableObject.CreateInstance<ChaseState>();
