@@ -89,9 +89,10 @@ public class CharacterMenu : MonoBehaviour
             Instantiate(_PlayerDataCharacter[Code].prefabCharacter, _PlayerInstanceUI[h]);
         }
 
+        bool sameCharacter = FindObjectOfType<MatchSettings>()._PlayerIndex == Code;
         FindObjectOfType<MatchSettings>()._PlayerIndex = Code;
         _DataUser.services.data.DataCurrent.CurrentCharacter = _PlayerDataCharacter[Code].NameCharacter;
-        _DataUser.services.data.DataCurrent.CurrentCharacterSkin = 0;
+        if (!sameCharacter) _DataUser.services.data.DataCurrent.CurrentCharacterSkin = 0;
         _DataUser.SaveData();
     }
 
@@ -174,6 +175,7 @@ public class CharacterMenu : MonoBehaviour
             {
                 Destroy(children.gameObject);
             }
+            _PlayerInstanceUI[h].DetachChildren();
             Instantiate(_PlayerDataCharacter[characterCode].prefabCharacter, _PlayerInstanceUI[h]);
         }
 
@@ -201,5 +203,6 @@ public class CharacterMenu : MonoBehaviour
             _PlayerInstanceUI[i].GetChild(0).GetComponent<CharacterSkinControl>().SetSkins(skin);
             _PlayerInstanceUI[i].GetChild(0).GetComponent<CharacterSkinControl>().currentSkin = skin;
         }
+        FindObjectOfType<MatchSettings>().SetPlayerSkin(skin);
     }
 }

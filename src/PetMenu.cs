@@ -20,8 +20,9 @@ public class PetMenu : MonoBehaviour
     void Start()
     {
         InstancePets();
+        int savedSkin = FindObjectOfType<MatchSettings>().GetPlayerPetSkin();
         SetPet(FindObjectOfType<MatchSettings>().GetPetIndex(FindObjectOfType<MatchSettings>().GetPlayerPet()));
-        SetSkin(FindObjectOfType<MatchSettings>().GetPlayerPetSkin());
+        SetSkin(savedSkin);
     }
 
     public void InstancePets(){
@@ -59,6 +60,7 @@ public class PetMenu : MonoBehaviour
                 {
                     Destroy(child.gameObject);
                 }
+                fatherSkins.DetachChildren();
                       for (int j = 0; j < _PlayerDataPet[Code].Skins.Length; j++)
                 {            
                     
@@ -83,6 +85,7 @@ public class PetMenu : MonoBehaviour
             {
                 Destroy(child.gameObject);
             }
+            _PetInstanceUI[i].DetachChildren();
             if (Code != -1)
             {   
     
@@ -173,6 +176,7 @@ public class PetMenu : MonoBehaviour
             {
                 Destroy(child.gameObject);
             }
+            _PetInstanceUI[i].DetachChildren();
 
         Instantiate(_PlayerDataPet[_CurrentIndex].prefabPet, _PetInstanceUI[i]);
         }

@@ -170,16 +170,19 @@ public class MenuTests : ServicesTest
 
         menu.LoadDataCharacter("Rangi", 1);
         Assert.Equal((0, 1, 1), (On(list, 3).Single(), On(skins, 2).Single(), PlayerPrefs.GetInt("CharacterSkin")));
+        Assert.All(menu._PlayerInstanceUI, holder => Assert.Equal(Color.green, Skin(holder.Cast<Transform>().Last()).color));
         EngineHost.Step();
-        Assert.All(menu._PlayerInstanceUI, holder => Assert.Equal("Rangi(Clone)", holder.GetChild(0).name));
+        Assert.All(menu._PlayerInstanceUI, holder => Assert.Equal(("Rangi(Clone)", Color.green), (holder.GetChild(0).name, Skin(holder.GetChild(0)).color)));
     }
 
     [Fact]
     public void PetCustomization()
     {
         PlayerDataPet[] data = { Pet("Dragon", 2), Pet("FurFly", 1), Pet("Lobo", 3) };
-        PetMenu menu = Scene<PetMenu>(menu => Wire(menu, data), " dragon", "Lobo");
+        PetMenu menu = Scene<PetMenu>(menu => { Wire(menu, data); Settings.SetPlayerPet("Dragon"); Settings.SetPlayerPetSkin(1); }, " dragon", "Lobo");
         Transform list = menu.fatherPets, skins = menu.fatherSkins;
+        Assert.Equal((1, 1), (On(skins, 3).Single(), Settings.GetPlayerPetSkin()));
+        Until(() => Get(Store).Contains("\"CurrentPet\":\"Dragon\""));
         Assert.Equal(new[] { "Dragon", "Lobo" }, On(list).Select(i => Name(list.GetChild(i))));
 
         list.GetChild(2).GetComponent<ButtonSelectPet>().SelectPet();
@@ -285,6 +288,7 @@ public class MenuTests : ServicesTest
         user = Account(true, characters, pets);
         Until(() => Get(Store).Contains("\"CurrentCharacter\":\"Rangi\""));
         user._CharacterMenu.FatherCharacters.GetChild(1).GetComponent<ButtonSelectCharacter>().SelectCharacter();
+        user.services.data.DataCurrent.CurrentCharacterSkin = 2;
         Until(() => Get(Store).Contains("\"CurrentCharacter\":\"Biotor\""));
         user._PetMenu.fatherPets.GetChild(1).GetComponent<ButtonSelectPet>().SelectPet();
         Until(() => Get(Store).Contains("\"CurrentPet\":\"FurFly\""));
@@ -292,7 +296,7 @@ public class MenuTests : ServicesTest
         Until(() => Get(Store).Contains("\"CurrentWeapon\":\"SubFusil\""));
         EngineHost.Step();
         user._WeaponMenu._FatherSkins.GetChild(1).GetComponent<ButtonWeaponSkin>().SelectWeaponSkin();
-        bool Stored() => new[] { "\"CurrentCharacter\":\"Biotor\"", "\"CurrentPet\":\"FurFly\"", "\"CurrentWeapon\":\"SubFusil\"", "\"CurrentWeaponSkin\":1" }.All(Get(Store).Contains);
+        bool Stored() => new[] { "\"CurrentCharacter\":\"Biotor\"", "\"CurrentPet\":\"FurFly\"", "\"CurrentWeapon\":\"SubFusil\"", "\"CurrentWeaponSkin\":1", "\"CurrentCharacterSkin\":2" }.All(Get(Store).Contains);
         Until(Stored);
 
         EngineHost.Reset();
@@ -300,6 +304,7 @@ public class MenuTests : ServicesTest
         LogIn(user);
         Assert.Equal((1, "FurFly"), (Settings._PlayerIndex, Settings.GetPlayerPet()));
         Assert.Equal(("Biotor(Clone)", "FurFly(Clone)"), (user._CharacterMenu._PlayerInstanceUI[0].GetChild(0).name, user._PetMenu._PetInstanceUI[0].GetChild(0).name));
+        Assert.Equal((2, Color.blue), (user.services.data.DataCurrent.CurrentCharacterSkin, Skin(user._CharacterMenu._PlayerInstanceUI[0].GetChild(0)).color));
         Assert.Equal(new[] { 1 }, On(user._PetMenu.fatherPets, 3));
         Assert.Equal(new[] { 1, 3 }, On(user._WeaponMenu._WeaponInstanceUI[0]));
         Assert.Equal((1, 3, 1), (On(user._WeaponMenu._FatherWeapon, 2).Single(), user._WeaponMenu._FatherSkins.childCount, On(user._WeaponMenu._FatherSkins, 0).Single()));

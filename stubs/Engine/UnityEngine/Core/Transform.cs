@@ -85,6 +85,12 @@ namespace UnityEngine
         private static float Div(float a, float b) => b == 0f ? a : a / b;
 
         public Transform GetChild(int index) => children[index];
+
+        /// <summary>Unparents every child, keeping its world pose.</summary>
+        public void DetachChildren()
+        {
+            foreach (Transform child in children.ToArray()) child.SetParent(null);
+        }
         public int GetSiblingIndex() => parentTransform == null ? 0 : parentTransform.children.IndexOf(this);
 
         public void SetSiblingIndex(int index)
