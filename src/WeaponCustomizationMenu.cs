@@ -163,7 +163,7 @@ public class WeaponCustomizationMenu : MonoBehaviour
             _CurrentGems[2].transform.GetChild(0).GetComponent<Image>().sprite = _Gems.GetChild(code).GetChild(0).GetComponent<Image>().sprite;
             _CurrentGems[2].transform.GetChild(0).gameObject.SetActive(true);
         }
-        if (intCurrentGem == 4)
+        if (intCurrentGem == 3)
         {
             GemCurrent4 = 3;
             _CurrentGems[3].transform.GetChild(0).GetComponent<Image>().sprite = _Gems.GetChild(code).GetChild(0).GetComponent<Image>().sprite;

@@ -364,6 +364,9 @@ public class MenuTests : ServicesTest
         Assert.True(menu._CurrentGems[1].transform.GetChild(0).gameObject.activeSelf);
         Assert.Same(gem.sprite, menu._CurrentGems[1].GetComponentInChildren<Image>().sprite);
         Assert.Equal(3, Shots().Count);
+        menu.SetGems(1);
+        menu.SetGems(1);
+        Assert.True(menu._CurrentGems[3].transform.GetChild(0).gameObject.activeSelf);
 
         views.gameObject.SetActive(true);
         Assert.True(views._Views[0].activeSelf);
