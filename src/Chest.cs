@@ -19,8 +19,8 @@ public class Chest : MonoBehaviour
         interactMessage.gameObject.SetActive(false);
     }
 
-    // Update is called once per frame
-    void Update()
+    // LateUpdate is called once per frame, after ChestManager's Update has read the same F press
+    void LateUpdate()
     {
 
         if (Input.GetKeyDown(KeyCode.F) && !cofreAbierto && playerInside)

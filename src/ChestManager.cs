@@ -31,7 +31,7 @@ public class ChestManager : MonoBehaviour
             itemPanels[i].SetActive(false);
         }
  
-        for (int i = 0; i < totalChests; i++)
+        for (int i = 0; i < chests.Length; i++)
         {
             chests[i].SetActive(false); // Desactivar todos los cofres
         }
@@ -54,7 +54,7 @@ public class ChestManager : MonoBehaviour
     {
         List<int> activatedIndices = new List<int>();
 
-        for (int i = 0; i < chestsToSpawn; i++)
+        for (int i = 0; i < Mathf.Min(chestsToSpawn, chests.Length); i++)
         {
             int randomIndex;
             do
@@ -116,6 +116,11 @@ public class ChestManager : MonoBehaviour
 
         // Resetear el cofre después de un retraso
         Invoke("ResetChest", resetDelay);
+    }
+
+    void OnDestroy()
+    {
+        Chest.OnChestInteraction -= HandleChestInteraction;
     }
 
     void HandleChestInteraction(bool isInside)

@@ -200,20 +200,21 @@ public class GachaTests : ServicesTest
         }
     }
 
-    // The chest scene: ChestManager with three drop slots and four chests, and the local player.
-    private (ChestManager, Collider) Chests(params DropItemData[] drops)
+    // The chest scene: four chests, which update before ChestManager, with its three drop slots, and the local player.
+    private (ChestManager, Collider) Chests(int spawn, params DropItemData[] drops)
     {
         ChestManager manager = null;
         Collider player = null;
         Load(0, "Match", () =>
         {
+            GameObject[] chests = Enumerable.Range(0, 4).Select(_ => new GameObject("Chest", typeof(Chest), typeof(Animator), typeof(BoxCollider))).ToArray();
             manager = new GameObject("Chests").AddComponent<ChestManager>();
             manager.possibleDrops = drops.ToList();
             (manager.itemImages, manager.itemNames, manager.itemQuantities) = (Three<Image>(), Three<Text>(), Three<Text>());
             manager.itemPanels = new[] { new GameObject(), new GameObject(), new GameObject() };
-            manager.chests = Enumerable.Range(0, 4).Select(_ => new GameObject("Chest", typeof(Chest), typeof(Animator), typeof(BoxCollider))).ToArray();
+            manager.chests = chests;
             foreach (GameObject chest in manager.chests) chest.GetComponent<Chest>().interactMessage = Ui<Text>();
-            (manager.totalChests, manager.chestsToSpawn) = (4, 2);
+            (manager.totalChests, manager.chestsToSpawn) = (4, spawn);
             PhotonPlayerController local = new GameObject("Player", typeof(CapsuleCollider), typeof(PhotonView)) { tag = "Player" }.AddComponent<PhotonPlayerController>();
             Set(local, "_View", local.GetComponent<PhotonView>());
             local.enabled = false;
@@ -244,7 +245,7 @@ public class GachaTests : ServicesTest
     public void ChestsOpen()
     {
         DropItemData[] drops = { Item("Skin", Skin, 1), Item("Coins", (uint)Coin, 5), Item("Gem", 3002, 2) };
-        (ChestManager manager, Collider player) = Chests(drops);
+        (ChestManager manager, Collider player) = Chests(2, drops);
         Assert.DoesNotContain(manager.itemPanels.Concat(manager.itemImages.Select(i => i.gameObject)), p => p.activeSelf);
         GameObject[] spawned = manager.chests.Where(c => c.activeSelf).ToArray();
         Assert.Equal(2, spawned.Length);
@@ -276,7 +277,8 @@ public class GachaTests : ServicesTest
     [Fact]
     public void ChestShowsNoMoreDropsThanItHoldsAndOpensOnce()
     {
-        (ChestManager manager, Collider player) = Chests(Item("Algo", 0, 100000));
+        (ChestManager manager, Collider player) = Chests(5, Item("Algo", 0, 100000));
+        Assert.Equal(4, manager.chests.Count(c => c.activeSelf));
         Chest chest = manager.chests.First(c => c.activeSelf).GetComponent<Chest>();
         Press();
         Assert.False(manager.itemPanels[0].activeSelf || Opened(chest.gameObject, "AbrirCofre"));
