@@ -13,12 +13,12 @@ public class ShowFPS : MonoBehaviour
 
     void Update()
     {
-        deltaTime += (Time.unscaledDeltaTime - Time.deltaTime) * 0.1f;
+        deltaTime += (Time.unscaledDeltaTime - deltaTime) * 0.1f;
         CalcularFPS();
     }
 
     void CalcularFPS()
     {
-        textFps.text = (1.0f / Time.deltaTime).ToString("00") + "FPS";
+        textFps.text = (1.0f / deltaTime).ToString("00") + "FPS";
     }
 }

@@ -374,7 +374,8 @@ public class SceneScriptsTests : EngineTest
         effect.gameObject.AddComponent<Button>().onClick.AddListener(() => clicks++);
         Text fps = Make<Text>("FPS");
         fps.gameObject.AddComponent<ShowFPS>().textFps = fps;
-        EngineHost.Step();
+        Time.timeScale = 0.5f;
+        EngineHost.Step(60);
         Assert.Equal("50FPS", fps.text);
 
         effect.OnPointerDown(new PointerEventData(null));
