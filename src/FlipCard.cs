@@ -76,7 +76,7 @@ public class FlipCard : MonoBehaviour
         if (!facedUp)
         {
             //flip the card 180 degrees using a for loop
-            for (float i = 0; i < 180; i += 10)
+            for (float i = 0; i <= 180; i += 10)
             {
                 transform.rotation = Quaternion.Euler(0, i, 0);
                 //wait for a tiny fraction of a second

@@ -14,7 +14,7 @@ public class SoundManager : MonoBehaviour
 
     public void UpdateSFX()
     {
-        _EffectsVolume = PlayerPrefs.GetFloat("Effect");
+        _EffectsVolume = PlayerPrefs.GetFloat("Effect", 1);
         _MusicVolume = PlayerPrefs.GetFloat("Music");
     }
 
