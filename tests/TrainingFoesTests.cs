@@ -51,7 +51,7 @@ public class TrainingFoesTests : EngineTest
             (demo.player, demo.flamePrefab) = (player, flame);
 
             At("NameOfNPCWeapon", Vector3.zero).AddComponent<Text>();
-            new GameObject("NPCManager").AddComponent<NPCManager>();
+            new GameObject("NPCManager").AddComponent<NPCManager>().RespawnTime = 2;
             npc = At("NPC", new Vector3(-10, 0, 0)).AddComponent<NPC>();
             RagdollManager bodies = npc._RagdollManager = npc.gameObject.AddComponent<RagdollManager>();
             (npc._TPose, npc._BreakShieldEffect) = (At("TPose", npc.transform.position, npc.transform), effect.transform);
