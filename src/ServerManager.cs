@@ -140,6 +140,7 @@ public class ServerManager : MonoBehaviour
         if (www.result != UnityWebRequest.Result.Success)
         {
             Debug.Log(www.error);
+            LoadingSection.SetActive(false);
         }
         else
         {
@@ -166,7 +167,6 @@ public class ServerManager : MonoBehaviour
                 catch (Exception)
                 {
                     _CancelAll = false;
-                    throw;
                 }
 
                 if (_CancelAll)
