@@ -142,7 +142,7 @@ public class PlayerScore : MonoBehaviour
 
     /// <summary>
     /// Fetches the record stored under the typed name as a User, stores it in user and refreshes
-    /// the score text, with existUser set to true inside the callback.
+    /// the score text, with existUser set to true inside the callback when a record came back.
     /// </summary>
     public void RetrieveFromDataBase()
     {
@@ -153,10 +153,13 @@ public class PlayerScore : MonoBehaviour
             // once a fetch succeeds.
             user = response;
             if(user==null)
+            {
             Debug.Log("no trae nada");
+            user = new User();
+            }
             Debug.Log("no trae nadaaa"+user.userScore);
             UpdateScore();
-            existUser = true;
+            existUser = response != null;
         }).Catch(error =>{
             Debug.Log(error);
         }); 
@@ -220,12 +223,12 @@ public class PlayerScore : MonoBehaviour
     }
     
     /// <summary>
-    /// Loads the profile from dataUser.json under Application.dataPath/Resources, parses it with
+    /// Loads the profile from DataUser.json under Application.dataPath/Resources, parses it with
     /// JsonUtility, caches it in services and returns it.
     /// </summary>
     Services<Data> getData()
     {
-        path = Application.dataPath + "/Resources/dataUser.json";
+        path = Application.dataPath + "/Resources/DataUser.json";
         // File.ReadAllText throws if the file is missing, so the file must exist before this is
         // called.
         jsonString = System.IO.File.ReadAllText(path);      
