@@ -163,7 +163,7 @@ public class PhotonCreateOrJoinRoom : MonoBehaviourPunCallbacks
             Debug.Log("Desconectando de la sala...");
             PhotonNetwork.LeaveRoom();
 
-            if (PhotonNetwork.CurrentRoom.PlayerCount == 0)
+            if (PhotonNetwork.CurrentRoom.PlayerCount == 1)
             {
                 Debug.Log("La sala está vacía. Cerrando la sala...");
                 PhotonNetwork.CurrentRoom.IsOpen = false;
