@@ -79,7 +79,7 @@ namespace Scripts.GAT
             uwr.SetRequestHeader("x-api-key", KEY);
             uwr.downloadHandler = new DownloadHandlerBuffer();
             yield return uwr.SendWebRequest();
-            if (uwr.result == UnityWebRequest.Result.ConnectionError)
+            if (uwr.result != UnityWebRequest.Result.Success)
             {
                 Debug.Log("Error While Sending: " + uwr.error);
             }

@@ -15,7 +15,7 @@ namespace Scripts.GLOGS
         {
             
             string data    = "{\"err_msg\":\"" + ErrorMsg + "\",\"address\":\"" + addr + "\"}";
-            var     uwr    = new UnityWebRequest(URI + "log_error", "POST");
+            using var     uwr    = new UnityWebRequest(URI + "log_error", "POST");
             UTF8Encoding utf8 = new UTF8Encoding();
             //parsing data into raw bytes
             byte[] bodyRaw = utf8.GetBytes(data);
@@ -33,7 +33,7 @@ namespace Scripts.GLOGS
             yield return uwr.SendWebRequest();
 
             //handle error
-            if (uwr.result == UnityWebRequest.Result.ConnectionError)
+            if (uwr.result != UnityWebRequest.Result.Success)
                 Debug.Log("Error While Sending: " + uwr.error);
 
             else
@@ -45,7 +45,7 @@ namespace Scripts.GLOGS
             
             string data =
                 "{\"action_msg\":\"" + ActionMsg + "\",\"address\":\"" + addr + "\"}";
-            var uwr = new UnityWebRequest(URI + "log_action",
+            using var uwr = new UnityWebRequest(URI + "log_action",
                                           "POST");
             UTF8Encoding utf8 = new UTF8Encoding();
             //parsing data into raw bytes
@@ -63,7 +63,7 @@ namespace Scripts.GLOGS
             yield return uwr.SendWebRequest();
 
             //handle error
-            if (uwr.result == UnityWebRequest.Result.ConnectionError)
+            if (uwr.result != UnityWebRequest.Result.Success)
                 Debug.Log("Error While Sending: " + uwr.error);
 
             else
@@ -75,7 +75,7 @@ namespace Scripts.GLOGS
             
             string data =
                 "{\"address\":\"" + addr + "\"}";
-            var uwr = new UnityWebRequest(URI + "log_log_in",
+            using var uwr = new UnityWebRequest(URI + "log_log_in",
                                           "POST");
             UTF8Encoding utf8 = new UTF8Encoding();
             //parsing data into raw bytes
@@ -94,7 +94,7 @@ namespace Scripts.GLOGS
             yield return uwr.SendWebRequest();
 
             //handle error
-            if (uwr.result == UnityWebRequest.Result.ConnectionError)
+            if (uwr.result != UnityWebRequest.Result.Success)
                 Debug.Log("Error While Sending: " + uwr.error);
 
             else
