@@ -53,6 +53,7 @@ namespace Assets.Scripts.UI.Demo.Connection
             else if (instance != this)
             {
                 Destroy(gameObject);
+                return;
             }
 
             DontDestroyOnLoad(gameObject);
