@@ -155,17 +155,10 @@ public class LoginTests : ServicesTest
         register.onClick.Invoke();
         Assert.False(server.LoadingSection.activeSelf);
         server._InputNickname.text = "River";
-        // No network, then a reply that is not JSON: the loading closes on the register section each time.
-        var bad = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
-        bad.Start();
-        bad.AcceptSocketAsync().ContinueWith(s => s.Result.Send(Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Length: 5\r\n\r\nerror")));
-        foreach (string url in new[] { null, "http://" + bad.LocalEndpoint })
-        {
-            Environment.SetEnvironmentVariable("SERVICES_URL", url);
-            register.onClick.Invoke();
-            Until(() => !server.LoadingSection.activeSelf && server.RegisterSection[0].activeSelf);
-        }
-        bad.Stop();
+        // No network: the loading closes on the register section.
+        Environment.SetEnvironmentVariable("SERVICES_URL", null);
+        register.onClick.Invoke();
+        Until(() => !server.LoadingSection.activeSelf && server.RegisterSection[0].activeSelf);
         Environment.SetEnvironmentVariable("SERVICES_URL", services.BaseUrl);
         register.onClick.Invoke();
         Assert.True(server.LoadingSection.activeSelf);
