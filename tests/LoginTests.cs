@@ -155,6 +155,11 @@ public class LoginTests : ServicesTest
         register.onClick.Invoke();
         Assert.False(server.LoadingSection.activeSelf);
         server._InputNickname.text = "River";
+        // No network: the loading closes on the register section.
+        Environment.SetEnvironmentVariable("SERVICES_URL", null);
+        register.onClick.Invoke();
+        Until(() => !server.LoadingSection.activeSelf && server.RegisterSection[0].activeSelf);
+        Environment.SetEnvironmentVariable("SERVICES_URL", services.BaseUrl);
         register.onClick.Invoke();
         Assert.True(server.LoadingSection.activeSelf);
         Until(() => !server.LoadingSection.activeSelf);
