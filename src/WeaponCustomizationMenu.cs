@@ -140,7 +140,7 @@ public class WeaponCustomizationMenu : MonoBehaviour
         Debug.Log(intCurrentGem);
         intCurrentGem++;
 
-        if (intCurrentGem > 4)
+        if (intCurrentGem > 3)
         {
             intCurrentGem = 0;
         }   

@@ -367,6 +367,8 @@ public class MenuTests : ServicesTest
         menu.SetGems(1);
         menu.SetGems(1);
         Assert.True(menu._CurrentGems[3].transform.GetChild(0).gameObject.activeSelf);
+        menu.SetGems(1);
+        Assert.True(menu._CurrentGems[0].transform.GetChild(0).gameObject.activeSelf);
 
         views.gameObject.SetActive(true);
         Assert.True(views._Views[0].activeSelf);
