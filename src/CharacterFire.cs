@@ -64,7 +64,10 @@ public class CharacterFire : MonoBehaviour
             playerAnimation.SetBool("isAiming", isAiming || isAimingFire);
         }
 
-        camAnimator.SetBool("isRunning", playerAnimation.GetBool("Sprint"));
+        if (camAnimator != null && playerAnimation != null)
+        {
+            camAnimator.SetBool("isRunning", playerAnimation.GetBool("Sprint"));
+        }
         aimLayer.weight = 1;
 
         if (isAimingFire)

@@ -19,6 +19,9 @@ public class InputReader : MonoBehaviour,IPunObservable
     [SerializeField]
     private WeaponSystem weaponSystem;
 
+    // A jump cleared by LateUpdate before the next serialization is still sent there.
+    private bool _JumpToSend;
+
     public void OnPhotonSerializeView(PhotonStream stream, PhotonMessageInfo info)
     {
         if (stream.IsWriting)
@@ -26,7 +29,8 @@ public class InputReader : MonoBehaviour,IPunObservable
             stream.SendNext(Move);
             stream.SendNext(Fire);
             stream.SendNext(Aim);
-            stream.SendNext(Jump);
+            stream.SendNext(Jump || _JumpToSend);
+            _JumpToSend = false;
             stream.SendNext(Run);
             stream.SendNext(Crouching);
             stream.SendNext(Camera.main.transform.eulerAngles);
@@ -56,7 +60,7 @@ public class InputReader : MonoBehaviour,IPunObservable
     {
         if (Jump)
         {
-           
+            _JumpToSend = true;
             Jump = false;
         }
         if (Reload)

@@ -133,6 +133,7 @@ public class MatchTests : MatchTest
 
         PhotonStream sent = new PhotonStream(true, null);
         input.InputJump(In(Started));
+        Step();
         reader.OnPhotonSerializeView(sent, default);
         InputReader other = Of<InputReader>(ana);
         other.OnPhotonSerializeView(new PhotonStream(false, sent.ToArray()), default);
@@ -201,6 +202,7 @@ public class MatchTests : MatchTest
         PhotonPlayerController ana = Versus(TeamTwo + Vector3.forward * 10);
         WeaponFire rifle = Of<WeaponSystem>(Local).weaponRifle;
         rifle.damage = 30;
+        Set(Of<CharacterFire>(Local), "camAnimator", null);
         Step();
         Of<InputLocal>(Local).InputFire(In(Performed));
         StepSeconds(0.5f);
