@@ -22,11 +22,11 @@ public class StandardDamage : MonoBehaviour
     {
         if (collision.gameObject.GetComponent<BulletTarget>())
         {
-            if (collision.gameObject.GetComponent<BulletTarget>().CanReceiveDamage("Boss", -1)){
+            if (collision.gameObject.GetComponent<BulletTarget>().CanReceiveDamage(OwnerName, -1)){
                 if (PhotonNetwork.IsMasterClient)
                 {
                     Damage _Damage = new Damage(Damage, OwnerName, false);
-                    collision.gameObject.GetComponent<BulletTarget>().ReceiveDamage(25, "Boss");
+                    collision.gameObject.GetComponent<BulletTarget>().ReceiveDamage(_Damage.DamageAmount, _Damage.DamageOwner);
                 }
             }
         }

@@ -14,7 +14,7 @@ public class StandardDamageRayCast : MonoBehaviour
     {
         if (isAttackActive)
         {
-            RaycastHit[] _HitTargets = Physics.SphereCastAll(transform.position, attackRadius, transform.forward, (int)playerMask);
+            RaycastHit[] _HitTargets = Physics.SphereCastAll(transform.position, attackRadius, transform.forward, attackRadius, playerMask);
             foreach (RaycastHit _Target in _HitTargets)
             {
                 if (_Target.transform.tag == "Player")

@@ -36,7 +36,7 @@ public class BossFightTests : MatchTest
     private static StandardDamageRayCast Zone(GameObject owner, Vector3 at)
     {
         StandardDamageRayCast zone = Add<StandardDamageRayCast>("Zone", owner);
-        (zone.Damage, zone.attackRadius, zone.transform.localPosition) = (20, 1, at);
+        (zone.Damage, zone.attackRadius, zone.playerMask, zone.transform.localPosition) = (20, 1, -1, at);
         return zone;
     }
 
@@ -272,6 +272,10 @@ public class BossFightTests : MatchTest
         EngineHost.Send(enemy.gameObject, "OnZoneLeft", null);
         Step();
         Assert.Equal(30f, Of<Health>(Local).currentShield);
+        StandardDamage blow = Add<SphereCollider>("Blow").gameObject.AddComponent<StandardDamage>();
+        (blow.Damage, blow.OwnerName) = (10, "Enemy");
+        Collide("OnCollisionEnter", blow.GetComponent<Collider>(), Of<BulletTarget>(Local).GetComponent<Collider>());
+        Assert.Equal((20f, "Enemy"), (Of<Health>(Local).currentShield, Get<System.Collections.Generic.List<string>>(Of<Health>(Local), "_DamageList").Last()));
         // A player keeping out of reach but within throwing distance draws a rock, on the throw's cooldown.
         bool Throws(float seconds) => StepUntil(() => { Local.transform.position = enemy.transform.position + Vector3.back * 5; return Fired(anim, "LaunchRock"); }, seconds);
         Assert.True(Throws(5.1f) && !Throws(9.9f) && Throws(0.2f));
