@@ -231,7 +231,7 @@ public class PetPower : MonoBehaviourPunCallbacks
       wallObject.transform.SetParent(wall.transform);
     }
     wall.transform.rotation = GetPetPowerAction.rotation;
-    wall.transform.Translate(new Vector3(-(wallCubeAmount / 2) * wallCubeDistance, 0, 0), Space.Self);
+    wall.transform.Translate(new Vector3(-(wallCubeAmount - 1) * wallCubeDistance / 2f, 0, 0), Space.Self);
     Destroy(wall, 20f);
     Invoke("PetRun", 1);
   }

@@ -79,7 +79,7 @@ public class SeePower : MonoBehaviour {
         if (inRange)
         {
             wallMarker.transform.position = destination;
-            rotation = new Quaternion(wallMarker.transform.rotation.x, rotation.y, wallMarker.transform.rotation.z, wallMarker.transform.rotation.w);
+            rotation = Quaternion.Euler(wallMarker.transform.eulerAngles.x, rotation.eulerAngles.y, wallMarker.transform.eulerAngles.z);
             wallMarker.transform.rotation = rotation;
             wallMarker.SetActive(true);
         }
@@ -117,7 +117,10 @@ public class SeePower : MonoBehaviour {
 
         wall.transform.rotation = rotation;
 
-        wall.transform.Translate(new Vector3(-(wallCubeAmount / 2) * wallCubeDistance, 0, 0), Space.Self);
+        if (petCurrent == "Tierra")
+        {
+            wall.transform.Translate(new Vector3(-(wallCubeAmount - 1) * wallCubeDistance / 2f, 0, 0), Space.Self);
+        }
         Debug.Log("TRASLATE");
     }
 }

@@ -25,7 +25,7 @@ public class Tornado : MonoBehaviour
 
     void Update()
 	{
-		GetComponent<Rigidbody>().velocity = transform.forward * (Time.deltaTime * speed);
+		GetComponent<Rigidbody>().velocity = transform.forward * speed;
 	}
 
 	private void OnCollisionStay(Collision collision)

@@ -80,6 +80,7 @@ public class PetPowerTests : MatchTest
         Assert.All(agents, a => Assert.True(a.testTriggerPower && !a.followPlayer));
         EngineHost.StepSeconds(2.1f);
         Assert.All(agents, a => Assert.True(a.followPlayer));
+        Assert.All(tornados, t => Assert.Equal(3f, t.GetComponent<Rigidbody>().velocity.magnitude, 3));
 
         Collider mine = tornados.First(t => Get<string>(t, "Owner") == Nick).GetComponent<Collider>();
         Health ana = Of<Health>(copies["Lobo"]);

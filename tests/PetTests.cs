@@ -199,6 +199,13 @@ public class PetTests : EngineTest
         Transform wall = GameObject.Find("Wall").transform;
         Assert.Equal(3, wall.childCount);
         Assert.All(new[] { -2, 0, 2 }.Select((x, i) => wall.GetChild(i).position == new Vector3(x, 0, 4)), Assert.True);
+        see.cam.transform.LookAt(new Vector3(4, 0, 4));
+        Object.Destroy(wall.gameObject);
+        EngineHost.Step();
+        Assert.Equal(45f, see.wallMarker.transform.eulerAngles.y, 3);
+        see.petCurrent = "Lobo";
+        see.BuildWall();
+        Assert.True(GameObject.Find("Wall").transform.GetChild(0).position == new Vector3(4, 0, 4));
         see.tecla = "E";
         EngineHost.Step();
         Assert.False(see.wallMarker.activeSelf);
