@@ -130,7 +130,7 @@ public class Attack : MonoBehaviour
                 {
                     if (item.TryGetComponent(out ID_Player player))
                     {
-                        if (player.ID != idPlayer.ID && Vector3.Distance(item.transform.position, transform.position) < distanceToAttack && !item.GetComponent<Health>().isDeath)
+                        if (player.ID != idPlayer.ID && Vector3.Distance(item.transform.position, transform.position) < distanceToAttack && !item.GetComponent<Health>().isDeath && Vector3.Distance(item.transform.position, transform.position) < closerPlayer)
                         {
                             closerPlayer = Vector3.Distance(item.transform.position, transform.position);
                             target = item.transform;

@@ -20,8 +20,8 @@ public class DamageText : MonoBehaviour
         _SecondDigit.gameObject.SetActive(true);
         if (_Amount > 9)
         {
-            _FirstDigit.text = _Amount.ToString()[0].ToString();
-            _SecondDigit.text = _Amount.ToString()[1].ToString();
+            _FirstDigit.text = (_Amount / 10).ToString();
+            _SecondDigit.text = (_Amount % 10).ToString();
         }
         else
         {
