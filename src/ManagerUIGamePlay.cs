@@ -44,7 +44,7 @@ public class ManagerUIGamePlay : MonoBehaviour
             // Abandonar la sala actual
             PhotonNetwork.LeaveRoom(true);
 
-            if (PhotonNetwork.CurrentRoom.PlayerCount == 0) // Si soy el último en salir
+            if (PhotonNetwork.CurrentRoom.PlayerCount == 1) // Si soy el último en salir
             {
                 Debug.Log("La sala está vacía. Cerrando la sala...");
                 PhotonNetwork.CurrentRoom.IsOpen = false; // Cierra la sala
@@ -82,7 +82,7 @@ public class ManagerUIGamePlay : MonoBehaviour
             // Abandonar la sala actual
             PhotonNetwork.LeaveRoom(true);
 
-            if (PhotonNetwork.CurrentRoom.PlayerCount == 0) // Si soy el último en salir
+            if (PhotonNetwork.CurrentRoom.PlayerCount == 1) // Si soy el último en salir
             {
                 Debug.Log("La sala está vacía. Cerrando la sala...");
                 PhotonNetwork.CurrentRoom.IsOpen = false; // Cierra la sala
