@@ -150,7 +150,7 @@ public class ServerManager : MonoBehaviour
             }
             else
             {
-                bool _CancelAll = true;
+                bool _Registered = true;
 
                 try
                 {
@@ -166,10 +166,10 @@ public class ServerManager : MonoBehaviour
                 }
                 catch (Exception)
                 {
-                    _CancelAll = false;
+                    _Registered = false;
                 }
 
-                if (_CancelAll)
+                if (_Registered)
                 {
                     SetCurrentUser();
                     ShowMainMenu();
