@@ -90,7 +90,7 @@ public class ShotControl : MonoBehaviour
         {
             for (int i = 0; i < _BulletStats.FinalPoint.Length; i++)
             {
-                GameObject _BulletClone = Instantiate(BulletPrefab, Shoot_Position.position, _BulletStats.BulletRotation[i]) as GameObject;
+                GameObject _BulletClone = Instantiate(BulletPrefab, Shoot_Position.position, _BulletStats.BulletRotation[i]);
                 _BulletClone.GetComponent<BulletProjectile>().FinalPoint = _BulletStats.FinalPoint[i];
                 _BulletClone.GetComponent<BulletProjectile>().DestroyBulletRotation = _BulletStats.DestroyBulletRotation[i];
                 _BulletClone.GetComponent<BulletProjectile>().Shoot(_BulletStats, _IsMine);
