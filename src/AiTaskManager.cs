@@ -9,8 +9,8 @@ public class AiTaskManager : MonoBehaviour
     [Header ("Target")]
     [SerializeField] public Transform playerClosetTarget;
 
-    float distancePlayer;
-    float nearestDistanceToPlayer;
+    float nearestDistance;
+    float distanceToPlayer;
 
     void Start()
     {
@@ -39,7 +39,7 @@ public class AiTaskManager : MonoBehaviour
 
     void CheckPlayers( bool IncludeBots ) {
 
-        distancePlayer = 10000;
+        nearestDistance = 10000;
         playerClosetTarget = null;
 
         // Obtener todos los scripts de PhotonPlayerController en la escena
@@ -53,11 +53,11 @@ public class AiTaskManager : MonoBehaviour
                 if ((!player._IsBot() || IncludeBots) && player.GetComponentInChildren<Health>().isAlive())
                 {
 
-                    nearestDistanceToPlayer = Vector3.Distance(transform.position, player.transform.position);
+                    distanceToPlayer = Vector3.Distance(transform.position, player.transform.position);
 
-                    if (nearestDistanceToPlayer < distancePlayer && nearestDistanceToPlayer > 0) {
+                    if (distanceToPlayer < nearestDistance && distanceToPlayer > 0) {
 
-                        distancePlayer = Vector3.Distance(transform.position, player.transform.GetChild(0).position);
+                        nearestDistance = Vector3.Distance(transform.position, player.transform.GetChild(0).position);
                         playerClosetTarget = player.transform.GetChild(0);
                     }
                 }
