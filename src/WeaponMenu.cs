@@ -32,11 +32,11 @@ public class WeaponMenu : MonoBehaviour
     {
         for (int i = 0; i < _PlayerDataWeapon.Length; i++)
         {
-            GameObject pet = Instantiate(_PrefabButtonWeapon , _FatherWeapon);
-            pet.transform.GetChild(0).GetComponent<Image>().sprite = _PlayerDataWeapon[i].ImgWeapon;
-            pet.transform.GetChild(1).GetComponent<TextMeshProUGUI>().text = _PlayerDataWeapon[i].NameWeapon;
-            pet.transform.GetChild(1).GetChild(0).GetComponent<TextMeshProUGUI>().text = _PlayerDataWeapon[i].NameWeapon;
-            pet.GetComponent<ButtonSelectWeapon>()._WeaponMenu = GetComponent<WeaponMenu>();       
+            GameObject weapon = Instantiate(_PrefabButtonWeapon , _FatherWeapon);
+            weapon.transform.GetChild(0).GetComponent<Image>().sprite = _PlayerDataWeapon[i].ImgWeapon;
+            weapon.transform.GetChild(1).GetComponent<TextMeshProUGUI>().text = _PlayerDataWeapon[i].NameWeapon;
+            weapon.transform.GetChild(1).GetChild(0).GetComponent<TextMeshProUGUI>().text = _PlayerDataWeapon[i].NameWeapon;
+            weapon.GetComponent<ButtonSelectWeapon>()._WeaponMenu = GetComponent<WeaponMenu>();       
         }
 
         for (int i = 0; i < _PlayerDataWeapon[0].Skins.Length; i++)
@@ -164,9 +164,9 @@ public class WeaponMenu : MonoBehaviour
                 }
                 for (int j = 0; j < _PlayerDataWeapon[_CurrentIndex].Skins.Length; j++)
                 {            
-                    GameObject skin2 = Instantiate(_PrefabButtonSkin , _FatherSkins);
-                    skin2.transform.GetChild(1).GetComponent<Image>().sprite = _PlayerDataWeapon[_CurrentIndex].Skins[j];
-                    skin2.transform.GetComponent<ButtonWeaponSkin>()._WeaponMenu = GetComponent<WeaponMenu>();
+                    GameObject skinButton = Instantiate(_PrefabButtonSkin , _FatherSkins);
+                    skinButton.transform.GetChild(1).GetComponent<Image>().sprite = _PlayerDataWeapon[_CurrentIndex].Skins[j];
+                    skinButton.transform.GetComponent<ButtonWeaponSkin>()._WeaponMenu = GetComponent<WeaponMenu>();
                 }
 
                
