@@ -77,11 +77,11 @@ public class GachaSystem : MonoBehaviour
         {
             foreach (var drop in kvp.Value)
             {
-                totalProbability += (float)drop.Probability;
+                totalProbability += drop.Probability;
             }
         }
 
-        float randomValue = Random.Range(0f, (float)totalProbability);
+        float randomValue = Random.Range(0f, totalProbability);
         float cumulativeProbability = 0f;
 
         foreach (var kvp in dropDictionary)
