@@ -29,7 +29,7 @@ public class ButtonEffect : MonoBehaviour, IPointerUpHandler, IPointerDownHandle
         transform.localScale = _OriginalSize * 0.9f;
         foreach (Image _Image in _CurrentImages)
         {
-            _Image.color = _Image.color = new Color(_CheckColor.r, _CheckColor.g, _CheckColor.b, _Image.color.a);
+            _Image.color = new Color(_CheckColor.r, _CheckColor.g, _CheckColor.b, _Image.color.a);
         }
     }
 
