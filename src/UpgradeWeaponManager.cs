@@ -41,6 +41,6 @@ public class UpgradeWeaponManager : MonoBehaviour
     {
         yield return new WaitForSeconds(delay);
         audioSource.PlayOneShot(buffSFX);
-        levelingUp = levelingUp ? false : true;
+        levelingUp = !levelingUp;
     }
 }
