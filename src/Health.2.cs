@@ -226,8 +226,8 @@ public class Health : MonoBehaviour
     
        
 
-        // Only the match type whose value is 0 schedules an automatic revive, ten seconds later.
-        if ((int)FindObjectOfType<MatchSettings>().GetMatchType() == 0)
+        // Only DeathMatch schedules an automatic revive, ten seconds later.
+        if (FindObjectOfType<MatchSettings>().GetMatchType() == MatchTypes.DeathMatch)
         {
             Invoke("ReviveThisPlayer", 10f);
         }
