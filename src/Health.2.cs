@@ -284,12 +284,12 @@ public class Health : MonoBehaviour
 
         // Walks from newest to oldest and skips repeats, so the result is most recent first: [A,
         // B, A, C] gives [C, A, B].
-        for (int STEP = (_DamageList.Count - 1); STEP > -1; STEP--)
+        for (int i = (_DamageList.Count - 1); i > -1; i--)
         {
 
-            if (!Players.Contains(_DamageList.ToArray()[STEP]))
+            if (!Players.Contains(_DamageList.ToArray()[i]))
             {
-                Players.Add(_DamageList.ToArray()[STEP]);
+                Players.Add(_DamageList.ToArray()[i]);
             }
         }
 

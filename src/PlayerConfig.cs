@@ -67,15 +67,15 @@ public class PlayerConfig : MonoBehaviour
 
     private void SetPet()
     {
-        for (int STEP = 0; STEP < playerDataPet.Length; STEP++)
+        for (int i = 0; i < playerDataPet.Length; i++)
         {
 
             // The name match ignores case, so tierra matches Tierra. If several entries match, the
             // last wins; with none, the prefab and numPet stay as they were.
-            if (currentPet.ToLower() == playerDataPet[STEP].NamePet.ToLower())
+            if (currentPet.ToLower() == playerDataPet[i].NamePet.ToLower())
             {
-                PetPrefab = playerDataPet[STEP].petGamePlay;
-                numPet = STEP;
+                PetPrefab = playerDataPet[i].petGamePlay;
+                numPet = i;
             }
         }
 
