@@ -149,11 +149,11 @@ public class PlayerConfig : MonoBehaviour
         {
             Pet.SetActive(false);
 
-            Vector3 rot = Pet.GetComponent<NavMeshAgentMove>().playerFriend.position;
+            Vector3 partnerPosition = Pet.GetComponent<NavMeshAgentMove>().playerFriend.position;
 
             // Places the pet at the partner's x and z with y 0, pushed forward by up to 7 units: a
             // random value of 0.5 puts it 3.5 units ahead.
-            Vector3 targetForward = new Vector3(rot.x, 0, rot.z) + Pet.GetComponent<NavMeshAgentMove>().playerFriend.forward * 7 * Random.value;
+            Vector3 targetForward = new Vector3(partnerPosition.x, 0, partnerPosition.z) + Pet.GetComponent<NavMeshAgentMove>().playerFriend.forward * 7 * Random.value;
 
 
             // The agent and the transform are moved together while the pet is inactive, so the
