@@ -67,15 +67,15 @@ public class PlayerConfig : MonoBehaviour
 
     private void SetPet()
     {
-        for (int STEP = 0; STEP < playerDataPet.Length; STEP++)
+        for (int i = 0; i < playerDataPet.Length; i++)
         {
 
             // The name match ignores case, so tierra matches Tierra. If several entries match, the
             // last wins; with none, the prefab and numPet stay as they were.
-            if (currentPet.ToLower() == playerDataPet[STEP].NamePet.ToLower())
+            if (currentPet.ToLower() == playerDataPet[i].NamePet.ToLower())
             {
-                PetPrefab = playerDataPet[STEP].petGamePlay;
-                numPet = STEP;
+                PetPrefab = playerDataPet[i].petGamePlay;
+                numPet = i;
             }
         }
 
@@ -149,11 +149,11 @@ public class PlayerConfig : MonoBehaviour
         {
             Pet.SetActive(false);
 
-            Vector3 rot = Pet.GetComponent<NavMeshAgentMove>().playerFriend.position;
+            Vector3 partnerPosition = Pet.GetComponent<NavMeshAgentMove>().playerFriend.position;
 
             // Places the pet at the partner's x and z with y 0, pushed forward by up to 7 units: a
             // random value of 0.5 puts it 3.5 units ahead.
-            Vector3 targetForward = new Vector3(rot.x, 0, rot.z) + Pet.GetComponent<NavMeshAgentMove>().playerFriend.forward * 7 * Random.value;
+            Vector3 targetForward = new Vector3(partnerPosition.x, 0, partnerPosition.z) + Pet.GetComponent<NavMeshAgentMove>().playerFriend.forward * 7 * Random.value;
 
 
             // The agent and the transform are moved together while the pet is inactive, so the
