@@ -38,7 +38,7 @@ public class CameraEffectsManager : MonoBehaviour
 
     public void UpdateBloom()
     {        
-        _Bloom.active = PlayerPrefs.GetInt("Bloom", 0) == 0 ? true : false;
+        _Bloom.active = PlayerPrefs.GetInt("Bloom", 0) == 0;
     }
 
     public void SetState(bool _State)
