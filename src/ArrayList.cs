@@ -24,9 +24,9 @@ internal class ArrayList : ScriptableObject
     
     public void Invoke()
     {
-        foreach (ArrayListener gameEventListener in listeners)
+        foreach (ArrayListener arrayListener in listeners)
         {
-            gameEventListener.RaiseEvent();
+            arrayListener.RaiseEvent();
         }
     }
 
