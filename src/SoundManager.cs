@@ -20,7 +20,7 @@ public class SoundManager : MonoBehaviour
 
     public void PlaySound(AudioClip _Clip, Vector3 _SoundPosition, bool ChangePitch)
     {
-        GameObject _SoundClone = Instantiate(_SoundPrefab, _SoundPosition, Quaternion.identity) as GameObject;
+        GameObject _SoundClone = Instantiate(_SoundPrefab, _SoundPosition, Quaternion.identity);
         _SoundClone.GetComponent<SoundObject>().PlayAudio(_Clip, ChangePitch);
     }
 
