@@ -130,9 +130,10 @@ public class Attack : MonoBehaviour
                 {
                     if (item.TryGetComponent(out ID_Player player))
                     {
-                        if (player.ID != idPlayer.ID && Vector3.Distance(item.transform.position, transform.position) < distanceToAttack && !item.GetComponent<Health>().isDeath && Vector3.Distance(item.transform.position, transform.position) < closerPlayer)
+                        float distance = Vector3.Distance(item.transform.position, transform.position);
+                        if (player.ID != idPlayer.ID && distance < distanceToAttack && !item.GetComponent<Health>().isDeath && distance < closerPlayer)
                         {
-                            closerPlayer = Vector3.Distance(item.transform.position, transform.position);
+                            closerPlayer = distance;
                             target = item.transform;
                         }
                     }
